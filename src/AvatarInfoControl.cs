@@ -45,9 +45,9 @@ public class AvatarInfoControl : MonoBehaviour {
 		if (transform.root.tag.Equals("rival") ||
 		    GameData.CurrentPlayerType == PlayerType.POLICE) {
 			healthContainer.SetActive(true);
+			healthMat = healthBar.renderer.material;
 			if(transform.root.tag.Equals("rival")){
 				rivalControl = transform.root.GetComponent<RivalControl>();
-				healthMat = healthBar.renderer.material;
 				if (GameData.CurrentGameType == GameType.SINGLE) {
 					// In single player the rival has no profile, so a fixed logo and name are
 					// used.
@@ -87,7 +87,7 @@ public class AvatarInfoControl : MonoBehaviour {
 				newVal,
 				healthBar.localPosition.y,
 				healthBar.localPosition.z);
-			if (rivalControl.crashCount > 0) {
+			if (newVal > 0) {
 				healthMat.SetColor ("_Color", Color.red);
 			} else {
 				healthMat.SetColor ("_Color", Color.green);

@@ -145,11 +145,11 @@ public class CameraControl : MonoBehaviour
 	// Update is called once per frame
 	void LateUpdate () 
 	{		
-		if(GameStates.CURRENT_GAME_STATE != GameStates.START_MENU) {
+		if(GameStates.CURRENT_GAME_STATE != GameStates.GAME_STATE_MAINMENU) {
 			// Cars spawn lazily here on the first frame outside START_MENU, and again whenever
 			// playerCar has been destroyed.
 			if(!playerCar) {
-				if(GameData.CurrentGameType == GameType.SINGLE_PLAYER) {
+				if(GameData.CurrentGameType == GameType.SINGLE) {
 					playerCar = (GameObject)Instantiate(playerCarPrefab[GameData.CURRENT_CAR_INDEX],Vector3.zero,Quaternion.identity);
 					playerCarControl = playerCar.GetComponent<PlayerCarControl>();
 					playerCar.GetComponent<PlayerCarMpControl>().enabled = false;
@@ -168,7 +168,7 @@ public class CameraControl : MonoBehaviour
 					}
 					opponentPos = playerPos*(-1);
 					
-					if(GameData.CurrentPlayerType == PlayerTypes.PLAYER_1) {
+					if(GameData.CurrentPlayerType == PlayerType.RACER) {
 						playerPos += Vector3.forward*15;
 					} else {
 						opponentPos += Vector3.forward*15;
@@ -187,7 +187,7 @@ public class CameraControl : MonoBehaviour
 					#endregion
 				}
 				
-				if(GameData.CurrentPlayerType == PlayerTypes.PLAYER_1 || GameData.CurrentGameType == GameType.SINGLE_PLAYER) {
+				if(GameData.CurrentPlayerType == PlayerType.RACER || GameData.CurrentGameType == GameType.SINGLE) {
 					GameObject healthBar = (GameObject)Instantiate(healthBarPrefab,Vector3.zero,Quaternion.identity);
 					healthBar.transform.parent = playerCar.transform;
 					// The cast requires the car's collider to be a BoxCollider; the bar sits at
@@ -231,7 +231,7 @@ public class CameraControl : MonoBehaviour
 		}
 		
 		
-		if((GameStates.CURRENT_GAME_STATE == GameStates.CRASH_ANIM_STATE) && backCam) {
+		if((GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_GAMEOVER) && backCam) {
 			Destroy(backCam);
 		}
 
@@ -259,8 +259,8 @@ public class CameraControl : MonoBehaviour
 			// DeltaAngle maps the 0..360 pitch into -180..180, so 350° reads as -10° before Abs.
 			float newAngle = Mathf.DeltaAngle(0,playerCar.transform.localEulerAngles.x);
 			
-			if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_STATE || 
-				GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_MULTIPLAYER_STATE) {
+			if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY || 
+				GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 				
 				if(GameData.CAMERA_TYPE < 2) {
 					float targetZoomCoef = 0;
@@ -307,7 +307,7 @@ public class CameraControl : MonoBehaviour
 				if(vibratePosX != 0) {
 					trans.position += Vector3.right * vibratePosX;
 				}
-			} else if(GameStates.CURRENT_GAME_STATE == GameStates.CRASH_ANIM_STATE) {
+			} else if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_GAMEOVER) {
 				
 				// LOW quality always forces motion blur off, whatever set the flag.
 				if(GameData.CurrentGfxQuality == GfxQuality.LOW) {
@@ -368,7 +368,7 @@ public class CameraControl : MonoBehaviour
 		controlRoadSun();
 		
 		if(GameData.IsMusic) {
-			if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_STATE)  {
+			if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)  {
 				// When a track ends the same clip index is reloaded and replayed; musicCount picks
 				// the file.
 				if(!audio.isPlaying) {
@@ -387,7 +387,7 @@ public class CameraControl : MonoBehaviour
 			}
 		}
 		
-		if(GameStates.CURRENT_GAME_STATE == GameStates.WIN_STATE)  {
+		if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_GAMEOVER_MENU)  {
 			audio.volume = 0.5f*GameData.MusicLevel;
 		}
 	}
@@ -399,8 +399,8 @@ public class CameraControl : MonoBehaviour
 	
 	void FixedUpdate() 
 	{
-		if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_STATE ||
-			GameStates.CURRENT_GAME_STATE == GameStates.CRASH_ANIM_STATE) {
+		if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY ||
+			GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_GAMEOVER) {
 			UpdateVehicleAI();
 		}
 	}
@@ -482,7 +482,7 @@ public class CameraControl : MonoBehaviour
 		// Sunny 1 and Sunny 2
 		if(GameData.SELECTED_LOCATION != 2) {
 			float selectCoef = 0;
-			if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_STATE) {
+			if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 				Quaternion quaternion = Quaternion.Euler(Vector3.up*sunLightRoad.transform.localEulerAngles.y);
 				Quaternion camQuaternion = Quaternion.Euler(Vector3.up*trans.localEulerAngles.y);
 				var angle = Mathf.Abs(Quaternion.Dot(quaternion,camQuaternion));

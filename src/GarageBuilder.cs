@@ -104,7 +104,7 @@ public class GarageBuilder : MonoBehaviour
         racerWall2.localPosition = racerWall2Pos + Vector3.up * racerWall2Val;
         racerWall3.localPosition = racerWall3Pos + Vector3.forward * racerWall3Val;
         racerWall4.localPosition = racerWall4Pos + Vector3.forward * racerWall4Val;
-        racerWall5.localPosition = racerWall4Pos + Vector3.back * racerWall5Val;
+        racerWall5.localPosition = racerWall5Pos + Vector3.back * racerWall5Val;
         racerWall6.localPosition = racerWall6Pos + Vector3.back * racerWall6Val;
 
 
@@ -112,7 +112,7 @@ public class GarageBuilder : MonoBehaviour
         copWall2.localPosition = copWall2Pos + Vector3.up * copWall2Val;
         copWall3.localPosition = copWall3Pos + Vector3.forward * copWall3Val;
         copWall4.localPosition = copWall4Pos + Vector3.forward * copWall4Val;
-        copWall5.localPosition = copWall4Pos + Vector3.back * copWall5Val;
+        copWall5.localPosition = copWall5Pos + Vector3.back * copWall5Val;
         copWall6.localPosition = copWall6Pos + Vector3.back * copWall6Val;
 
     }

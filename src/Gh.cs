@@ -44,7 +44,7 @@ public class Gh : MonoBehaviour {
 		return val * scnCoefW;
 	}
 	public static float ScnToNormY(float val){
-		return val * scnCoefW;
+		return val * scnCoefY;
 	}
 
 }

@@ -122,7 +122,7 @@ public class InGameMenu : BaseMenuControl
 	{
 		// The record button appears only in quick games on devices Everyplay can record. A
 		// recording left paused is resumed when the HUD returns.
-		if (Everyplay.IsRecordingSupported() && GameData.CurrentGameType == GameType.QUICK)
+		if (Everyplay.IsRecordingSupported() && GameData.CurrentGameType == GameType.SINGLE)
 		{
 			recBtn.SetActive(true);
 			
@@ -373,7 +373,7 @@ public class InGameMenu : BaseMenuControl
 		{
 			if (Input.GetKeyDown(KeyCode.Escape))
 			{
-				if (GameData.CurrentGameType == GameType.QUICK)
+				if (GameData.CurrentGameType == GameType.SINGLE)
 				{
 					GameStates.CURRENT_GAME_STATE = 13;
 				}

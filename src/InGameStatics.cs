@@ -73,7 +73,7 @@ public class InGameStatics : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{	
-		if(GameStates.CURRENT_GAME_STATE == GameStates.IN_GAME_STATE) {
+		if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 			comboTimeCount+=Time.deltaTime;
 			scoreTimeCount+=Time.deltaTime;
 			

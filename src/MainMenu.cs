@@ -67,11 +67,9 @@ public class MainMenu : BaseMenuControl
     /// </summary>
     IEnumerator sendServerSocket(ClientRequest clientreq)
     {
-        S_TCP tcp = new S_TCP();
-
         WebScriptHelper web = new WebScriptHelper();
 
-        ServerResponse resp = Newtonsoft.Json.JsonConvert.DeserializeObject<ServerResponse>(tcp.initSocket(clientreq));
+        ServerResponse resp = Newtonsoft.Json.JsonConvert.DeserializeObject<ServerResponse>(SynchronousSocketClient.Connect(clientreq));
         GameData.advertisePropertyHolder = Newtonsoft.Json.JsonConvert.DeserializeObject<AdvertisePropertyHolder>(resp.getData());
         web.injectAd(GameData.advertisePropertyHolder, "T");
         web.injectAd(GameData.advertisePropertyHolder, "B");
@@ -204,7 +202,7 @@ public class MainMenu : BaseMenuControl
     private void onInvitationReceived(string param)
     {
         SelectCar.isFromInvite = true;
-        GameStates.CURRENT_GAME_STATE = ECurrentGameState.SELECT_CAR;
+        GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
     }
 
     public override void UpdateMenu()
@@ -232,19 +230,19 @@ public class MainMenu : BaseMenuControl
             // The player type is set before the state changes, so car selection opens with the
             // chosen side.
             GameData.CurrentPlayerType = PlayerType.RACER;
-            GameStates.CURRENT_GAME_STATE = ECurrentGameState.SELECT_CAR;
+            GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
         }
 
         if (GUI.Button(new Rect(Gh.getX(0), Gh.getY(170 + animYOffset), Gh.getX(400), Gh.getY(200)), "", copBtn))
         {
             GameData.CurrentPlayerType = PlayerType.POLICE;
-            GameStates.CURRENT_GAME_STATE = ECurrentGameState.SELECT_CAR;
+            GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
         }
 
         if (GUI.Button(new Rect(Gh.getX(20), Gh.getY(400 + animYOffset), Gh.getX(175), Gh.getY(50)), "Settings", button))
         {
-            GameStates.CURRENT_GAME_STATE = ECurrentGameState.SETTINGS;
-            GameStates.PREV_GAME_STATE = ECurrentGameState.MAIN_MENU;
+            GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SETTINGS;
+            GameStates.PREV_GAME_STATE = GameStates.GAME_STATE_MAINMENU;
         }
 
         // animPosOffset swings between -2 and 2, and the button is shifted back by half of it, so

@@ -52,7 +52,7 @@ public class PlayGameLogics : MonoBehaviour
 		{
 		case 6:
 			this.countDownDelay = 0f;
-			if (GameData.CurrentGameType == GameType.NORMAL)
+			if (GameData.CurrentGameType == GameType.SINGLE)
 			{
 				GameStates.CURRENT_GAME_STATE = 7;
 			}

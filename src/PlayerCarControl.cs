@@ -553,7 +553,7 @@ public class PlayerCarControl : MonoBehaviour
 	    // wheel spins backwards.
 	    currentSpeed = Mathf.Round(rlWheelCollider.radius * 2 * Mathf.PI * rlWheelCollider.rpm * 60 / 1000);
 
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			checkGroundHit ();
 
@@ -562,11 +562,11 @@ public class PlayerCarControl : MonoBehaviour
 			// A roll past 100 degrees counts as flipped. Single player ends the run; multiplayer
 			// schedules a position reset instead.
 			if (Mathf.DeltaAngle (0f, Mathf.Abs (trans.localEulerAngles.z)) > 100f && 
-			    GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+			    GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 			{
 				if (GameData.CurrentGameType == GameType.SINGLE)
 				{
-					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_FINISHED;
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 					CameraControl.crashPoint = trans.position;
 				}
 				else 
@@ -679,7 +679,7 @@ public class PlayerCarControl : MonoBehaviour
 			comboSound.volume = 0.2f * GameData.SoundLevel;
 			sparkSound.volume = 0.25f * GameData.SoundLevel;
 
-			if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_FINISHED)
+			if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_GAMEOVER)
 			{
 				// Once finished, the rear wheels brake at double torque with no drive.
 				rlWheelCollider.motorTorque = 0f;
@@ -703,7 +703,7 @@ public class PlayerCarControl : MonoBehaviour
 
 	public void smokeControl (float currentSpeed, bool isBreak, bool isVerticalMove, bool fromSelf)
 	{
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			// Smoke lifetime falls from 0.5 at rest to 0.1. Emission rises from 30 to 80 with
 			// speed.
@@ -798,7 +798,7 @@ public class PlayerCarControl : MonoBehaviour
 
 	public void waterControl (bool isVerticalMove, float currentSpeed)
 	{
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING && currentSpeed > 5)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY && currentSpeed > 5)
 		{
 			FL_water.enableEmission = true;
 			FR_water.enableEmission = true;
@@ -878,7 +878,7 @@ public class PlayerCarControl : MonoBehaviour
 	{
 		doMultiplayerJobs ();
 
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			float gravityForce = 10;
 			
@@ -1049,7 +1049,7 @@ public class PlayerCarControl : MonoBehaviour
 
 				if (GameData.CurrentGameType == GameType.MULTI && 
 				    GameData.CurrentPlayerType == PlayerType.RACER && 
-				    GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+				    GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 				{
 					// A multiplayer racer below 15 m/s always gets full motor torque and no brake,
 					// whatever the input.
@@ -1447,7 +1447,7 @@ public class PlayerCarControl : MonoBehaviour
 
 	void positionCorrection ()
 	{
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			if (isNeedPosCorrection)
 			{
@@ -1504,7 +1504,7 @@ public class PlayerCarControl : MonoBehaviour
 					if (policeDist < 10f)
 					{
 						CameraControl.crashPoint = trans.position;
-						GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_FINISHED;
+						GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 
 						GameObject flyingScore = (GameObject)Instantiate (flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
 						flyingScore.GetComponent<FlyingScoreText> ().scoreText = "* BUSTED *";
@@ -1627,7 +1627,7 @@ public class PlayerCarControl : MonoBehaviour
 						damageCount++;
 					}
 					
-					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 					{
 						if (GameData.IsSound)
 						{
@@ -1650,7 +1650,7 @@ public class PlayerCarControl : MonoBehaviour
 					if (damageCount >= maxDamageCount)
 					{
 						CameraControl.crashPoint = collision.contacts [0].point;
-						GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_FINISHED;
+						GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 						
 						GameObject flyingScore = (GameObject)Instantiate (flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
 						flyingScore.GetComponent<FlyingScoreText> ().scoreText = "* BUSTED *";
@@ -1658,7 +1658,7 @@ public class PlayerCarControl : MonoBehaviour
 						flyingScore.transform.position = Vector3.up + Vector3.forward;
 					}
 
-					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 					{
 						if (GameData.IsSound)
 						{
@@ -1676,7 +1676,7 @@ public class PlayerCarControl : MonoBehaviour
 				}
 				else if (collision.transform.tag.Equals ("rival"))
 				{
-					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+					if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 					{
 						if (GameData.IsSound)
 						{
@@ -1707,7 +1707,7 @@ public class PlayerCarControl : MonoBehaviour
 						if (damageCount >= maxDamageCount)
 						{
 							CameraControl.crashPoint = collision.contacts [0].point;
-							GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_FINISHED;
+							GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 						}
 					}
 					
@@ -1846,7 +1846,7 @@ public class PlayerCarControl : MonoBehaviour
 			// A close overtake counts only at 150 km/h or more, when leaving a vehicle's trigger.
 			if (currentSpeed >= 150f)
 			{
-				if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+				if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 				{
 					if (other.transform.tag.Equals ("vehicle"))
 					{
@@ -1873,7 +1873,7 @@ public class PlayerCarControl : MonoBehaviour
 
 	void showDefeated ()
 	{
-		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			int temp = InGameStatics.IncDefeatedCount ();
 
@@ -1901,7 +1901,7 @@ public class PlayerCarControl : MonoBehaviour
 	{
 		if (!isDisabled)
 		{
-			if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+			if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 			{
 				if (other.transform.tag.Equals ("inside"))
 				{
@@ -1986,7 +1986,7 @@ public class PlayerCarControl : MonoBehaviour
 			engineRPM.setValue (targetRpm);
 		}
 
-		if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			engine.setVolume (GameData.SoundLevel);
 			
@@ -2017,7 +2017,7 @@ public class PlayerCarControl : MonoBehaviour
 		// Damage is published every physics step, in any mode.
 		MultiPlayerHelper.myDamageCount = damageCount;
 
-		if (MultiPlayerHelper.isGameInMultiPlayer && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_RUNNING)
+		if (MultiPlayerHelper.isGameInMultiPlayer && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			sendDelay += Time.fixedDeltaTime;
 
@@ -2034,7 +2034,7 @@ public class PlayerCarControl : MonoBehaviour
 			if (MultiPlayerHelper.MP_OTHER_CURRENT_STATE == 0)
 			{
 				CameraControl.crashPoint = trans.position;
-				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_FINISHED;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 			}
 		}
 	}

@@ -21,7 +21,7 @@ public class PlayerCarGuiControl : MonoBehaviour
 	{		
 		playerCarDef = new PlayerCarDef(carIndex);
 		
-		if (GameData.CurrentPlayerType == PlayerType.THIEF)
+		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{
 			PlayerCarDef.LoadCarBodyTexture(carIndex, playerCarDef.bodyColorIndex, bodyColorMat);
 		}
@@ -41,13 +41,13 @@ public class PlayerCarGuiControl : MonoBehaviour
 		
 		// Only thief paint is stored. Police use a fixed texture, so picking a colour as police
 		// leaves the saved paint unchanged.
-		if (GameData.CurrentPlayerType == PlayerType.THIEF)
+		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{
 			playerCarDef.bodyColorIndex = ColorInx;
 			playerCarDef.save();
 		}
         
-		if (GameData.CurrentPlayerType == PlayerType.THIEF)
+		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{
 			PlayerCarDef.LoadCarBodyTexture(carIndex, ColorInx, bodyColorMat);
 			policeLamp.SetActive(false);

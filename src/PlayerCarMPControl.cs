@@ -71,7 +71,7 @@ public class PlayerCarMpControl : MonoBehaviour
         pcc.bodyColorMat.SetColor("_ReflectColor", new Color(0.2f, 0.2f, 0.2f, 1f));
 		
 		// Roles are swapped: when the local player is the thief, this opponent is police.
-		if (GameData.CurrentPlayerType == PlayerType.THIEF)
+		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{
 		    PlayerCarDef.LoadCarBodyPoliceTexture(pcc.carIndex, pcc.playerCarDef.bodyColorIndex, pcc.bodyColorMat);
 			pcc.policeLamp.SetActive(true);

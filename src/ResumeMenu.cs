@@ -43,7 +43,7 @@ public class ResumeMenu : BaseMenuControl {
 		}
 
 		if(countDownVal < 0){
-			GameStates.CURRENT_GAME_STATE = ECurrentGameState.GAME_PLAY;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_PLAY;
 		}
 
 	}

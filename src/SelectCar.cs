@@ -580,7 +580,7 @@ public class SelectCar : BaseMenuControl {
 				
 				button.fontSize = (int)Gh.getX(25);
 				// Body Color is offered only to human players.
-				if(GameData.CurrentPlayerType == PlayerType.HUMAN){
+				if(GameData.CurrentPlayerType == PlayerType.RACER){
 					if(GUI.Button(new Rect(Gh.getX(307),Gh.getY(80 + animYOffset), Gh.getX(150),Gh.getY(40)),"Body Color",button)){
 						GameStates.CURRENT_GAME_STATE = 3;	
 					}

@@ -116,17 +116,17 @@ public class SettingsMenu : BaseMenuControl {
 				settingsButton.hover.textColor = new Color (0.5f, 0.5f, 0.5f);
 			}
 			
-			if(GUI.Button(new Rect(Gh.getX(25), Gh.getY(220 + animYOffset), Gh.getX(150), Gh.getY(40)), GameData.CurrentGfxQuality==GfxQuality.NORMAL?"NORMAL":"HIGH", settingsButton)
+			if(GUI.Button(new Rect(Gh.getX(25), Gh.getY(220 + animYOffset), Gh.getX(150), Gh.getY(40)), GameData.CurrentGfxQuality==GfxQuality.LOW?"NORMAL":"HIGH", settingsButton)
 				&& GameStates.PREV_GAME_STATE != 13){
 				
 				// Raising quality asks for confirmation first. Lowering applies at once, using
 				// quality level 0.
-				if(GameData.CurrentGfxQuality == GfxQuality.NORMAL){
+				if(GameData.CurrentGfxQuality == GfxQuality.LOW){
 					dialogTitle = "Alert!";
 					dialogText = "Enhancing the graphics may decrease performance.\n Do you want to continue?";
 					isShowDialogWindow = true;
 				}else{
-					GameData.CurrentGfxQuality = GfxQuality.NORMAL;
+					GameData.CurrentGfxQuality = GfxQuality.LOW;
 					QualitySettings.SetQualityLevel(0);
 				}
 			}

@@ -9,10 +9,10 @@ using UnityEngine;
 public class SynchronousSocketClient {
 
 	/// <summary>
-	/// Blocks the caller's thread until the reply is read. Only argument-null and socket errors are
-	/// caught here; other exceptions reach the caller.
+	/// Blocks the caller's thread until the reply is read and returns it. Only argument-null and socket
+	/// errors are caught here, and give null; other exceptions reach the caller.
 	/// </summary>
-	public static void Connect (ClientRequest clientRequest){
+	public static string Connect (ClientRequest clientRequest){
 		try{
 			//Flash socket policy file connection
 			Security.PrefetchSocketPolicy("localhost", 843);
@@ -58,6 +58,7 @@ public class SynchronousSocketClient {
 			string response = Encoding.UTF8.GetString(clientData.ToArray());
 			Debug.Log(("Client received: " + response));
 			sender.Close();
+			return response;
 		}catch(ArgumentNullException ane)
 		{
 			Debug.Log (string.Format("ArgumentNullException: {0}", ane));
@@ -65,7 +66,7 @@ public class SynchronousSocketClient {
 		catch(SocketException se) {
 			Debug.Log (string.Format("SocketException: {0}", se));
 		}
-		
+		return null;
 	}
 	
 	/// <summary>

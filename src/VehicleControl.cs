@@ -108,7 +108,7 @@ public class VehicleControl : MonoBehaviour {
 		
 		isVerticalMove = true;
 		
-		if(Random.Range(0,5)==4 && InGameStatics.distance >=5 && GameData.CurrentGameType == GameType.CLASSIC){
+		if(Random.Range(0,5)==4 && InGameStatics.distance >=5 && GameData.CurrentGameType == GameType.SINGLE){
 			isCanChangeLine = true;
 		}else{							
 			isCanChangeLine = false;

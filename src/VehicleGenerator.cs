@@ -58,7 +58,7 @@ public class VehicleGenerator : MonoBehaviour {
 	}
 	
 	void LateUpdate() {
-		if (GameStates.CURRENT_GAME_STATE == GameState.GAME_IN_GAME) {
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 			positionCorrection();
 			
 			if (GameData.CurrentGameType == GameType.SINGLE) {
@@ -281,7 +281,7 @@ public class VehicleGenerator : MonoBehaviour {
 		
 		// At most one chase car per wave, since isBotGenerated resets at each wave. It appears
 		// only on even whole distances.
-		if(GameData.CurrentGameType == GameType.SINGLE && GameData.CurrentPlayerType == PlayerType.WANTED && !isBotGenerated && PoliceControl.policeCount < botCount && (int)InGameStatics.distance%2 == 0 && InGameStatics.distance > 0.1f ) {
+		if(GameData.CurrentGameType == GameType.SINGLE && GameData.CurrentPlayerType == PlayerType.RACER && !isBotGenerated && PoliceControl.policeCount < botCount && (int)InGameStatics.distance%2 == 0 && InGameStatics.distance > 0.1f ) {
 			isBotGenerated = true;
 			
 			// Picks from CURRENT_CAR_INDEX-2 through +1 because the upper bound is exclusive, then

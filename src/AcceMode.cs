@@ -1,0 +1,1 @@
+public enum AcceMode { MANUEL, AUTO }

@@ -1,0 +1,1 @@
+public enum GfxQuality { LOW, HIGH }

@@ -1,0 +1,1 @@
+public enum PlayerType { RACER, POLICE }

@@ -1,0 +1,1 @@
+public enum RequestCommand { LOAD_AD_CONFIG, ADVERTISE_CONFIG, ADVERTISE_CODE }

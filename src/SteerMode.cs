@@ -1,0 +1,1 @@
+public enum SteerMode { TILT, TOUCH, SWIPE }

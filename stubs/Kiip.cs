@@ -1,0 +1,8 @@
+// Stand-in for the Kiip rewards SDK: no reward service is reached; each saved moment is recorded.
+using System.Collections.Generic;
+
+public static class Kiip
+{
+    public static readonly List<string> moments = new List<string>();
+    public static void saveMoment(string momentId) { moments.Add(momentId); }
+}
