@@ -33,7 +33,7 @@ public class AsynchronousClient {
 	static void StartClient(object data) {
 		// Connect to a remote device.
 		try {
-			IPAddress ipAddress = IPAddress.Parse ("192.168.1.177");
+			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
 			int serverPort = port;
 			IPEndPoint remoteEP = new IPEndPoint(ipAddress,serverPort);
 			// Create a TCP/IP socket.

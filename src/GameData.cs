@@ -7,6 +7,12 @@ public class GameData : MonoBehaviour
 
 	public const string SERVER_AD_CONFIG = null;
 
+	/// <summary>
+	/// The ad server the socket clients talk to: AD_SERVER_ADDRESS from the environment when set,
+	/// else the address they were written for.
+	/// </summary>
+	public static string AD_SERVER_ADDRESS = Environment.GetEnvironmentVariable("AD_SERVER_ADDRESS") ?? "192.168.1.177";
+
 	public static AdvertiseConfig defaultAdConfig;
 
 	public static AdvertiseConfig serverAdConfig;

@@ -16,7 +16,7 @@ public class SynchronousSocketClient {
 		try{
 			//Flash socket policy file connection
 			Security.PrefetchSocketPolicy("localhost", 843);
-			IPAddress ipAddress = IPAddress.Parse ("192.168.1.177");
+			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
 			// Connect the socket to the remote endpoint. Catch any errors.
 			IPEndPoint remoteEP = new IPEndPoint(ipAddress,5017);
 			// Create a TCP/IP socket.
@@ -77,7 +77,7 @@ public class SynchronousSocketClient {
 		// Data buffer for incoming data.
 		byte[] bytes = new byte[1024];
 		try {
-			IPAddress ipAddress = IPAddress.Parse ("192.168.1.177");
+			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
 			IPEndPoint remoteEP = new IPEndPoint(ipAddress,5017);
 			// Create a TCP/IP socket.
 			Socket sender = new Socket(AddressFamily.InterNetwork, 

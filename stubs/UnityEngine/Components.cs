@@ -193,12 +193,22 @@ namespace UnityEngine
         public Transform transform { get; set; }
     }
 
+    /// <summary>The answer the physics engine would give to a raycast (origin, direction, layer mask), or null for a miss.</summary>
+    public delegate RaycastHit? RaycastAnswer(Vector3 origin, Vector3 direction, int layerMask);
+
     public static class Physics
     {
         static readonly HashSet<long> ignored = new HashSet<long>();
         static long Key(int a, int b) { return Math.Min(a, b) * 64L + Math.Max(a, b); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { hit = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
+        /// <summary>No scene geometry here: raycasts hit nothing unless a test or the host answers them.</summary>
+        public static RaycastAnswer answer;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(origin, direction, out hit, float.PositiveInfinity, -1); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
+        {
+            RaycastHit? found = answer == null ? null : answer(origin, direction, layerMask);
+            hit = found ?? new RaycastHit();
+            return found.HasValue && found.Value.distance <= distance;
+        }
         public static void IgnoreLayerCollision(int a, int b, bool ignore) { if (ignore) ignored.Add(Key(a, b)); else ignored.Remove(Key(a, b)); }
         public static bool GetIgnoreLayerCollision(int a, int b) { return ignored.Contains(Key(a, b)); }
     }

@@ -38,6 +38,11 @@ namespace UnityEngine
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
             if (go) go.transform.root.gameObject.keepOnLoad = true;
         }
+        /// <summary>The active scripts of a type in the loaded scenes.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return PlayerLoop.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(c => c).ToArray();
+        }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return PlayerLoop.Instantiate(original, position, rotation);
@@ -83,7 +88,9 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
+        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -109,7 +116,7 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Light light { get { return GetComponent<Light>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -241,9 +248,9 @@ namespace UnityEngine
             foreach (Transform c in children.ToList())
                 foreach (Transform t in c.SelfAndDescendants()) yield return t;
         }
-        public new T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
-            return SelfAndDescendants().Where(t => t.gameObject.activeInHierarchy)
+            return SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
         }
     }
@@ -259,7 +266,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methodCache = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
         static readonly List<Behaviour> pending = new List<Behaviour>();
         static int buildDepth;
         static string levelToLoad;
@@ -292,7 +299,7 @@ namespace UnityEngine
         /// <summary>Takes an object out of the scene: it becomes an asset (a prefab) that only Instantiate copies.</summary>
         public static GameObject MakePrefab(GameObject go)
         {
-            foreach (Transform t in go.transform.SelfAndDescendants()) t.gameObject.inScene = false;
+            foreach (Transform t in go.transform.SelfAndDescendants()) { t.gameObject.inScene = false; objects.Remove(t.gameObject); }
             return go;
         }
 
@@ -347,7 +354,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
-            string key = type.FullName + "." + name + "/" + args;
+            Tuple<Type, string, int> key = Tuple.Create(type, name, args);
             MethodInfo m;
             if (methodCache.TryGetValue(key, out m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
@@ -441,6 +448,9 @@ namespace UnityEngine
                 if (co.done) coroutines.Remove(co);
             }
             SendAll("LateUpdate");
+            foreach (string message in new[] { "OnPreCull", "OnPreRender", "OnPostRender" })
+                foreach (Behaviour b in Running())
+                    if (b is MonoBehaviour && b.isEnabled && b.started && b.GetComponent<Camera>() != null) Send(b, message);
             GUI.BeginPass();
             SendAll("OnGUI");
             GUI.EndPass();
@@ -523,7 +533,7 @@ namespace UnityEngine
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear(); pending.Clear();
             errors.Clear(); levelToLoad = null; buildDepth = 0; fixedAccumulator = 0f;
             Application.loadedLevelName = string.Empty;
-            Time.Reset(); Input.Reset(); GUI.Reset();
+            Time.Reset(); Input.Reset(); GUI.Reset(); Physics.answer = null;
         }
 
         internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)

@@ -1,0 +1,125 @@
+// The start: does the engine's part for the game's scripts. It registers the scenes, loads the garage
+// and runs frames, taking typed input lines (see Help) from standard input.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	const string Help = @"commands:
+  click TEXT|STYLE   tap the GUI button or toggle with that text or style name
+  tap X Y            tap a screen point (pixels, origin bottom left)
+  touch X Y          hold a touch there (moves it if one is held); untouch lets go
+  press KEY          key down for one frame (A, D, W, S, K, Escape, arrows)
+  hold KEY / release KEY
+  tilt X             device acceleration x (-1 .. 1)
+  frames N           run N frames
+  send OBJECT METHOD ARG   the Android activity calls a script (UnitySendMessage)
+  show               print the game state, the scene, the GUI and the text meshes
+  quit";
+
+	public static void Main(string[] args)
+	{
+		AdServer adServer = null;
+		if (args.Length == 2 && args[0] == "--ad-server")
+		{
+			adServer = new AdServer(args[1]);
+			GameData.AD_SERVER_ADDRESS = "127.0.0.1";
+			Console.WriteLine("ad server stand-in on 127.0.0.1:" + AdServer.DefaultPort);
+		}
+		Scenes.Register();
+		GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_MAINMENU;
+		PlayerLoop.LoadLevelNow("GarageScene");
+		PlayerLoop.RunFrames(30);
+		Console.WriteLine(Help);
+		Show();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) continue;
+			if (words[0] == "quit") break;
+			try
+			{
+				if (!Run(words)) Console.WriteLine(Help);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("? " + e.Message);
+			}
+		}
+		if (adServer != null) adServer.Dispose();
+	}
+
+	static Touch? held;
+
+	/// <summary>Carries out one typed command; false when it is not one.</summary>
+	public static bool Run(string[] words)
+	{
+		string rest = string.Join(" ", words.Skip(1));
+		switch (words[0])
+		{
+			case "click":
+				Vector2? point = GUI.Find(rest);
+				if (point == null) { Console.WriteLine("no button '" + rest + "' on the screen"); return true; }
+				Input.Tap(point.Value);
+				PlayerLoop.RunFrames(2);
+				return true;
+			case "tap":
+				Input.Tap(new Vector2(float.Parse(words[1]), float.Parse(words[2])));
+				PlayerLoop.RunFrames(2);
+				return true;
+			case "touch":
+				Vector2 at = new Vector2(float.Parse(words[1]), float.Parse(words[2]));
+				held = new Touch { position = at, phase = held == null ? TouchPhase.Began : TouchPhase.Moved, deltaPosition = held == null ? Vector2.zero : at - held.Value.position };
+				Input.SetTouches(held.Value);
+				PlayerLoop.RunFrame();
+				return true;
+			case "untouch":
+				held = null;
+				Input.SetTouches();
+				PlayerLoop.RunFrame();
+				return true;
+			case "press":
+				Input.PressKey(Key(words[1]));
+				PlayerLoop.RunFrame();
+				return true;
+			case "hold":
+			case "release":
+				Input.HoldKey(Key(words[1]), words[0] == "hold");
+				PlayerLoop.RunFrame();
+				return true;
+			case "tilt":
+				Input.acceleration = new Vector3(float.Parse(words[1]), 0f, 0f);
+				PlayerLoop.RunFrame();
+				return true;
+			case "frames":
+				PlayerLoop.RunFrames(int.Parse(words[1]));
+				return true;
+			case "send":
+				GameObject target = GameObject.Find(words[1]);
+				foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>())
+					PlayerLoop.Send(script, words[2], words.Length > 3 ? words[3] : string.Empty);
+				PlayerLoop.RunFrame();
+				return true;
+			case "show":
+				Show();
+				return true;
+		}
+		return false;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	/// <summary>The game state, the loaded scene, what the last OnGUI pass drew and the texts of the active text meshes.</summary>
+	public static void Show()
+	{
+		Console.WriteLine("scene " + Application.loadedLevelName + ", game state " + GameStates.CURRENT_GAME_STATE + ", credit " + GameData.GetCredit());
+		foreach (GUIRecord r in GUI.drawn) Console.WriteLine("  " + r);
+		foreach (EasyFontTextMesh text in UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>())
+			if (!string.IsNullOrEmpty(text.Text)) Console.WriteLine("  text " + text.name + ": " + text.Text);
+	}
+}

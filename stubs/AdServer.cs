@@ -1,0 +1,107 @@
+// Stand-in for the game's own ad server: a plain server on loopback that reads one request (a
+// ClientRequest in JSON) per connection and answers a ServerResponse whose data it takes from a JSON
+// file, keyed by the request's command. It answers both framings the clients use: bare JSON read
+// until the server closes, or JSON followed by its length in four bytes, answered by a four-byte
+// length and the reply.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+public class AdServer : IDisposable
+{
+    public const int DefaultPort = 5017;
+    readonly Dictionary<string, string> replies = new Dictionary<string, string>();
+    readonly TcpListener listener;
+    readonly Thread thread;
+
+    /// <summary>Serves the file's entries on 127.0.0.1: {"COMMAND": data, ...}; a data that is not a string is sent as its JSON.</summary>
+    public AdServer(string dataFile, int port = DefaultPort)
+    {
+        foreach (KeyValuePair<string, JToken> e in JObject.Parse(File.ReadAllText(dataFile)))
+            replies[e.Key] = e.Value.Type == JTokenType.String ? (string)e.Value : e.Value.ToString(Formatting.None);
+        listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        thread = new Thread(Serve) { IsBackground = true };
+        thread.Start();
+    }
+
+    void Serve()
+    {
+        while (true)
+        {
+            Socket client;
+            try { client = listener.AcceptSocket(); }
+            catch (SocketException) { return; }
+            catch (ObjectDisposedException) { return; }
+            using (client)
+            {
+                try { Answer(client); }
+                catch (Exception e) { Console.WriteLine("ad server: " + e.Message); }
+            }
+        }
+    }
+
+    void Answer(Socket client)
+    {
+        byte[] request = ReadJsonObject(client);
+        string command = (string)JObject.Parse(Encoding.UTF8.GetString(request))["c"];
+        string data;
+        JObject response = replies.TryGetValue(command ?? string.Empty, out data)
+            ? new JObject { ["s"] = true, ["m"] = "OK", ["d"] = data }
+            : new JObject { ["s"] = false, ["d"] = "unknown command " + command };
+        byte[] body = Encoding.UTF8.GetBytes(response.ToString(Formatting.None));
+        byte[] length = new byte[4];
+        client.ReceiveTimeout = 500;
+        bool framed = false;
+        try { framed = ReadExactly(client, length) && BitConverter.ToInt32(length, 0) == request.Length; }
+        catch (SocketException) { }
+        if (framed) client.Send(BitConverter.GetBytes(body.Length));
+        client.Send(body);
+        client.Shutdown(SocketShutdown.Both);
+    }
+
+    /// <summary>Reads up to the brace that closes the first JSON object, skipping braces inside strings.</summary>
+    static byte[] ReadJsonObject(Socket client)
+    {
+        MemoryStream text = new MemoryStream();
+        byte[] one = new byte[1];
+        int depth = 0;
+        bool inString = false, escaped = false, started = false;
+        while (!started || depth > 0)
+        {
+            if (client.Receive(one) == 0) throw new IOException("request ended early");
+            text.WriteByte(one[0]);
+            char c = (char)one[0];
+            if (inString)
+            {
+                if (escaped) escaped = false;
+                else if (c == '\\') escaped = true;
+                else if (c == '"') inString = false;
+            }
+            else if (c == '"') inString = true;
+            else if (c == '{') { depth++; started = true; }
+            else if (c == '}') depth--;
+        }
+        return text.ToArray();
+    }
+
+    static bool ReadExactly(Socket client, byte[] buffer)
+    {
+        int read = 0;
+        while (read < buffer.Length)
+        {
+            int n = client.Receive(buffer, read, buffer.Length - read, SocketFlags.None);
+            if (n == 0) return false;
+            read += n;
+        }
+        return true;
+    }
+
+    public void Dispose() { listener.Stop(); }
+}
