@@ -309,7 +309,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null || f.GetValue(c) != null) continue;
                     if (f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
                     else if (f.FieldType == typeof(GUIStyle)) f.SetValue(c, new GUIStyle { name = f.Name });
                     else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -336,7 +336,7 @@ namespace UnityEngine
             if (!go.inScene) return;
             foreach (Transform t in go.transform.SelfAndDescendants())
             {
-                if (!t.gameObject.active) continue;
+                if (t != go.transform && !t.gameObject.active) continue;
                 foreach (Behaviour b in t.gameObject.components.OfType<Behaviour>().ToList())
                 {
                     if (nowActive)
