@@ -51,8 +51,6 @@ public static class Program
 		if (adServer != null) adServer.Dispose();
 	}
 
-	static Touch? held;
-
 	/// <summary>Carries out one typed command; false when it is not one.</summary>
 	public static bool Run(string[] words)
 	{
@@ -71,12 +69,13 @@ public static class Program
 				return true;
 			case "touch":
 				Vector2 at = new Vector2(float.Parse(words[1]), float.Parse(words[2]));
-				held = new Touch { position = at, phase = held == null ? TouchPhase.Began : TouchPhase.Moved, deltaPosition = held == null ? Vector2.zero : at - held.Value.position };
-				Input.SetTouches(held.Value);
+				Touch[] current = Input.touches;
+				Input.SetTouches(current.Length == 0
+					? new Touch { position = at, phase = TouchPhase.Began }
+					: new Touch { position = at, phase = TouchPhase.Moved, deltaPosition = at - current[0].position });
 				PlayerLoop.RunFrame();
 				return true;
 			case "untouch":
-				held = null;
 				Input.SetTouches();
 				PlayerLoop.RunFrame();
 				return true;

@@ -278,6 +278,7 @@ public static class Scenes
 
 	static void Body(GameObject car)
 	{
+		Child("backLight", car.transform).GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "backLightTexture" };
 		car.AddComponent<Rigidbody>();
 		car.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.5f);
 	}

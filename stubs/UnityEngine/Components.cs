@@ -168,7 +168,9 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         /// <summary>What the physics engine would report; a test sets it.</summary>
         public float rpm { get; set; }
-        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
+        /// <summary>Whether the wheel touches the ground, as the physics engine would tell; a test sets it.</summary>
+        public bool isGrounded { get; set; }
+        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit { point = transform.position }; return isGrounded; }
     }
 
     public struct ContactPoint

@@ -1,0 +1,228 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests : GameTest
+{
+	static GameObject Player() { return GameObject.FindGameObjectWithTag("Player"); }
+
+	[Fact]
+	public void RaceStartsWithTheChosenCarCameraTrafficPoolAndRoadAhead()
+	{
+		GameData.CurrentPlayerType = PlayerType.POLICE;
+		GameData.CURRENT_CAR_INDEX = 3;
+		GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
+		PlayerPrefs.SetInt("isTipHelpShowed", 1);
+		PlayerLoop.LoadLevelNow("GameSceneLoading");
+		GUIText mission = UnityEngine.Object.FindObjectsOfType<GUIText>().First(t => t.name == "missionText");
+		Frames(20);
+		Assert.Equal("Eliminate Racers", mission.text);
+		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(3, Player().GetComponent<PlayerCarControl>().carIndex);
+		Transform cam = GameObject.FindGameObjectWithTag("MainCamera").transform;
+		Assert.True(cam.position.z < Player().transform.position.z);
+		Assert.Equal(12, ObjectPooling.objList.Count(o => o.tag == "vehicle" && !o.activeSelf));
+		float[] roads = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
+		Assert.Equal(new[] { 0f, 609f, 1218f }, roads);
+
+		FlatRoad.Use();
+		FlatRoad.Drive(Player(), 200f, 700);
+		Assert.Contains(ObjectPooling.objList, o => o.tag == "vehicle" && o.activeSelf);
+		float[] after = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
+		Assert.Equal(new[] { 609f, 1218f, 1827f }, after);
+	}
+
+	[Fact]
+	public void HudShowsSpeedDistanceScoreComboAndCyclesTheCamera()
+	{
+		StartRace(0, PlayerType.RACER);
+		FlatRoad.Drive(Player(), 100f, 120);
+		Assert.Equal("100 km/h", Text("speedText"));
+		Assert.Equal(string.Format("{0:0.00} km", InGameStatics.distance), Text("distanceText"));
+		InGameStatics.IncCloseOverTakeCount();
+		Frames(2);
+		Assert.Equal(InGameStatics.score.ToString(), Text("scoreText"));
+		Assert.Equal("1", Text("comboText"));
+		GameData.metricType = 1;
+		Frames(2);
+		Assert.Equal("62 mph", Text("speedText"));
+		Assert.EndsWith(" mi", Text("distanceText"));
+
+		int cameraType = GameData.CAMERA_TYPE;
+		Do("tap 765 445");
+		Assert.Equal((cameraType + 1) % 3, GameData.CAMERA_TYPE);
+		Click("Brake Area");
+		Assert.Equal(1, PlayerPrefs.GetInt("isBrakeHelpShowed", 0));
+	}
+
+	[Fact]
+	public void PauseResumeCountdownSettingsAndMainMenu()
+	{
+		StartRace(0, PlayerType.RACER);
+		Do("tap 35 445");
+		Assert.Equal(GameStates.GAME_STATE_PAUSE_MENU, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(0f, Time.timeScale);
+		Click("Settings");
+		Assert.Equal(GameStates.GAME_STATE_SETTINGS, GameStates.CURRENT_GAME_STATE);
+		Click("Finish");
+		Assert.Equal(GameStates.GAME_STATE_PAUSE_MENU, GameStates.CURRENT_GAME_STATE);
+
+		Program.Run(new[] { "click", "Resume" });
+		Frames(2);
+		Assert.Equal("3", Text("countText"));
+		Frames(31);
+		Assert.Equal("2", Text("countText"));
+		Frames(31);
+		Assert.Equal("1", Text("countText"));
+		Frames(31);
+		Assert.Equal("0", Text("countText"));
+		Frames(31);
+		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(1f, Time.timeScale);
+
+		Do("tap 35 445");
+		Click("Main Menu");
+		Frames(5);
+		Assert.Equal("GarageScene", Application.loadedLevelName);
+		Assert.Equal(GameStates.GAME_STATE_SELECTCAR, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void KeyboardSteersAcceleratesAndBrakes()
+	{
+		StartRace(0, PlayerType.RACER);
+		PlayerCarControl car = Player().GetComponent<PlayerCarControl>();
+		FlatRoad.Use();
+		Do("hold K");
+		Do("hold A");
+		FlatRoad.Drive(Player(), 80f, 10);
+		Assert.True(PlayerCarControl.steeringAngle < 0f);
+		Do("release A");
+		Do("hold D");
+		FlatRoad.Drive(Player(), 80f, 30);
+		Assert.True(PlayerCarControl.steeringAngle > 0f);
+		Do("release D");
+		Do("hold W");
+		Assert.True(car.rlWheelCollider.motorTorque > 0f);
+		Assert.Equal(0f, car.rlWheelCollider.brakeTorque);
+		Do("release W");
+		Do("hold S");
+		Assert.True(PlayerCarControl.isBreak);
+		Assert.Equal(0f, car.rlWheelCollider.motorTorque);
+		Assert.True(car.rlWheelCollider.brakeTorque > 0f);
+	}
+
+	[Theory]
+	[InlineData(SteerMode.TOUCH, AcceMode.MANUEL)]
+	[InlineData(SteerMode.SWIPE, AcceMode.MANUEL)]
+	[InlineData(SteerMode.TILT, AcceMode.AUTO)]
+	public void TouchSwipeAndTiltFollowTheSteeringAndAccelerationModes(SteerMode steer, AcceMode acce)
+	{
+		GameData.CurrentSteerMode = steer;
+		GameData.CurrentAcceMode = acce;
+		StartRace(0, PlayerType.RACER);
+		FlatRoad.Use();
+		PlayerCarControl car = Player().GetComponent<PlayerCarControl>();
+		if (steer == SteerMode.TILT)
+		{
+			Do("tilt -0.5");
+		}
+		else
+		{
+			Do("touch 200 100");
+			Do(steer == SteerMode.SWIPE ? "touch 100 100" : "touch 50 100");
+		}
+		FlatRoad.Drive(Player(), 80f, 5);
+		Assert.True(PlayerCarControl.steeringAngle < 0f);
+		Assert.True(car.isVerticalMove);
+		Assert.True(car.rlWheelCollider.motorTorque > 0f);
+		Do("untouch");
+		Do("touch 600 100");
+		FlatRoad.Drive(Player(), 80f, 5);
+		Assert.True(PlayerCarControl.isBreak);
+		Assert.False(car.isVerticalMove);
+		Assert.True(car.rlWheelCollider.brakeTorque > 0f);
+	}
+
+	[Fact]
+	public void NearMissesAtSpeedScoreCombosAndTimeAddsScore()
+	{
+		StartRace(0, PlayerType.RACER);
+		FlatRoad.Use();
+		FlatRoad.Drive(Player(), 160f, 5);
+		GameObject vehicle = ObjectPooling.objList.First(o => o.tag == "vehicle");
+		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
+		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
+		Assert.Equal(300, InGameStatics.score);
+		Assert.Equal(2, InGameStatics.closeOverTakeComboCount);
+		Frames(1);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == "+200");
+		FlatRoad.Drive(Player(), 160f, 200);
+		Assert.Equal(0, InGameStatics.closeOverTakeComboCount);
+		Assert.True(InGameStatics.score >= 300 + 3 * 25);
+		Assert.True(InGameStatics.distanceInHighSpeed > 0.1f);
+
+		PlayerCarControl.currentSpeed = 100f;
+		int before = InGameStatics.score;
+		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
+		Assert.Equal(before, InGameStatics.score);
+	}
+
+	[Fact]
+	public void PoliceChaseARacerAndADefeatedRivalCountsForACop()
+	{
+		StartRace(0, PlayerType.RACER);
+		FlatRoad.Use();
+		InGameStatics.distance = 0.2f;
+		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("police").Length > 0, 600));
+
+		StartRace(0, PlayerType.POLICE);
+		FlatRoad.Use();
+		InGameStatics.distance = 0.2f;
+		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("rival").Length > 0, 600));
+		GameObject rival = GameObject.FindGameObjectsWithTag("rival").First();
+		Assert.NotNull(rival.GetComponentsInChildren<AvatarInfoControl>().FirstOrDefault());
+		Collision hit = new Collision { transform = Player().transform, contacts = new[] { new ContactPoint { point = rival.transform.position } } };
+		for (int i = 0; i < 3; i++) PlayerLoop.Send(rival.GetComponent<RivalControl>(), "OnCollisionEnter", hit);
+		Frames(2);
+		Assert.Equal(1, InGameStatics.defeatedCount);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == "Racer Eliminated");
+	}
+
+	[Fact]
+	public void CrashSlowMotionAndGameOverPayCreditsOnceAndSaveTheBestScore()
+	{
+		GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().RemoveAll(a => a.getName() != "ADMob");
+		StartRace(0, PlayerType.RACER);
+		FlatRoad.Use();
+		FlatRoad.Drive(Player(), 150f, 5);
+		InGameStatics.closeOverTakeCount = 3;
+		InGameStatics.score = 2500;
+		GameObject vehicle = ObjectPooling.objList.First(o => o.tag == "vehicle");
+		Player().rigidbody.velocity = Vector3.zero;
+		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnCollisionEnter",
+			new Collision { transform = vehicle.transform, contacts = new[] { new ContactPoint { point = Player().transform.position, thisCollider = Player().GetComponent<BoxCollider>() } } });
+		Assert.Equal(GameStates.GAME_STATE_GAMEOVER, GameStates.CURRENT_GAME_STATE);
+		Frames(30);
+		Assert.True(Time.timeScale < 1f);
+		Frames(400);
+		Assert.Equal(GameStates.GAME_STATE_GAMEOVER_MENU, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(60, GameData.EarnedCredit);
+		Assert.Equal(2500, GameData.Score1);
+		Assert.Equal(2500, PlayerPrefs.GetInt("Score1", 0));
+		Assert.Contains("showAd()", AndroidJavaObject.calls);
+		Frames(300);
+		Assert.Equal("60", Text("totalText"));
+		Assert.Equal("2500", Text("scoreText"));
+		if (Shows("Close")) Click("Close");
+		Click("giftBtn");
+		Assert.Contains("best_score", Kiip.moments);
+		Click("Restart");
+		Frames(5);
+		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
+		Assert.Equal(60, GameData.EarnedCredit);
+		Assert.Equal(0, InGameStatics.score);
+	}
+}
