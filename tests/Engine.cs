@@ -24,6 +24,8 @@ public abstract class EngineTest
 		PlayerCarControl.currentSpeed = 0f;
 		PlayerCarControl.isRivalDeath = false;
 		RivalControl.rivalCount = 0;
+		GameData.IsVungleVideoEnded = false;
+		GameOverMenu.isShowDialogWindow = false;
 		CameraControl.isRivalDeath = false;
 		MultiPlayerHelper.isGameInMultiPlayer = false;
 		MultiPlayerHelper.isRoomCreator = false;
