@@ -31,6 +31,11 @@ public class AsynchronousClient {
 	}
 	
 	static void StartClient(object data) {
+		// The events are shared, so each request starts them unset; a second request would
+		// otherwise pass every wait at once and read the first reply.
+		connectDone.Reset();
+		sendDone.Reset();
+		receiveDone.Reset();
 		// Connect to a remote device.
 		try {
 			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
