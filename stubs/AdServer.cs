@@ -37,8 +37,7 @@ public class AdServer : IDisposable
         {
             Socket client;
             try { client = listener.AcceptSocket(); }
-            catch (SocketException) { return; }
-            catch (ObjectDisposedException) { return; }
+            catch (Exception) { return; }
             using (client)
             {
                 try { Answer(client); }

@@ -26,6 +26,9 @@ public abstract class EngineTest
 		RivalControl.rivalCount = 0;
 		GameData.IsVungleVideoEnded = false;
 		GameOverMenu.isShowDialogWindow = false;
+		GameData.PatternCount = GameData.PatternIndex = 0;
+		PlayGameServices.acceptSignIn = true;
+		FB.acceptLogin = true;
 		CameraControl.isRivalDeath = false;
 		MultiPlayerHelper.isGameInMultiPlayer = false;
 		MultiPlayerHelper.isRoomCreator = false;

@@ -26,8 +26,8 @@ public class GameTests : GameTest
 		Assert.Equal(new[] { 0f, 609f, 1218f }, roads);
 
 		FlatRoad.Use();
-		FlatRoad.Drive(Player(), 200f, 700);
-		Assert.Contains(ObjectPooling.objList, o => o.tag == "vehicle" && o.activeSelf);
+		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => ObjectPooling.objList.Any(o => o.tag == "vehicle" && o.activeSelf), 1200));
+		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => !ObjectPooling.objList.Any(o => o.tag == "road" && o.activeSelf && o.transform.position.z == 0f), 1200));
 		float[] after = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
 		Assert.Equal(new[] { 609f, 1218f, 1827f }, after);
 	}

@@ -527,9 +527,10 @@ namespace UnityEngine
             Build(build);
         }
 
-        /// <summary>Forgets every object, scene, input and timer: a fresh engine for the next test.</summary>
+        /// <summary>Destroys every object and forgets every scene, input and timer: a fresh engine for the next test.</summary>
         public static void Reset()
         {
+            foreach (GameObject g in Live().Where(g => g.transform.parent == null)) DestroyNow(g);
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear(); pending.Clear();
             errors.Clear(); levelToLoad = null; buildDepth = 0; fixedAccumulator = 0f;
             Application.loadedLevelName = string.Empty;
