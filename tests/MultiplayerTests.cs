@@ -96,10 +96,10 @@ public class MultiplayerTests : GameTest
 		GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
 		PlayerPrefs.SetInt("isTipHelpShowed", 1);
 		PlayerLoop.LoadLevelNow("GameSceneLoading");
+		Frames(4);
+		Echo(MultiPlayerHelper.sendRealTimeMessageTIME_RESPONSE);
 		Frames(60);
 		Assert.Equal(GameStates.GAME_STATE_READTOPLAY, GameStates.CURRENT_GAME_STATE);
-		Echo(MultiPlayerHelper.sendRealTimeMessageTIME_RESPONSE);
-		Frames(20);
 		Assert.True(MultiPlayerHelper.otherDelay > 0);
 		Assert.Equal("Waitting For Other Player", Text("descText"));
 		Echo(() => MultiPlayerHelper.sendRealTimeMessageSTATE(1));
