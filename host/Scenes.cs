@@ -221,30 +221,24 @@ public static class Scenes
 		generatorObject.transform.position = new Vector3(0f, 10f, 150f);
 		generatorObject.AddComponent<MeshRenderer>();
 		VehicleGenerator generator = generatorObject.AddComponent<VehicleGenerator>();
-		generator.vehiclePrefabs = Enumerable.Range(0, 4).Select(i => Prefab(i < 2 ? "Truck" + i : "Sedan" + i, "vehicle", go =>
+		generator.vehiclePrefabs = Bots("Vehicle", "vehicle", 4, (go, i) =>
 		{
-			Body(go);
-			go.AddComponent<AudioSource>();
 			VehicleControl vehicle = go.AddComponent<VehicleControl>();
 			vehicle.isSmallVehicle = i >= 2;
 			vehicle.rrWheelCollider = Child("rrWheelCollider", go.transform).gameObject.AddComponent<WheelCollider>();
 			vehicle.rlWheelCollider = Child("rlWheelCollider", go.transform).gameObject.AddComponent<WheelCollider>();
-		})).ToArray();
-		generator.policePrefab = Enumerable.Range(0, 3).Select(i => Prefab("Police" + i, "police", go =>
+		});
+		generator.policePrefab = Bots("Police", "police", 3, (go, i) =>
 		{
-			Body(go);
-			go.AddComponent<AudioSource>();
 			PoliceControl police = go.AddComponent<PoliceControl>();
 			police.carExplosionEffectPrefab = police.smallExplosionEffectPrefab = explosion;
 			Lamp(go);
-		})).ToArray();
-		generator.rivalsPrefab = Enumerable.Range(0, 3).Select(i => Prefab("Rival" + i, "rival", go =>
+		});
+		generator.rivalsPrefab = Bots("Rival", "rival", 3, (go, i) =>
 		{
-			Body(go);
-			go.AddComponent<AudioSource>();
 			RivalControl rival = go.AddComponent<RivalControl>();
 			rival.carExplosionEffectPrefab = rival.smallExplosionEffectPrefab = explosion;
-		})).ToArray();
+		});
 		generator.avatarInfoPrefab = avatarInfo;
 
 		GameObject logic = Root("PlayGameLogics");
@@ -274,6 +268,17 @@ public static class Scenes
 		go.AddComponent<GUITexture>().pixelInset = inset;
 		go.AddComponent<ButtonClickEvent>();
 		return go;
+	}
+
+	/// <summary>Traffic and bot prefabs: a car body with its sound, then what each kind adds.</summary>
+	static GameObject[] Bots(string name, string tag, int count, Action<GameObject, int> add)
+	{
+		return Enumerable.Range(0, count).Select(i => Prefab(name + i, tag, go =>
+		{
+			Body(go);
+			go.AddComponent<AudioSource>();
+			add(go, i);
+		})).ToArray();
 	}
 
 	static void Body(GameObject car)
