@@ -12,7 +12,7 @@ public abstract class EngineTest
 	protected EngineTest()
 	{
 		PlayerLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests");
 		PlayerPrefs.DeleteAll();
 		AndroidJavaObject.calls.Clear();
 		Application.evaluatedScripts.Clear();
