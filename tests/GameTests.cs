@@ -216,7 +216,8 @@ public class GameTests : GameTest
 		Frames(300);
 		Assert.Equal("60", Text("totalText"));
 		Assert.Equal("2500", Text("scoreText"));
-		if (Shows("Close")) Click("Close");
+		Assert.True(GUI.Find("tombikAdBtn").HasValue || GUI.Find("flashAdBtn").HasValue);
+		Click("Close");
 		Click("giftBtn");
 		Assert.Contains("best_score", Kiip.moments);
 		Click("Restart");

@@ -42,6 +42,8 @@ public class GarageTests : GameTest
 		Click("Continue");
 		Assert.Equal(GfxQuality.HIGH, GameData.CurrentGfxQuality);
 		Assert.Equal(1, QualitySettings.level);
+		Click("horizontalslider");
+		Assert.Equal(0.5f, GameData.MusicLevel, 2);
 		Click("Finish");
 		Assert.Equal(GameStates.GAME_STATE_MAINMENU, GameStates.CURRENT_GAME_STATE);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurrentSteerMode", 0));
@@ -49,6 +51,7 @@ public class GarageTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("metricType", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("IsSound", 1));
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentGfxQuality", 0));
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicLevel", 1f), 2);
 	}
 
 	[Fact]
