@@ -402,10 +402,13 @@ namespace UnityEngine
             return Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
         }
 
-        static void SendAll(string message, params object[] args)
+        static void SendAll(string message, params object[] args) { SendWhere(message, null, args); }
+
+        /// <summary>The message to every started, enabled script in the scene that passes the filter (all when null).</summary>
+        static void SendWhere(string message, Func<Behaviour, bool> only, params object[] args)
         {
             foreach (Behaviour b in Running())
-                if (!b.destroyed && b.isEnabled && b.started && b.gameObject.activeInHierarchy && b is MonoBehaviour)
+                if (!b.destroyed && b.isEnabled && b.started && b.gameObject.activeInHierarchy && b is MonoBehaviour && (only == null || only(b)))
                     Send(b, message, args);
         }
 
@@ -449,8 +452,7 @@ namespace UnityEngine
             }
             SendAll("LateUpdate");
             foreach (string message in new[] { "OnPreCull", "OnPreRender", "OnPostRender" })
-                foreach (Behaviour b in Running())
-                    if (b is MonoBehaviour && b.isEnabled && b.started && b.GetComponent<Camera>() != null) Send(b, message);
+                SendWhere(message, b => b.GetComponent<Camera>() != null);
             GUI.BeginPass();
             SendAll("OnGUI");
             GUI.EndPass();
