@@ -220,6 +220,8 @@ public class GameTests : GameTest
 		Click("Close");
 		Click("giftBtn");
 		Assert.Contains("best_score", Kiip.moments);
+		// The crashed car has stopped, as the physics engine would report, so no timed score follows the restart.
+		PlayerCarControl.currentSpeed = 0f;
 		Click("Restart");
 		Frames(5);
 		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
