@@ -31,11 +31,12 @@ public class AsynchronousClient {
 	}
 	
 	static void StartClient(object data) {
-		// The events are shared, so each request starts them unset; a second request would
-		// otherwise pass every wait at once and read the first reply.
+		// The events and the reply are shared, so each request starts them unset and empty; a second request would
+		// otherwise pass every wait at once, or apply the first reply again.
 		connectDone.Reset();
 		sendDone.Reset();
 		receiveDone.Reset();
+		response = String.Empty;
 		// Connect to a remote device.
 		try {
 			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);

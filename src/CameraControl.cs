@@ -259,8 +259,7 @@ public class CameraControl : MonoBehaviour
 			// DeltaAngle maps the 0..360 pitch into -180..180, so 350° reads as -10° before Abs.
 			float newAngle = Mathf.DeltaAngle(0,playerCar.transform.localEulerAngles.x);
 			
-			if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY || 
-				GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
+			if(GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 				
 				if(GameData.CAMERA_TYPE < 2) {
 					float targetZoomCoef = 0;

@@ -859,6 +859,7 @@ public class SelectCar : BaseMenuControl {
 	private void buyCar(){
 		if(playerCarDef.price <= GameData.GetCredit()){
 			GameData.UsedCredit += playerCarDef.price;
+			GameData.SaveGameData();
 			playerCarDef.isBuyed = true;
 			playerCarDef.save();
 			

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -50,6 +52,17 @@ public class AdServerTests : EngineTest, IDisposable
 		}
 		finally { Console.SetOut(console); }
 		Assert.Contains("topSlot\n42\n90", log.ToString().Replace("\r", ""));
+
+		// A server that closes without a reply: the previous reply is not applied again.
+		server.Dispose();
+		AdvertiseConfig loaded = GameData.currentAdConfig;
+		TcpListener empty = new TcpListener(IPAddress.Loopback, AdServer.DefaultPort);
+		empty.Start();
+		AsynchronousClient.sendData(Request(RequestCommand.LOAD_AD_CONFIG));
+		empty.AcceptSocket().Close();
+		empty.Stop();
+		Thread.Sleep(500);
+		Assert.Same(loaded, GameData.currentAdConfig);
 	}
 
 	[Fact]

@@ -76,6 +76,8 @@ public class GarageTests : GameTest
 		Click("5000");
 		Assert.Equal(2000, GameData.GetCredit());
 		Assert.True(new PlayerCarDef(1).isBuyed);
+		GameData.LoadGameData();
+		Assert.Equal(2000, GameData.GetCredit());
 		Assert.True(Shows("Race"));
 	}
 
