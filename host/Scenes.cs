@@ -96,9 +96,9 @@ public static class Scenes
 		if (GameObject.Find(name) == null) Root(name).AddComponent<T>();
 	}
 
-	static void Lamp(GameObject car)
+	static void Lamp(GameObject car, bool active = true)
 	{
-		Transform lamp = Child("policeLamp", car.transform);
+		Transform lamp = Child("policeLamp", car.transform, active);
 		lamp.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material { name = "policeLampLeftMat" }, new Material { name = "policeLampRightMat" } };
 		PoliceSirenControl siren = lamp.gameObject.AddComponent<PoliceSirenControl>();
 		siren.redLight = Child("redLight", lamp).gameObject;
@@ -126,7 +126,7 @@ public static class Scenes
 		{
 			PlayerCarGuiControl gui = car.AddComponent<PlayerCarGuiControl>();
 			gui.carIndex = i;
-			Lamp(car);
+			Lamp(car, false);
 			gui.policeLamp = car.transform.GetChild(0).gameObject;
 		})).ToArray();
 
@@ -208,10 +208,14 @@ public static class Scenes
 		control.healthBarPrefab = healthBar;
 		control.sunLightColor1 = control.sunLightRoadColor1 = Color.white;
 		control.sunLightColor2 = control.sunLightRoadColor2 = new Color(0.5f, 0.5f, 0.6f);
-		control.camSunEffect = Child("camSunEffect", cam.transform).gameObject;
+		// The glare and the sun shafts face the sun, a fixed direction, not the camera.
+		control.camSunEffect = Root("camSunEffect");
+		control.camSunEffect.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "sunShaft" };
 		control.camSunEffect.AddComponent<SunShaftEffect>();
-		control.sunEffect = Child("sunEffect", cam.transform).gameObject;
+		control.sunEffect = Root("sunEffect");
+		control.sunEffect.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "lensGlare" };
 		control.sunEffect.AddComponent<LensEffectControl>();
+		control.camSunEffect.transform.rotation = control.sunEffect.transform.rotation = Quaternion.Euler(-10f, 30f, 0f);
 		GroundGenerator ground = cam.AddComponent<GroundGenerator>();
 		ground.location1placesPrefab = Roads("Highway");
 		ground.location2placesPrefab = Roads("Coast");
@@ -249,7 +253,11 @@ public static class Scenes
 		logics.inGameMenu = hud.gameObject;
 		hud.cameraBtn = HudButton("cameraBtn", hud.transform, new Rect(-60f, -60f, 50f, 50f), 1f);
 		hud.pauseBtn = HudButton("pauseBtn", hud.transform, new Rect(10f, -60f, 50f, 50f), 0f);
-		hud.leaveTheMatchBtn = HudButton("leaveTheMatchBtn", hud.transform, new Rect(70f, -60f, 50f, 50f), 0f);
+		hud.multiPlayerContainer = Child("multiPlayerContainer", hud.transform).gameObject;
+		hud.leaveTheMatchBtn = HudButton("leaveTheMatchBtn", hud.multiPlayerContainer.transform, new Rect(70f, -60f, 50f, 50f), 0f);
+		hud.combo = Child("combo", hud.transform).gameObject;
+		hud.comboText = Child("comboText", hud.combo.transform).gameObject.AddComponent<EasyFontTextMesh>();
+		hud.comboTitleText = Child("comboTitleText", hud.combo.transform).gameObject.AddComponent<EasyFontTextMesh>();
 		hud.recBtn = HudButton("recBtn", hud.transform, new Rect(130f, -60f, 50f, 50f), 0f);
 		hud.recBtnGUI = hud.recBtn.GetComponent<GUITexture>();
 		logics.pauseMenu = Menu<PauseMenu>(logic.transform).gameObject;

@@ -12,12 +12,14 @@ public class EffectsTests : GameTest
 		Frames(600);
 		Assert.Equal(0f, racerWall.localPosition.z, 1);
 		Assert.Equal(20f - 100f, copWall.localPosition.z, 0);
+		Assert.False(Find<PlayerCarGuiControl>().policeLamp.activeSelf);
 		Click("copBtn");
 		Frames(600);
 		Assert.Equal(-100f, racerWall.localPosition.z, 0);
 		Assert.Equal(20f, copWall.localPosition.z, 0);
 		Assert.True(GameObject.Find("copBuilding").activeSelf);
 		Assert.NotEqual(Quaternion.identity, fan.localRotation);
+		Assert.True(Find<PlayerCarGuiControl>().policeLamp.activeSelf);
 	}
 
 	[Fact]
@@ -53,8 +55,15 @@ public class EffectsTests : GameTest
 		Frames(10);
 
 		Material glare = Find<LensEffectControl>().lensMesh.renderer.material;
-		Assert.True(glare.GetColor("_TintColor").a > 0f);
-		Assert.Equal(0.5f, Find<SunShaftEffect>().renderer.sharedMaterial.GetColor("_TintColor").r);
+		Material shaft = Find<SunShaftEffect>().renderer.sharedMaterial;
+		float glareAlpha = glare.GetColor("_TintColor").a, shaftAlpha = shaft.GetColor("_TintColor").a;
+		Assert.True(glareAlpha > 0f);
+		Assert.Equal(0.5f, shaft.GetColor("_TintColor").r);
+		GameObject.FindGameObjectWithTag("Player").transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+		Frames(60);
+		Assert.NotEqual(glareAlpha, glare.GetColor("_TintColor").a);
+		Assert.NotEqual(shaftAlpha, shaft.GetColor("_TintColor").a);
+		GameObject.FindGameObjectWithTag("Player").transform.rotation = Quaternion.identity;
 		Assert.NotEqual(Quaternion.identity, ObjectPooling.objList.First(o => o.tag == "road" && o.activeSelf).GetComponentsInChildren<RotateMill>()[0].transform.rotation);
 
 		GameObject player = GameObject.FindGameObjectWithTag("Player");

@@ -39,10 +39,16 @@ public class GameTests : GameTest
 		FlatRoad.Drive(Player(), 100f, 120);
 		Assert.Equal("100 km/h", Text("speedText"));
 		Assert.Equal(string.Format("{0:0.00} km", InGameStatics.distance), Text("distanceText"));
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.name.StartsWith("combo"));
+		Do("tap 95 445");
+		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
 		InGameStatics.IncCloseOverTakeCount();
 		Frames(2);
 		Assert.Equal(InGameStatics.score.ToString(), Text("scoreText"));
 		Assert.Equal("1", Text("comboText"));
+		Assert.Equal("Combo", Text("comboTitleText"));
+		Frames(200);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.name.StartsWith("combo"));
 		GameData.metricType = 1;
 		Frames(2);
 		Assert.Equal("62 mph", Text("speedText"));
