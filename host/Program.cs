@@ -14,6 +14,9 @@ public static class Program
   hold KEY / release KEY
   tilt X             device acceleration x (-1 .. 1)
   frames N           run N frames
+  drive KMH N        drive the player car at KMH for N frames (drive 0 N stands still)
+  pass               a near miss: the player car passes the nearest traffic vehicle
+  hit TAG            the player car hits the nearest vehicle, police or rival
   send OBJECT METHOD ARG   the Android activity calls a script (UnitySendMessage)
   show               print the game state, the scene, the GUI and the text meshes
   quit";
@@ -27,6 +30,7 @@ public static class Program
 			GameData.AD_SERVER_ADDRESS = "127.0.0.1";
 			Console.WriteLine("ad server stand-in on 127.0.0.1:" + AdServer.DefaultPort);
 		}
+		FlatRoad.Use();
 		Scenes.Register();
 		GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_MAINMENU;
 		PlayerLoop.LoadLevelNow("GarageScene");
@@ -94,6 +98,19 @@ public static class Program
 				return true;
 			case "frames":
 				PlayerLoop.RunFrames(int.Parse(words[1]));
+				return true;
+			case "drive":
+				GameObject car = FlatRoad.PlayerCar();
+				if (car == null) { Console.WriteLine("no race is running"); return true; }
+				FlatRoad.Drive(car, float.Parse(words[1]), int.Parse(words[2]));
+				return true;
+			case "pass":
+			case "hit":
+				GameObject player = FlatRoad.PlayerCar();
+				if (player == null) { Console.WriteLine("no race is running"); return true; }
+				if (!(words[0] == "pass" ? FlatRoad.Pass(player) : FlatRoad.Hit(player, words[1])))
+					Console.WriteLine("no " + (words[0] == "pass" ? "vehicle" : words[1]) + " on the road");
+				PlayerLoop.RunFrame();
 				return true;
 			case "send":
 				GameObject target = GameObject.Find(words[1]);

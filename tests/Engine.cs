@@ -47,6 +47,7 @@ public abstract class GameTest : EngineTest
 {
 	protected GameTest()
 	{
+		FlatRoad.Use();
 		Scenes.Register();
 		PlayerLoop.LoadLevelNow("GarageScene");
 		Frames(30);
@@ -54,10 +55,13 @@ public abstract class GameTest : EngineTest
 
 	protected static void Frames(int count) { PlayerLoop.RunFrames(count); }
 
+	/// <summary>A typed host command.</summary>
+	protected static void Run(string command) { Assert.True(Program.Run(command.Split(' ')), command); }
+
 	/// <summary>A typed host command, then time for the next menu to slide in.</summary>
 	protected static void Do(string command)
 	{
-		Assert.True(Program.Run(command.Split(' ')), command);
+		Run(command);
 		Frames(40);
 	}
 
@@ -86,48 +90,5 @@ public abstract class GameTest : EngineTest
 		PlayerPrefs.SetInt("isTipHelpShowed", 1);
 		PlayerLoop.LoadLevelNow("GameSceneLoading");
 		Frames(10);
-	}
-}
-
-/// <summary>What the physics engine would answer on a flat road between two barriers: horizontal rays
-/// hit a barrier 10 m away, downward rays hit the road at height 0.</summary>
-public static class FlatRoad
-{
-	public static void Use()
-	{
-		GameObject barrier = new GameObject("barrier") { tag = "rightSideBarrier" };
-		Physics.answer = (origin, direction, mask) =>
-		{
-			if (direction.y < -0.5f)
-				return new RaycastHit { point = new Vector3(origin.x, 0f, origin.z), normal = Vector3.up, distance = origin.y, transform = barrier.transform };
-			Vector3 d = direction.normalized;
-			return new RaycastHit { point = origin + d * 10f, normal = -d, distance = 10f, transform = barrier.transform };
-		};
-	}
-
-	/// <summary>Drives until the condition holds; false when it never does.</summary>
-	public static bool DriveUntil(GameObject car, float speed, System.Func<bool> condition, int maxFrames)
-	{
-		for (int i = 0; i < maxFrames; i += 10)
-		{
-			Drive(car, speed, 10);
-			if (condition()) return true;
-		}
-		return false;
-	}
-
-	/// <summary>The player car driven at a speed (km/h): its rear wheel turns and it moves ahead, as the physics engine would.</summary>
-	public static void Drive(GameObject car, float speed, int frames)
-	{
-		PlayerCarControl control = car.GetComponent<PlayerCarControl>();
-		control.rlWheelCollider.rpm = speed * 1000f / (control.rlWheelCollider.radius * 2f * Mathf.PI * 60f);
-		car.rigidbody.velocity = Vector3.forward * (speed / 3.6f);
-		foreach (WheelCollider wheel in new[] { control.flWheelCollider, control.frWheelCollider, control.rlWheelCollider, control.rrWheelCollider })
-			wheel.isGrounded = true;
-		for (int i = 0; i < frames; i++)
-		{
-			car.transform.position = car.transform.position + Vector3.forward * (speed / 3.6f * Time.deltaTime);
-			PlayerLoop.RunFrame();
-		}
 	}
 }

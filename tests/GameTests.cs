@@ -25,7 +25,6 @@ public class GameTests : GameTest
 		float[] roads = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
 		Assert.Equal(new[] { 0f, 609f, 1218f }, roads);
 
-		FlatRoad.Use();
 		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => ObjectPooling.objList.Any(o => o.tag == "vehicle" && o.activeSelf), 1200));
 		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => !ObjectPooling.objList.Any(o => o.tag == "road" && o.activeSelf && o.transform.position.z == 0f), 1200));
 		float[] after = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
@@ -99,7 +98,6 @@ public class GameTests : GameTest
 	{
 		StartRace(0, PlayerType.RACER);
 		PlayerCarControl car = Player().GetComponent<PlayerCarControl>();
-		FlatRoad.Use();
 		Do("hold K");
 		Do("hold A");
 		FlatRoad.Drive(Player(), 80f, 10);
@@ -128,7 +126,6 @@ public class GameTests : GameTest
 		GameData.CurrentSteerMode = steer;
 		GameData.CurrentAcceMode = acce;
 		StartRace(0, PlayerType.RACER);
-		FlatRoad.Use();
 		PlayerCarControl car = Player().GetComponent<PlayerCarControl>();
 		if (steer == SteerMode.TILT)
 		{
@@ -155,45 +152,49 @@ public class GameTests : GameTest
 	public void NearMissesAtSpeedScoreCombosAndTimeAddsScore()
 	{
 		StartRace(0, PlayerType.RACER);
-		FlatRoad.Use();
-		FlatRoad.Drive(Player(), 160f, 5);
-		GameObject vehicle = ObjectPooling.objList.First(o => o.tag == "vehicle");
-		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
-		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
-		Assert.Equal(300, InGameStatics.score);
-		Assert.Equal(2, InGameStatics.closeOverTakeComboCount);
-		Frames(1);
-		Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == "+200");
-		FlatRoad.Drive(Player(), 160f, 200);
+		Assert.True(FlatRoad.DriveUntil(Player(), 160f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
+		int before = InGameStatics.score;
+		Run("pass");
+		Run("drive 160 20");
+		Run("pass");
+		Run("drive 160 20");
+		Run("pass");
+		Assert.True(InGameStatics.score >= before + 600);
+		Assert.Equal(3, InGameStatics.closeOverTakeComboCount);
+		Assert.Equal("3", Text("comboText"));
+		foreach (string points in new[] { "+100", "+200", "+300" })
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == points);
+		Run("drive 160 200");
 		Assert.Equal(0, InGameStatics.closeOverTakeComboCount);
-		Assert.True(InGameStatics.score >= 300 + 3 * 25);
+		Assert.True(InGameStatics.score >= before + 600 + 3 * 25);
 		Assert.True(InGameStatics.distanceInHighSpeed > 0.1f);
 
-		PlayerCarControl.currentSpeed = 100f;
-		int before = InGameStatics.score;
-		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnTriggerExit", vehicle.GetComponent<BoxCollider>());
-		Assert.Equal(before, InGameStatics.score);
+		Run("drive 100 10");
+		int passes = InGameStatics.closeOverTakeCount;
+		Run("pass");
+		Assert.Equal(passes, InGameStatics.closeOverTakeCount);
 	}
 
 	[Fact]
 	public void PoliceChaseARacerAndADefeatedRivalCountsForACop()
 	{
 		StartRace(0, PlayerType.RACER);
-		FlatRoad.Use();
 		InGameStatics.distance = 0.2f;
 		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("police").Length > 0, 600));
+		GameObject police = GameObject.FindGameObjectsWithTag("police").First();
+		Run("drive 0 600");
+		Assert.False(police.GetComponent<PoliceControl>().isDeath);
 
 		StartRace(0, PlayerType.POLICE);
-		FlatRoad.Use();
 		InGameStatics.distance = 0.2f;
 		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("rival").Length > 0, 600));
 		GameObject rival = GameObject.FindGameObjectsWithTag("rival").First();
 		Assert.NotNull(rival.GetComponentsInChildren<AvatarInfoControl>().FirstOrDefault());
-		Collision hit = new Collision { transform = Player().transform, contacts = new[] { new ContactPoint { point = rival.transform.position } } };
-		for (int i = 0; i < 3; i++) PlayerLoop.Send(rival.GetComponent<RivalControl>(), "OnCollisionEnter", hit);
+		for (int i = 0; i < 3; i++) Run("hit rival");
 		Frames(2);
 		Assert.Equal(1, InGameStatics.defeatedCount);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == "Racer Eliminated");
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<EasyFontTextMesh>(), t => t.Text == "+1000");
 	}
 
 	[Fact]
@@ -201,14 +202,11 @@ public class GameTests : GameTest
 	{
 		GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().RemoveAll(a => a.getName() != "ADMob");
 		StartRace(0, PlayerType.RACER);
-		FlatRoad.Use();
-		FlatRoad.Drive(Player(), 150f, 5);
+		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
 		InGameStatics.closeOverTakeCount = 3;
 		InGameStatics.score = 2500;
-		GameObject vehicle = ObjectPooling.objList.First(o => o.tag == "vehicle");
-		Player().rigidbody.velocity = Vector3.zero;
-		PlayerLoop.Send(Player().GetComponent<PlayerCarControl>(), "OnCollisionEnter",
-			new Collision { transform = vehicle.transform, contacts = new[] { new ContactPoint { point = Player().transform.position, thisCollider = Player().GetComponent<BoxCollider>() } } });
+		InGameStatics.distanceInHighSpeed = InGameStatics.defeatedCount = 0;
+		Run("hit vehicle");
 		Assert.Equal(GameStates.GAME_STATE_GAMEOVER, GameStates.CURRENT_GAME_STATE);
 		Frames(30);
 		Assert.True(Time.timeScale < 1f);

@@ -168,8 +168,11 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         /// <summary>What the physics engine would report; a test sets it.</summary>
         public float rpm { get; set; }
-        /// <summary>Whether the wheel touches the ground, as the physics engine would tell; a test sets it.</summary>
-        public bool isGrounded { get; set; }
+        bool grounded;
+        /// <summary>Whether the wheel touches the ground, as the physics engine would tell: set on the wheel, or answered for every wheel by <see cref="ground"/>.</summary>
+        public bool isGrounded { get { return grounded || ground != null && ground(this); } set { grounded = value; } }
+        /// <summary>The host's or a test's answer for wheels that nothing set; null: in the air.</summary>
+        public static Func<WheelCollider, bool> ground;
         public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit { point = transform.position }; return isGrounded; }
     }
 
