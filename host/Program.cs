@@ -17,6 +17,9 @@ public static class Program
   drive KMH N        drive the player car at KMH for N frames (drive 0 N stands still)
   pass               a near miss: the player car passes the nearest traffic vehicle
   hit TAG            the player car hits the nearest vehicle, police or rival
+  room join NAME     the other player NAME joins the room (room invite NAME: NAME's invitation arrives)
+  room echo          the messages sent since the last echo arrive as the other player's
+  room lost          the connection to the room is lost
   send OBJECT METHOD ARG   the Android activity calls a script (UnitySendMessage)
   show               print the game state, the scene, the GUI and the text meshes
   quit";
@@ -112,6 +115,10 @@ public static class Program
 					Console.WriteLine("no " + (words[0] == "pass" ? "vehicle" : words[1]) + " on the road");
 				PlayerLoop.RunFrame();
 				return true;
+			case "room":
+				Room(words[1], words.Length > 2 ? words[2] : null);
+				PlayerLoop.RunFrame();
+				return true;
 			case "send":
 				GameObject target = GameObject.Find(words[1]);
 				foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>())
@@ -123,6 +130,34 @@ public static class Program
 				return true;
 		}
 		return false;
+	}
+
+	/// <summary>How many of this device's messages the other player has had.</summary>
+	static int echoed;
+
+	/// <summary>The other player of a multiplayer room, played through the stand-in's entry points.</summary>
+	static void Room(string what, string name)
+	{
+		GPGMultiplayerParticipant other = name == null ? null
+			: new GPGMultiplayerParticipant { participantId = "p_" + name, displayName = name, iconImageUrl = "file:///" + name + ".png" };
+		switch (what)
+		{
+			case "join":
+				echoed = GPGMultiplayer.sent.Count;
+				GPGMultiplayer.Join(other);
+				break;
+			case "invite":
+				GPGMultiplayerManager.InvitationReceived(other);
+				break;
+			case "echo":
+				string sender = GPGMultiplayer.participants.Last().participantId;
+				int count = GPGMultiplayer.sent.Count;
+				for (echoed = Math.Min(echoed, count); echoed < count; echoed++) GPGMultiplayerManager.MessageReceived(sender, GPGMultiplayer.sent[echoed].Item2);
+				break;
+			case "lost":
+				GPGMultiplayerManager.Disconnected();
+				break;
+		}
 	}
 
 	static KeyCode Key(string name)

@@ -225,7 +225,7 @@ public static class Scenes
 		generatorObject.transform.position = new Vector3(0f, 10f, 150f);
 		generatorObject.AddComponent<MeshRenderer>();
 		VehicleGenerator generator = generatorObject.AddComponent<VehicleGenerator>();
-		generator.vehiclePrefabs = Bots("Vehicle", "vehicle", 4, (go, i) =>
+		generator.vehiclePrefabs = Bots("Vehicle", "vehicle", 10, (go, i) =>
 		{
 			VehicleControl vehicle = go.AddComponent<VehicleControl>();
 			vehicle.isSmallVehicle = i >= 2;

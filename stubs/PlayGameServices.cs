@@ -92,8 +92,12 @@ public static class GPGMultiplayerManager
     public static void MessageReceived(string senderParticipantId, byte[] message) { if (onRealTimeMessageReceivedEvent != null) onRealTimeMessageReceivedEvent(senderParticipantId, message); }
     /// <summary>The connection to the room was lost.</summary>
     public static void Disconnected() { if (onDisconnectedFromRoomEvent != null) onDisconnectedFromRoomEvent(); }
-    /// <summary>An invitation from another player arrives.</summary>
-    public static void InvitationReceived(string participantId) { if (onInvitationReceivedEvent != null) onInvitationReceivedEvent(participantId); }
+    /// <summary>An invitation from another player arrives and waits in the inbox.</summary>
+    public static void InvitationReceived(GPGMultiplayerParticipant from)
+    {
+        GPGMultiplayer.invitations.Add(from);
+        if (onInvitationReceivedEvent != null) onInvitationReceivedEvent(from.participantId);
+    }
 }
 
 public static class GPGMultiplayer
@@ -101,6 +105,8 @@ public static class GPGMultiplayer
     /// <summary>The room's players, this device's first; the other one joins through the room.</summary>
     public static readonly List<GPGMultiplayerParticipant> participants = new List<GPGMultiplayerParticipant>();
     public static string currentPlayerParticipantId = "p_local";
+    /// <summary>Invitations that arrived and were not accepted yet, oldest first.</summary>
+    public static readonly List<GPGMultiplayerParticipant> invitations = new List<GPGMultiplayerParticipant>();
     public static bool inRoom { get; private set; }
     /// <summary>Messages sent to the other device, in order, as (recipient, bytes, reliable).</summary>
     public static readonly List<Tuple<string, byte[], bool>> sent = new List<Tuple<string, byte[], bool>>();
@@ -116,11 +122,28 @@ public static class GPGMultiplayer
         inRoom = true;
         GPGMultiplayerManager.InvitePlayersCompleted(true);
     }
-    /// <summary>The inbox: the stand-in's player accepts the first invitation.</summary>
+    /// <summary>The inbox: the stand-in's player accepts the oldest invitation and joins its room; with none, the inbox closes.</summary>
     public static void showInvitationInbox()
     {
+        if (invitations.Count == 0)
+        {
+            GPGMultiplayerManager.InvitationInboxCompleted(false);
+            return;
+        }
+        GPGMultiplayerParticipant from = invitations[0];
+        invitations.RemoveAt(0);
         inRoom = true;
         GPGMultiplayerManager.InvitationInboxCompleted(true);
+        Join(from);
+    }
+    /// <summary>The other player joins: the room's players are this device and that player, and the room reports connected.</summary>
+    public static void Join(GPGMultiplayerParticipant other)
+    {
+        participants.Clear();
+        participants.Add(new GPGMultiplayerParticipant { participantId = currentPlayerParticipantId, displayName = "Me" });
+        participants.Add(other);
+        inRoom = true;
+        GPGMultiplayerManager.RoomConnected(GPGRoomUpdateStatus.Success);
     }
     public static void leaveRoom()
     {

@@ -18,12 +18,14 @@ public abstract class EngineTest
 		Application.evaluatedScripts.Clear();
 		GPGMultiplayer.sent.Clear();
 		GPGMultiplayer.participants.Clear();
+		GPGMultiplayer.invitations.Clear();
 		PlayGameServices.log.Clear();
 		ObjectPooling.ClearAll();
 		InGameStatics.reset();
 		PlayerCarControl.currentSpeed = 0f;
 		PlayerCarControl.isRivalDeath = false;
 		RivalControl.rivalCount = 0;
+		MultiPlayerHelper.selectedVehicleIndex = 0;
 		GameData.IsVungleVideoEnded = false;
 		GameOverMenu.isShowDialogWindow = false;
 		GameData.PatternCount = GameData.PatternIndex = 0;

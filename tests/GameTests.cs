@@ -21,7 +21,7 @@ public class GameTests : GameTest
 		Assert.Equal(3, Player().GetComponent<PlayerCarControl>().carIndex);
 		Transform cam = GameObject.FindGameObjectWithTag("MainCamera").transform;
 		Assert.True(cam.position.z < Player().transform.position.z);
-		Assert.Equal(12, ObjectPooling.objList.Count(o => o.tag == "vehicle" && !o.activeSelf));
+		Assert.Equal(30, ObjectPooling.objList.Count(o => o.tag == "vehicle" && !o.activeSelf));
 		float[] roads = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
 		Assert.Equal(new[] { 0f, 609f, 1218f }, roads);
 

@@ -5,26 +5,11 @@ using Xunit;
 
 public class MultiplayerTests : GameTest
 {
-	static GPGMultiplayerParticipant Player(string id, string name)
-	{
-		return new GPGMultiplayerParticipant { participantId = id, displayName = name, iconImageUrl = "file:///" + id + ".png" };
-	}
-
-	/// <summary>The room reports both players; this device is "p_b", so it creates the room when the other is "p_a".</summary>
-	static void Connect(string otherId)
-	{
-		GPGMultiplayer.currentPlayerParticipantId = "p_b";
-		GPGMultiplayer.participants.Clear();
-		GPGMultiplayer.participants.AddRange(new[] { Player(otherId, "Bo"), Player("p_b", "Me") });
-		GPGMultiplayerManager.RoomConnected(GPGRoomUpdateStatus.Success);
-		Frames(40);
-	}
-
-	/// <summary>What this device sent last, handed to the receive handler as if the other device sent it.</summary>
+	/// <summary>A message this device sends, then the other player's echo of what was sent since the last one.</summary>
 	static void Echo(Action send)
 	{
 		send();
-		GPGMultiplayerManager.MessageReceived("p_a", GPGMultiplayer.sent.Last().Item2);
+		Run("room echo");
 	}
 
 	[Fact]
@@ -37,23 +22,27 @@ public class MultiplayerTests : GameTest
 		Click("Continue");
 		Click("Invite Your Friends");
 		Assert.True(Shows("Waitting For Other Player..."));
-		Connect("p_c");
-		Connect("p_c");
+		Do("room join Zed");
+		Do("room join Zed");
 		Assert.Equal(5000, GameData.GetCredit());
-		Assert.Contains("Bo", PlayerPrefs.GetString("friendNameList"));
-		Assert.True(Shows("HOST: Bo"));
+		Assert.Contains("Zed", PlayerPrefs.GetString("friendNameList"));
+		Assert.True(Shows("HOST: Zed"));
 		Click("Cancel");
 		Assert.False(GPGMultiplayer.inRoom);
 
 		Click("Race");
 		Click("multiPlayerBtn");
 		Click("Invitation Inbox");
-		Assert.True(Shows("Waitting For Other Player..."));
+		Assert.False(GPGMultiplayer.inRoom);
+		Assert.True(Shows("Start Quick Match"));
+		Do("room invite Zed");
+		Assert.Equal("Zed", MultiPlayerHelper.opponentParticipant.displayName);
+		Assert.True(Shows("HOST: Zed"));
 		Click("Cancel");
 		Click("Race");
 		Click("multiPlayerBtn");
 		Click("Start Quick Match");
-		Connect("p_a");
+		Do("room join Bo");
 		Assert.True(MultiPlayerHelper.isRoomCreator);
 		Assert.Equal("Bo", MultiPlayerHelper.opponentParticipant.displayName);
 		Assert.Equal(GameStates.GAME_STATE_SELECT_PLACE, GameStates.CURRENT_GAME_STATE);
@@ -63,7 +52,7 @@ public class MultiplayerTests : GameTest
 		Click("rightArrowBtn");
 		Click("place2Btn");
 		Tuple<string, byte[], bool> selections = GPGMultiplayer.sent.Last(m => m.Item3);
-		Assert.Equal("p_a", selections.Item1);
+		Assert.Equal("p_Bo", selections.Item1);
 		Assert.Equal("GameScene", Application.loadedLevelName);
 		Assert.Equal(GameType.MULTI, GameData.CurrentGameType);
 
@@ -74,7 +63,7 @@ public class MultiplayerTests : GameTest
 		GameData.SELECTED_LOCATION = 0;
 		GameData.CurrentGameType = GameType.SINGLE;
 		Frames(5);
-		GPGMultiplayerManager.MessageReceived("p_b", selections.Item2);
+		GPGMultiplayerManager.MessageReceived("p_Bo", selections.Item2);
 		Frames(5);
 		Assert.Equal("GameScene", Application.loadedLevelName);
 		Assert.Equal(1, GameData.SELECTED_LOCATION);
@@ -85,12 +74,8 @@ public class MultiplayerTests : GameTest
 	/// <summary>Into a two-player race as the room creator: clocks synchronised, the other device ready, the countdown run.</summary>
 	static void StartMultiRace(PlayerType side)
 	{
-		MultiPlayerHelper.isGameInMultiPlayer = true;
-		MultiPlayerHelper.isRoomCreator = true;
-		MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
-		MultiPlayerHelper.otherDelay = 0;
-		MultiPlayerHelper.opponentParticipant = Player("p_a", "Bo");
-		MultiPlayerHelper.currentParticipant = Player("p_b", "Me");
+		Do("room join Bo");
+		Assert.True(MultiPlayerHelper.isRoomCreator);
 		GameData.CurrentGameType = GameType.MULTI;
 		GameData.CurrentPlayerType = side;
 		GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
@@ -122,6 +107,10 @@ public class MultiplayerTests : GameTest
 		Frames(60);
 		Assert.Equal(GameData.MAX_MULTI_TIMECOUNT - 1, MultiPlayerHelper.MultiTimeCount);
 		Assert.Equal((GameData.MAX_MULTI_TIMECOUNT - 1).ToString(), Text("timeText"));
+		// The room creator's pick of the traffic: any of the ten vehicles.
+		MultiPlayerHelper.selectedVehicleIndex = 9;
+		Assert.True(FlatRoad.DriveUntil(FlatRoad.PlayerCar(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
+		Assert.DoesNotContain(PlayerLoop.errors, e => e is IndexOutOfRangeException);
 
 		MultiPlayerHelper.MultiTimeCount = 1;
 		Frames(70);
@@ -140,7 +129,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(GameStates.GAME_STATE_GAMEOVER, GameStates.CURRENT_GAME_STATE);
 		Assert.True(InGameStatics.isYouWinMulti);
 
-		GPGMultiplayerManager.Disconnected();
+		Run("room lost");
 		Frames(5);
 		Assert.Equal(GameStates.GAME_STATE_LEFT_MULTIPLAYER, GameStates.CURRENT_GAME_STATE);
 		Assert.Equal("MULTIPLAYER MATCH ABORTED", Text("title"));
