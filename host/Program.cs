@@ -20,7 +20,8 @@ public static class Program
   room join NAME     the other player NAME joins the room (room invite NAME: NAME's invitation arrives)
   room echo          the messages sent since the last echo arrive as the other player's
   room lost          the connection to the room is lost
-  send OBJECT METHOD ARG   the Android activity calls a script (UnitySendMessage)
+  send OBJECT METHOD ARG   the Android activity calls a script (UnitySendMessage), not the store's purchase callback
+  pause / resume     the app goes to the background / comes back
   show               print the game state, the scene, the GUI and the text meshes
   quit";
 
@@ -31,6 +32,7 @@ public static class Program
 		{
 			adServer = new AdServer(args[1]);
 			GameData.AD_SERVER_ADDRESS = "127.0.0.1";
+			AndroidJavaObject.adServer = new System.Net.IPEndPoint(System.Net.IPAddress.Parse(GameData.AD_SERVER_ADDRESS), AdServer.DefaultPort);
 			Console.WriteLine("ad server stand-in on 127.0.0.1:" + AdServer.DefaultPort);
 		}
 		FlatRoad.Use();
@@ -119,7 +121,14 @@ public static class Program
 				Room(words[1], words.Length > 2 ? words[2] : null);
 				PlayerLoop.RunFrame();
 				return true;
+			case "pause":
+			case "resume":
+				PlayerLoop.ApplicationPause(words[0] == "pause");
+				PlayerLoop.RunFrame();
+				return true;
 			case "send":
+				// Billing answers unpaid: only the store may call back a purchase, and it is not here.
+				if (words[2] == "setBuyedCredit") { Console.WriteLine("refused: a purchase comes only from the store"); return true; }
 				GameObject target = GameObject.Find(words[1]);
 				foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>())
 					PlayerLoop.Send(script, words[2], words.Length > 3 ? words[3] : string.Empty);

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK (FB, FBResult; namespace Facebook): no Facebook service is reached.
 // It keeps the signed-in state and the permissions granted at log-in, answers the graph paths the
-// scripts ask for from that state, records each feed post, and calls back at once.
+// scripts ask for from that state, records and prints each feed post, and calls back at once.
 using System.Collections.Generic;
 using System.Linq;
 using Facebook;
@@ -63,6 +63,7 @@ public static class FB
     {
         if (!IsLoggedIn) { callback(new FBResult(string.Empty, "Not logged in")); return; }
         feeds.Add(linkCaption + ": " + linkDescription);
+        System.Console.WriteLine("Facebook: feed " + linkCaption + ": " + linkDescription);
         callback(new FBResult("{\"id\":\"" + feeds.Count + "\"}", null));
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Play Game Services plug-in (sign-in, leaderboards, achievements and the real-time
 // multiplayer room): no Google service is reached. It keeps the state its calls set and raises the
-// events the scripts wait for; the other player of a room is played by a test or the host.
+// events the scripts wait for, and prints each call; the other player of a room is played by a test
+// or the host.
 using System;
 using System.Collections.Generic;
 
@@ -44,28 +45,36 @@ public static class PlayGameServices
     public static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
     public static readonly Dictionary<string, int> achievements = new Dictionary<string, int>();
 
+    /// <summary>Records and prints what the player was shown or what was sent.</summary>
+    static void Log(string line)
+    {
+        log.Add(line);
+        Console.WriteLine("Play Games: " + line);
+    }
+
     public static void authenticate()
     {
         isSignedIn = acceptSignIn;
+        Console.WriteLine("Play Games: " + (acceptSignIn ? "signed in" : "sign-in cancelled"));
         GPGManager.Authenticated(acceptSignIn, acceptSignIn ? "local player" : "sign-in cancelled");
     }
-    public static void signOut() { isSignedIn = false; log.Add("signOut"); }
+    public static void signOut() { isSignedIn = false; Log("signOut"); }
     public static void submitScore(string leaderboardId, long score)
     {
         long best;
         if (!scores.TryGetValue(leaderboardId, out best) || score > best) scores[leaderboardId] = score;
-        log.Add("submitScore " + leaderboardId + " " + score);
+        Log("submitScore " + leaderboardId + " " + score);
     }
-    public static void showLeaderboards() { log.Add("showLeaderboards"); }
-    public static void showLeaderboard(string leaderboardId, GPGLeaderboardTimeScope scope) { log.Add("showLeaderboard " + leaderboardId); }
-    public static void showAchievements() { log.Add("showAchievements"); }
-    public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { achievements[achievementId] = 100; log.Add("unlockAchievement " + achievementId); }
+    public static void showLeaderboards() { Log("showLeaderboards"); }
+    public static void showLeaderboard(string leaderboardId, GPGLeaderboardTimeScope scope) { Log("showLeaderboard " + leaderboardId); }
+    public static void showAchievements() { Log("showAchievements"); }
+    public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { achievements[achievementId] = 100; Log("unlockAchievement " + achievementId); }
     public static void incrementAchievement(string achievementId, int numSteps)
     {
         int steps;
         achievements.TryGetValue(achievementId, out steps);
         achievements[achievementId] = steps + numSteps;
-        log.Add("incrementAchievement " + achievementId + " " + numSteps);
+        Log("incrementAchievement " + achievementId + " " + numSteps);
     }
     public static void loadProfileImageForUri(string uri) { GPGManager.ProfileImageLoaded(uri); }
 }

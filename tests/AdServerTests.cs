@@ -101,3 +101,32 @@ public class WebAdTests : EngineTest
 		Assert.Equal("it\\'s", script.EncodeJsString("it's"));
 	}
 }
+
+public class AdServerInTheGameTests : GameTest, IDisposable
+{
+	readonly AdServer server = new AdServer(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/ad-server.json"));
+
+	public void Dispose() { server.Dispose(); }
+
+	[Fact]
+	public void TheMainMenusRequestReachesTheServerWhoseConfigIsSavedUsedAndLoadedAtTheNextStart()
+	{
+		AndroidJavaObject.adServer = new IPEndPoint(IPAddress.Loopback, AdServer.DefaultPort);
+		PlayerLoop.LoadLevelNow("GarageScene");
+		Frames(30);
+		Assert.Contains(AndroidJavaObject.calls, c => c.StartsWith("sendServer") && c.Contains("ADVERTISE_CONFIG"));
+		Assert.Contains("InterstailHome", PlayerPrefs.GetString("ad_config"));
+		Assert.Same(GameData.serverAdConfig, GameData.currentAdConfig);
+		Assert.Equal(new[] { "ADMob" }, GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().Select(a => a.getName()));
+		Click("racerBtn");
+		Assert.Empty(PlayerLoop.errors);
+		Assert.Contains("showAd()", AndroidJavaObject.calls);
+
+		AndroidJavaObject.adServer = null;
+		GameData.currentAdConfig = null;
+		GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_MAINMENU;
+		PlayerLoop.LoadLevelNow("GarageScene");
+		Frames(30);
+		Assert.Equal(new[] { "ADMob" }, GameData.currentAdConfig.getAdvertiseItemByType("InterstailHome").getAdvertiserItems().Select(a => a.getName()));
+	}
+}

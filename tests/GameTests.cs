@@ -222,6 +222,7 @@ public class GameTests : GameTest
 		Assert.Equal("2500", Text("scoreText"));
 		Assert.True(GUI.Find("tombikAdBtn").HasValue || GUI.Find("flashAdBtn").HasValue);
 		Click("Close");
+		Assert.True(GUI.Find("vungleBtn").HasValue);
 		Click("giftBtn");
 		Assert.Contains("best_score", Kiip.moments);
 		// The crashed car has stopped, as the physics engine would report, so no timed score follows the restart.

@@ -125,6 +125,7 @@ public class GarageTests : GameTest
 		Assert.True(Shows("Buy credit and disable all ads in the game!"));
 		Click("BUY 10$");
 		Assert.Contains("buyCoin(hwracer_credit_006)", AndroidJavaObject.calls);
+		Do("send GameData setBuyedCredit hwracer_credit_006");
 		Assert.Equal(0, GameData.GetCredit());
 		Assert.Equal(0, GameData.BuyedCredit);
 	}
@@ -136,14 +137,24 @@ public class GarageTests : GameTest
 		Click("freeCreditBtn");
 		Click("likeBtn");
 		Assert.Contains("likeFacebook()", AndroidJavaObject.calls);
-		PlayerLoop.ApplicationPause(false);
-		Frames(2);
+		Do("pause");
+		Do("resume");
 		Assert.Equal(5000, GameData.GetCredit());
 		Assert.True(Shows("You earn 5000 credit."));
 		Click("Continue");
+		Do("pause");
+		Do("resume");
+		Assert.Equal(5000, GameData.GetCredit());
 
 		Click("freeCreditBtn");
-		Assert.False(GUI.Find("vungleBtn").HasValue);
+		Click("vungleBtn");
+		Assert.Contains("showVungleAdVideo()", AndroidJavaObject.calls);
+		Do("send GameData isVungleVideoWatched 0");
+		Assert.Equal(5000, GameData.GetCredit());
+		Do("send GameData isVungleVideoWatched 1");
+		Assert.Equal(6000, GameData.GetCredit());
+		Click("Continue");
+		Click("freeCreditBtn");
 		Click("inviteBtn");
 		Assert.True(GameData.isSocialEnabled);
 		Assert.Contains("submitScore YOUR_SINGLE_PLAYER_LEADERBOARD_ID 0", PlayGameServices.log);

@@ -2,7 +2,11 @@
 // plain holders of the values the scripts set on them. Raycasts hit nothing; nothing is drawn or heard.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -266,17 +270,41 @@ namespace UnityEngine
 
     /// <summary>
     /// Stand-in for the game's Android activity (ads, billing, store links, analytics): each call is
-    /// logged and answers its type's default, so billing answers unpaid.
+    /// logged and answers its type's default, so billing answers unpaid. It has a rewarded video
+    /// loaded, which ends when the activity calls back (the host's send), and it carries sendServer
+    /// to the ad server when one runs, handing the reply to the ADListener.
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public static readonly List<string> calls = new List<string>();
+        /// <summary>The ad server that sendServer reaches; null: the request is only logged.</summary>
+        public static IPEndPoint adServer;
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
             string call = methodName + "(" + string.Join(", ", args) + ")";
             calls.Add(call);
             Debug.Log("Android: " + call);
+            if (methodName == "isVungleAdVideoAvailable" && typeof(ReturnType) == typeof(int)) return (ReturnType)(object)1;
+            if (methodName == "sendServer" && adServer != null) SendServer((string)args[0]);
             return default(ReturnType);
+        }
+
+        /// <summary>The request to the ad server and its reply, read until the server closes, to the ADListener.</summary>
+        static void SendServer(string request)
+        {
+            string reply;
+            using (TcpClient client = new TcpClient())
+            {
+                client.Connect(adServer);
+                NetworkStream stream = client.GetStream();
+                byte[] bytes = Encoding.UTF8.GetBytes(request);
+                stream.Write(bytes, 0, bytes.Length);
+                client.Client.Shutdown(SocketShutdown.Send);
+                reply = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
+            }
+            GameObject listener = GameObject.Find("ADListener");
+            if (listener != null)
+                foreach (MonoBehaviour script in listener.GetComponentsInChildren<MonoBehaviour>()) PlayerLoop.Send(script, "updateCurrentAdConfig", reply);
         }
         public void Dispose() { }
     }

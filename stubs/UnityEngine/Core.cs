@@ -536,7 +536,7 @@ namespace UnityEngine
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear(); pending.Clear();
             errors.Clear(); levelToLoad = null; buildDepth = 0; fixedAccumulator = 0f;
             Application.loadedLevelName = string.Empty;
-            Time.Reset(); Input.Reset(); GUI.Reset(); Physics.answer = null; WheelCollider.ground = null;
+            Time.Reset(); Input.Reset(); GUI.Reset(); Physics.answer = null; WheelCollider.ground = null; AndroidJavaObject.adServer = null;
         }
 
         internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
