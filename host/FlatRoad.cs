@@ -38,14 +38,12 @@ public static class FlatRoad
 		return false;
 	}
 
-	/// <summary>The player car driven at a speed (km/h): its rear wheel turns and it moves ahead, as the physics engine would.</summary>
+	/// <summary>The player car driven at a speed (km/h): its rear wheel turns and it moves ahead, as the physics engine would (its wheels are on the road, see Use).</summary>
 	public static void Drive(GameObject car, float speed, int frames)
 	{
 		PlayerCarControl control = car.GetComponent<PlayerCarControl>();
 		control.rlWheelCollider.rpm = speed * 1000f / (control.rlWheelCollider.radius * 2f * Mathf.PI * 60f);
 		car.rigidbody.velocity = Vector3.forward * (speed / 3.6f);
-		foreach (WheelCollider wheel in new[] { control.flWheelCollider, control.frWheelCollider, control.rlWheelCollider, control.rrWheelCollider })
-			wheel.isGrounded = true;
 		for (int i = 0; i < frames; i++)
 		{
 			car.transform.position = car.transform.position + Vector3.forward * (speed / 3.6f * Time.deltaTime);
@@ -81,10 +79,15 @@ public static class FlatRoad
 		if (other == null) return false;
 		Vector3 point = (car.transform.position + other.transform.position) * 0.5f;
 		car.rigidbody.velocity = car.rigidbody.velocity * 0.5f;
-		foreach (MonoBehaviour script in Scripts(car))
-			PlayerLoop.Send(script, "OnCollisionEnter", new Collision { transform = other.transform, contacts = new[] { new ContactPoint { point = point, normal = Vector3.back, thisCollider = car.collider } } });
-		foreach (MonoBehaviour script in Scripts(other))
-			PlayerLoop.Send(script, "OnCollisionEnter", new Collision { transform = car.transform, contacts = new[] { new ContactPoint { point = point, normal = Vector3.forward, thisCollider = other.collider } } });
+		Collide(car, other, point, Vector3.back);
+		Collide(other, car, point, Vector3.forward);
 		return true;
+	}
+
+	/// <summary>The collision as one side's scripts hear of it.</summary>
+	static void Collide(GameObject self, GameObject other, Vector3 point, Vector3 normal)
+	{
+		Collision collision = new Collision { transform = other.transform, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self.collider } } };
+		foreach (MonoBehaviour script in Scripts(self)) PlayerLoop.Send(script, "OnCollisionEnter", collision);
 	}
 }

@@ -105,15 +105,12 @@ public static class Program
 				PlayerLoop.RunFrames(int.Parse(words[1]));
 				return true;
 			case "drive":
-				GameObject car = FlatRoad.PlayerCar();
-				if (car == null) { Console.WriteLine("no race is running"); return true; }
-				FlatRoad.Drive(car, float.Parse(words[1]), int.Parse(words[2]));
-				return true;
 			case "pass":
 			case "hit":
-				GameObject player = FlatRoad.PlayerCar();
-				if (player == null) { Console.WriteLine("no race is running"); return true; }
-				if (!(words[0] == "pass" ? FlatRoad.Pass(player) : FlatRoad.Hit(player, words[1])))
+				GameObject car = FlatRoad.PlayerCar();
+				if (car == null) { Console.WriteLine("no race is running"); return true; }
+				if (words[0] == "drive") { FlatRoad.Drive(car, float.Parse(words[1]), int.Parse(words[2])); return true; }
+				if (!(words[0] == "pass" ? FlatRoad.Pass(car) : FlatRoad.Hit(car, words[1])))
 					Console.WriteLine("no " + (words[0] == "pass" ? "vehicle" : words[1]) + " on the road");
 				PlayerLoop.RunFrame();
 				return true;
@@ -129,9 +126,8 @@ public static class Program
 			case "send":
 				// Billing answers unpaid: only the store may call back a purchase, and it is not here.
 				if (words[2] == "setBuyedCredit") { Console.WriteLine("refused: a purchase comes only from the store"); return true; }
-				GameObject target = GameObject.Find(words[1]);
-				foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>())
-					PlayerLoop.Send(script, words[2], words.Length > 3 ? words[3] : string.Empty);
+				if (!PlayerLoop.UnitySendMessage(words[1], words[2], words.Length > 3 ? words[3] : string.Empty))
+					Console.WriteLine("no object '" + words[1] + "'");
 				PlayerLoop.RunFrame();
 				return true;
 			case "show":

@@ -302,9 +302,7 @@ namespace UnityEngine
                 client.Client.Shutdown(SocketShutdown.Send);
                 reply = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
             }
-            GameObject listener = GameObject.Find("ADListener");
-            if (listener != null)
-                foreach (MonoBehaviour script in listener.GetComponentsInChildren<MonoBehaviour>()) PlayerLoop.Send(script, "updateCurrentAdConfig", reply);
+            PlayerLoop.UnitySendMessage("ADListener", "updateCurrentAdConfig", reply);
         }
         public void Dispose() { }
     }

@@ -377,6 +377,15 @@ namespace UnityEngine
             catch (TargetInvocationException e) { LogError(e.InnerException); }
         }
 
+        /// <summary>What the Android activity's UnitySendMessage does: the message, with its one argument, to the scripts of the named object. False when there is no such object.</summary>
+        public static bool UnitySendMessage(string objectName, string message, string arg)
+        {
+            GameObject target = GameObject.Find(objectName);
+            if (target == null) return false;
+            foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>()) Send(script, message, arg);
+            return true;
+        }
+
         static void LogError(Exception e)
         {
             errors.Add(e);
