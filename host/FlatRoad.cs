@@ -27,17 +27,6 @@ public static class FlatRoad
 		return control == null ? null : control.gameObject;
 	}
 
-	/// <summary>Drives until the condition holds; false when it never does.</summary>
-	public static bool DriveUntil(GameObject car, float speed, System.Func<bool> condition, int maxFrames)
-	{
-		for (int i = 0; i < maxFrames; i += 10)
-		{
-			Drive(car, speed, 10);
-			if (condition()) return true;
-		}
-		return false;
-	}
-
 	/// <summary>The player car driven at a speed (km/h): its rear wheel turns and it moves ahead, as the physics engine would (its wheels are on the road, see Use).</summary>
 	public static void Drive(GameObject car, float speed, int frames)
 	{

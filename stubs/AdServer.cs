@@ -1,8 +1,9 @@
 // Stand-in for the game's own ad server: a plain server on loopback that reads one request (a
 // ClientRequest in JSON) per connection and answers a ServerResponse whose data it takes from a JSON
-// file, keyed by the request's command. It answers both framings the clients use: bare JSON read
-// until the server closes, or JSON followed by its length in four bytes, answered by a four-byte
-// length and the reply.
+// file, keyed by the request's command; a command the file has no entry for gets a failure with no
+// data, which is how a reply without a config looks to the scripts. It answers both framings the
+// clients use: bare JSON read until the server closes, or JSON followed by its length in four bytes,
+// answered by a four-byte length and the reply.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +54,7 @@ public class AdServer : IDisposable
         string data;
         JObject response = replies.TryGetValue(command ?? string.Empty, out data)
             ? new JObject { ["s"] = true, ["m"] = "OK", ["d"] = data }
-            : new JObject { ["s"] = false, ["d"] = "unknown command " + command };
+            : new JObject { ["s"] = false };
         byte[] body = Encoding.UTF8.GetBytes(response.ToString(Formatting.None));
         byte[] length = new byte[4];
         client.ReceiveTimeout = 500;

@@ -129,4 +129,23 @@ public class AdServerInTheGameTests : GameTest, IDisposable
 		Frames(30);
 		Assert.Equal(new[] { "ADMob" }, GameData.currentAdConfig.getAdvertiseItemByType("InterstailHome").getAdvertiserItems().Select(a => a.getName()));
 	}
+
+	[Fact]
+	public void AReplyWithoutAConfigLeavesTheBuiltInConfigAndSavesNothing()
+	{
+		server.Dispose();
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, "{}");
+		using (new AdServer(file))
+		{
+			AndroidJavaObject.adServer = new IPEndPoint(IPAddress.Loopback, AdServer.DefaultPort);
+			PlayerLoop.LoadLevelNow("GarageScene");
+			Frames(30);
+		}
+		File.Delete(file);
+		Assert.Contains(AndroidJavaObject.calls, c => c.StartsWith("sendServer") && c.Contains("ADVERTISE_CONFIG"));
+		Assert.False(PlayerPrefs.HasKey("ad_config"));
+		Assert.Same(GameData.defaultAdConfig, GameData.currentAdConfig);
+		Assert.Empty(PlayerLoop.errors);
+	}
 }

@@ -82,6 +82,17 @@ public abstract class GameTest : EngineTest
 
 	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(); }
 
+	/// <summary>Drives until the condition holds; false when it never does.</summary>
+	protected static bool DriveUntil(GameObject car, float speed, System.Func<bool> condition, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames; i += 10)
+		{
+			FlatRoad.Drive(car, speed, 10);
+			if (condition()) return true;
+		}
+		return false;
+	}
+
 	/// <summary>Straight into a race, as the location screen does.</summary>
 	protected static void StartRace(int car, PlayerType side)
 	{

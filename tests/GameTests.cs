@@ -25,8 +25,8 @@ public class GameTests : GameTest
 		float[] roads = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
 		Assert.Equal(new[] { 0f, 609f, 1218f }, roads);
 
-		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => ObjectPooling.objList.Any(o => o.tag == "vehicle" && o.activeSelf), 1200));
-		Assert.True(FlatRoad.DriveUntil(Player(), 200f, () => !ObjectPooling.objList.Any(o => o.tag == "road" && o.activeSelf && o.transform.position.z == 0f), 1200));
+		Assert.True(DriveUntil(Player(), 200f, () => ObjectPooling.objList.Any(o => o.tag == "vehicle" && o.activeSelf), 1200));
+		Assert.True(DriveUntil(Player(), 200f, () => !ObjectPooling.objList.Any(o => o.tag == "road" && o.activeSelf && o.transform.position.z == 0f), 1200));
 		float[] after = ObjectPooling.objList.Where(o => o.tag == "road" && o.activeSelf).Select(o => o.transform.position.z).OrderBy(z => z).ToArray();
 		Assert.Equal(new[] { 609f, 1218f, 1827f }, after);
 	}
@@ -152,7 +152,7 @@ public class GameTests : GameTest
 	public void NearMissesAtSpeedScoreCombosAndTimeAddsScore()
 	{
 		StartRace(0, PlayerType.RACER);
-		Assert.True(FlatRoad.DriveUntil(Player(), 160f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
+		Assert.True(DriveUntil(Player(), 160f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
 		int before = InGameStatics.score;
 		Run("pass");
 		Run("drive 160 20");
@@ -180,14 +180,14 @@ public class GameTests : GameTest
 	{
 		StartRace(0, PlayerType.RACER);
 		InGameStatics.distance = 0.2f;
-		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("police").Length > 0, 600));
+		Assert.True(DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("police").Length > 0, 600));
 		GameObject police = GameObject.FindGameObjectsWithTag("police").First();
 		Run("drive 0 600");
 		Assert.False(police.GetComponent<PoliceControl>().isDeath);
 
 		StartRace(0, PlayerType.POLICE);
 		InGameStatics.distance = 0.2f;
-		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("rival").Length > 0, 600));
+		Assert.True(DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("rival").Length > 0, 600));
 		GameObject rival = GameObject.FindGameObjectsWithTag("rival").First();
 		Assert.NotNull(rival.GetComponentsInChildren<AvatarInfoControl>().FirstOrDefault());
 		for (int i = 0; i < 3; i++) Run("hit rival");
@@ -202,7 +202,7 @@ public class GameTests : GameTest
 	{
 		GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().RemoveAll(a => a.getName() != "ADMob");
 		StartRace(0, PlayerType.RACER);
-		Assert.True(FlatRoad.DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
+		Assert.True(DriveUntil(Player(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
 		InGameStatics.closeOverTakeCount = 3;
 		InGameStatics.score = 2500;
 		InGameStatics.distanceInHighSpeed = InGameStatics.defeatedCount = 0;

@@ -109,7 +109,7 @@ public class MultiplayerTests : GameTest
 		Assert.Equal((GameData.MAX_MULTI_TIMECOUNT - 1).ToString(), Text("timeText"));
 		// The room creator's pick of the traffic: any of the ten vehicles.
 		MultiPlayerHelper.selectedVehicleIndex = 9;
-		Assert.True(FlatRoad.DriveUntil(FlatRoad.PlayerCar(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
+		Assert.True(DriveUntil(FlatRoad.PlayerCar(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
 		Assert.DoesNotContain(PlayerLoop.errors, e => e is IndexOutOfRangeException);
 
 		MultiPlayerHelper.MultiTimeCount = 1;
