@@ -39,8 +39,8 @@ public class ADListener : MonoBehaviour {
 					// "Interstail", "Banner" and "ADMob" must match the names in the server config
 					// exactly.
 					AdvertiseItem ai = GameData.currentAdConfig.getAdvertiseItemByType("Interstail");
-					if(ai.getDisplayStatus()){
-						if(ai.getAdvertiserByName("ADMob").getDisplayStatus()){
+					if(ai != null && ai.getDisplayStatus()){
+						if(ai.getAdvertiserByName("ADMob") != null && ai.getAdvertiserByName("ADMob").getDisplayStatus()){
 							Debug.Log("disableinterfalse");
 							GameData.CallAndroidMethodCurrentActivity("setADMobInterstailDisable","false");
 						}
@@ -54,10 +54,12 @@ public class ADListener : MonoBehaviour {
 					}
 					// Runs after the ADMob check above, so that check still sees hidden
 					// advertisers and can send "true".
-					ai.getAdvertiserItems().RemoveAll(x => x.getDisplayStatus().Equals(false));
+					if(ai != null){
+						ai.getAdvertiserItems().RemoveAll(x => x.getDisplayStatus().Equals(false));
+					}
 					AdvertiseItem bi = GameData.currentAdConfig.getAdvertiseItemByType("Banner");
-					if(bi.getDisplayStatus()){
-						if(bi.getAdvertiserByName("ADMob").getDisplayStatus()){
+					if(bi != null && bi.getDisplayStatus()){
+						if(bi.getAdvertiserByName("ADMob") != null && bi.getAdvertiserByName("ADMob").getDisplayStatus()){
 							GameData.CallAndroidMethodCurrentActivity("setADMobBannerDisable","false");
 						}
 						else{

@@ -36,8 +36,11 @@ public class AdHelper : MonoBehaviour
 		}
 
 		Debug.Log ("random index:" + randomIndex);
-		// If no ad is picked, index stays -1 and this throws; an empty list or a total of 0 can
-		// lead here.
+		// An empty list or a total of 0 picks no ad: there is none to show.
+		if (randomIndex == -1)
+		{
+			return null;
+		}
 		AdvertiserItem item = ads [randomIndex];
 		return item;
 	}
@@ -74,6 +77,10 @@ public class AdHelper : MonoBehaviour
 		}
 		
 		Debug.Log ("random index:" + randomIndex);
+		if (randomIndex == -1)
+		{
+			return null;
+		}
 		AdvertiserItem item = ads [randomIndex];
 		return item;
 	}

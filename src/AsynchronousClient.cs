@@ -30,20 +30,22 @@ public class AsynchronousClient {
 		thread.Start (obj);
 	}
 	
+	// One request at a time: the events and the reply are shared, so each request starts them unset and empty; a
+	// second request would otherwise pass every wait at once, or apply the first reply again.
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 	static void StartClient(object data) {
-		// The events and the reply are shared, so each request starts them unset and empty; a second request would
-		// otherwise pass every wait at once, or apply the first reply again.
 		connectDone.Reset();
 		sendDone.Reset();
 		receiveDone.Reset();
 		response = String.Empty;
+		Socket client = null;
 		// Connect to a remote device.
 		try {
 			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
 			int serverPort = port;
 			IPEndPoint remoteEP = new IPEndPoint(ipAddress,serverPort);
 			// Create a TCP/IP socket.
-			Socket client = new Socket(AddressFamily.InterNetwork, 
+			client = new Socket(AddressFamily.InterNetwork, 
 			                           SocketType.Stream, ProtocolType.Tcp );
 			
 			// Connect to the remote endpoint.
@@ -89,6 +91,9 @@ public class AsynchronousClient {
 		} 
 		catch (Exception e) {
 			Debug.Log(e.ToString());
+			if (client != null) {
+				client.Close();
+			}
 		}
 	}
 
@@ -107,6 +112,8 @@ public class AsynchronousClient {
 		}
 		catch (Exception e) {
 			Debug.Log(e.ToString() );
+			// The request thread goes on, fails on the unconnected socket and closes it.
+			connectDone.Set();
 		}
 	}
 	
@@ -126,6 +133,7 @@ public class AsynchronousClient {
 		}
 		catch (Exception e) {
 			Debug.Log(e.ToString() );
+			receiveDone.Set();
 		}    
 	}
 	
@@ -156,6 +164,8 @@ public class AsynchronousClient {
 		}
 		catch (Exception e) {
 			Debug.Log(e.ToString());
+			// No reply: the request thread finds the response empty.
+			receiveDone.Set();
 		}
 	}
 	   
@@ -178,6 +188,7 @@ public class AsynchronousClient {
 			sendDone.Set();
 		} catch (Exception e) {
 			Debug.Log(e.ToString());
+			sendDone.Set();
 		}
 	}
     

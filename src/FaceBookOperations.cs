@@ -80,6 +80,10 @@ public class FaceBookOperations {
 		FB.API ("/me?fields=picture,name,id", Facebook.HttpMethod.GET, delegate(FBResult response) {
 		
 			Debug.Log(response.Text);
+			// A failed request keeps the stored user.
+			if (response.Error != null) {
+				return;
+			}
 			JSONNode node = JSON.Parse(response.Text);			
 			GameData.meId = node["id"];
 			GameData.meName =   node["name"];

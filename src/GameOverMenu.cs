@@ -60,6 +60,7 @@ public class GameOverMenu : BaseMenuControl
         // The style is assigned when the download finishes, and the button picks up the texture on
         // the next GUI pass.
         button.normal.background = www.texture;
+        www.Dispose();
     }
 
 
@@ -68,6 +69,7 @@ public class GameOverMenu : BaseMenuControl
         WWW www = new WWW(url);
         yield return www;
         button.hover.background = www.texture;
+        www.Dispose();
     }
 
     private void Awake()
@@ -128,7 +130,8 @@ public class GameOverMenu : BaseMenuControl
         if (GameData.CurrentGameType == GameType.SINGLE)
         {
             //don't display ads for buyed credit
-            if (GameData.PatternCount == currentAdMod && GameData.BuyedCredit <= 0)
+            // Multiplayer games and games with bought credit count too, so the counter may have passed the slot.
+            if (GameData.PatternCount >= currentAdMod && GameData.BuyedCredit <= 0)
             {
                 // The counter restarts only when the ad slot is reached and no credit has been
                 // bought.
@@ -144,7 +147,7 @@ public class GameOverMenu : BaseMenuControl
                 if (interItem.getDisplayStatus())
                 {
                     AdvertiserItem item = AdHelper.getWeightedRandomAd(interItem.getAdvertiserItems());
-                    if (item.getName().Equals("ADMob"))
+                    if (item != null && item.getName().Equals("ADMob"))
                     {
                         int appLovinInter = 0;
                         // A return of 0 from the native showAd call switches to the in-house
@@ -162,7 +165,7 @@ public class GameOverMenu : BaseMenuControl
                             this.isShowCustomBanner = false;
                         }
                     }
-                    else if (item.getName().Equals("Facebook"))
+                    else if (item != null && item.getName().Equals("Facebook"))
                     {
                         int facebookInter = 0;
                         facebookInter = GameData.CallAndroidMethodCurrentActivity("loadInterstitialAd", "0");
@@ -360,7 +363,7 @@ public class GameOverMenu : BaseMenuControl
                     {
                         this.earn2ScaleOffset = 1.0F;
                         this.earnState = 2;
-                        if (this.earnedOverTake > 0)
+                        if (this.earnedHighSpeedDistance > 0)
                         {
                             this.totalEarnScaleOffset = 2;
                         }
@@ -547,7 +550,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     StartCoroutine(DownloadInHouseIcon(inhouseAdItem.getInHouseDetailList()[0].getInhouseIcon(), tombikAdBtn));
                 }
-                if (inhouseAdItem != null && inhouseAdItem.getInHouseDetailList()[0].getInhouseIcon() != null)
+                if (inhouseAdItem != null && inhouseAdItem.getInHouseDetailList()[0].getInhouseIconHoover() != null)
                 {
                     StartCoroutine(DownloadInHouseIconHoover(inhouseAdItem.getInHouseDetailList()[0].getInhouseIconHoover(), tombikAdBtn));
 
@@ -556,7 +559,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     StartCoroutine(DownloadInHouseIcon(inhouseAdItem.getInHouseDetailList()[1].getInhouseIcon(), flashAdBtn));
                 }
-                if (inhouseAdItem != null && inhouseAdItem.getInHouseDetailList()[1].getInhouseIcon() != null)
+                if (inhouseAdItem != null && inhouseAdItem.getInHouseDetailList()[1].getInhouseIconHoover() != null)
                 {
                     StartCoroutine(DownloadInHouseIconHoover(inhouseAdItem.getInHouseDetailList()[1].getInhouseIconHoover(), flashAdBtn));
                 }

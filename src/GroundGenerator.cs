@@ -78,6 +78,7 @@ public class GroundGenerator : MonoBehaviour {
 			currentGroundCount = 0;
 			lastGround = null;
 			zPosition = 0;
+			xPosition = 0;
 			placeIndex = 0;
 			return;
 		}

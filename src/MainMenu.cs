@@ -16,6 +16,8 @@ public class MainMenu : BaseMenuControl
     public GUIStyle googleBtn;
     private int socialRedirect;
     public AdvertiseItem inhouseAdItem;
+    // The icons downloaded last, destroyed when the next download replaces them.
+    private Texture2D inhouseIcon, inhouseIconHoover;
 
     /// <summary>
     /// This is static so it outlives the menu instance, and Init runs only once per run even if
@@ -43,21 +45,33 @@ public class MainMenu : BaseMenuControl
 
 
     /// <summary>
-    /// The normal background is replaced only after the download finishes. Until then the style
-    /// keeps its existing texture.
+    /// The normal background is replaced only after the download succeeds. Until then, or when it
+    /// fails, the style keeps its existing texture.
     /// </summary>
     IEnumerator DownloadInHouseIcon(string url)
     {
         WWW www = new WWW(url);
         yield return www;
-        inhouseButton.normal.background = www.texture;
+        if (www.error == null)
+        {
+            Destroy(inhouseIcon);
+            inhouseIcon = www.texture;
+            inhouseButton.normal.background = inhouseIcon;
+        }
+        www.Dispose();
     }
 
     IEnumerator DownloadInHouseIconHoover(string url)
     {
         WWW www = new WWW(url);
         yield return www;
-        inhouseButton.hover.background = www.texture;
+        if (www.error == null)
+        {
+            Destroy(inhouseIconHoover);
+            inhouseIconHoover = www.texture;
+            inhouseButton.hover.background = inhouseIconHoover;
+        }
+        www.Dispose();
     }
 
     /// <summary>

@@ -140,6 +140,7 @@ public class MultiPlayerHelper : MonoBehaviour
 		GPGMultiplayerManager.onInvitationReceivedEvent -= new Action<string>(this.onInvitationReceived);
 		GPGMultiplayerManager.onInvitePlayersCompletedEvent -= new Action<bool>(this.onInvitePlayersCompletedEvent);
 		GPGMultiplayerManager.onInvitationInboxCompletedEvent -= new Action<bool>(this.onInvitationInboxCompletedEvent);
+		GPGMultiplayerManager.onRoomCreatedEvent -= new Action<GPGRoom, GPGRoomUpdateStatus>(this.onRoomCreatedEvent);
 	}
 
 	public static void showPlayerSelector()
@@ -225,9 +226,10 @@ public class MultiPlayerHelper : MonoBehaviour
 				if (!MultiPlayerHelper.isQuickMatch)
 				{
 					string text = PlayerPrefs.GetString("friendNameList", string.Empty);
-					if (!text.Contains(MultiPlayerHelper.opponentParticipant.displayName))
+					// Names are stored each followed by a comma.
+					if (Array.IndexOf(text.Split(','), MultiPlayerHelper.opponentParticipant.displayName) < 0)
 					{
-						text += MultiPlayerHelper.opponentParticipant.displayName;
+						text += MultiPlayerHelper.opponentParticipant.displayName + ",";
 						PlayerPrefs.SetString("friendNameList", text);
 						GameData.EarnedCredit += 5000;
 						GameData.SaveGameData();

@@ -37,7 +37,8 @@ public class MultiStartMenu : BaseMenuControl
 		state = 0;
 		countDownVal = 3;
 		countDownDelay = 0;
-		// startCount and waitCount are left as they were; only StartMenu zeroes them.
+		startCount = 0;
+		waitCount = 0;
 		isStarted = false;
 		
 		MultiPlayerHelper.MP_YOUR_CURRENT_STATE = 1;

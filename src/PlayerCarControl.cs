@@ -294,7 +294,6 @@ public class PlayerCarControl : MonoBehaviour
 				engineSound = Camaro2014Engine;
 				currentMaxRpm = PlayerCarControl.camaro2014ReadlineRpm;
 				currentMinRpm = PlayerCarControl.camaro2014IdleRpm;
-				currentMinRpm = PlayerCarControl.bmwm3IdleRpm;
 				break;
 
 			case 6://Lambo_Veneno
@@ -561,7 +560,7 @@ public class PlayerCarControl : MonoBehaviour
 
 			// A roll past 100 degrees counts as flipped. Single player ends the run; multiplayer
 			// schedules a position reset instead.
-			if (Mathf.DeltaAngle (0f, Mathf.Abs (trans.localEulerAngles.z)) > 100f && 
+			if (Mathf.Abs (Mathf.DeltaAngle (0f, trans.localEulerAngles.z)) > 100f && 
 			    GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 			{
 				if (GameData.CurrentGameType == GameType.SINGLE)

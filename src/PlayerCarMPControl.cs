@@ -183,13 +183,13 @@ public class PlayerCarMpControl : MonoBehaviour
 		
 		State latest = m_BufferedState[0];
 		
-		// Age of the latest state on the sender's clock. With no packet yet, slot 0 has
-		// clientTimestamp 0, so the step is skipped once elapsed time passes 0.5 s.
+		// Age of the latest state on the sender's clock. With no packet yet, slot 0 is empty and
+		// the step is skipped.
 		float extrapolationLength = (float)(getNetworkTime() - latest.clientTimestamp);
 		
 		// Don't extrapolate for more than 500 milliseconds, you would likely be severely mispredicting at this point.
         // Keep updating the target while waiting for packets by moving target position by velocity.
-        if (extrapolationLength < m_ExtrapolationLimit)
+        if (isPositionRecieved && extrapolationLength < m_ExtrapolationLimit)
         {
 			// Angle = age × angular speed × Rad2Deg: 0.1 s at 2 rad/s gives about 11.46°.
 			float axisLength = extrapolationLength * latest.angularVelocity.magnitude * Mathf.Rad2Deg;

@@ -777,8 +777,11 @@ public class PoliceControl : MonoBehaviour {
 	                rlWheelCollider.motorTorque = isFollowPlayerByBack ? -20.0f : 20.0f;
 	                rrWheelCollider.motorTorque = isFollowPlayerByBack ? -20.0f : 20.0f;
 
-	                rlWheelCollider.brakeTorque = 0.0f;
-	                rrWheelCollider.brakeTorque = 0.0f;
+	                if (currentSpeed <= 30)
+	                {
+	                    rlWheelCollider.brakeTorque = 0.0f;
+	                    rrWheelCollider.brakeTorque = 0.0f;
+	                }
 				}
             }else{
 				followTheRoad();

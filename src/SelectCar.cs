@@ -112,7 +112,7 @@ public class SelectCar : BaseMenuControl {
 		
 		// newSession is cleared only when the ADMob or Facebook branch runs, so any other pick
 		// leaves it set for a later StartMenu.
-		if(ad.getName().Equals("ADMob") && interstailAdItem.getDisplayStatus() && GameData.newSession){
+		if(ad != null && ad.getName().Equals("ADMob") && interstailAdItem.getDisplayStatus() && GameData.newSession){
 			GameData.newSession = false;
 			// Players with bought credit skip the interstitial, but the session flag is still
 			// consumed.
@@ -123,7 +123,7 @@ public class SelectCar : BaseMenuControl {
 			}else{
 				Debug.Log("buycredit ");
 			}
-		}else if(ad.getName().Equals("Facebook") && interstailAdItem.getDisplayStatus() && GameData.newSession){
+		}else if(ad != null && ad.getName().Equals("Facebook") && interstailAdItem.getDisplayStatus() && GameData.newSession){
 			GameData.newSession = false;
 			if(GameData.BuyedCredit <= 0){
 				Debug.Log("hereeeeeeeee");
@@ -155,10 +155,10 @@ public class SelectCar : BaseMenuControl {
 		for(int k=0; k<10000;k++){
 
 			AdvertiserItem ad = getWeightedRandomAd(items);
-			if(ad.getName().Equals("ADMOB")){
+			if(ad != null && ad.getName().Equals("ADMOB")){
 				Admob++;
 			}
-			if(ad.getName().Equals("ADLovin")){
+			if(ad != null && ad.getName().Equals("ADLovin")){
 				app++;
 			}
 			ad = null;
@@ -198,6 +198,9 @@ public class SelectCar : BaseMenuControl {
 			}
 		}
 		Debug.Log("random index:"+selectedIndex);
+		if(selectedIndex == -1){
+			return null;
+		}
 		AdvertiserItem selectedAdvertiserItem = ads[selectedIndex];
 		return selectedAdvertiserItem;
 		
@@ -348,6 +351,8 @@ public class SelectCar : BaseMenuControl {
 				}else if(isShowMultiPlayerDialogWindow){
 					isShowMultiPlayerDialogWindow = false;
 					MultiPlayerHelper.cancelMultiplayer();
+				}else if(showFreeCreditWindow){
+					showFreeCreditWindow = false;
 				}else{
 					GameStates.CURRENT_GAME_STATE = 0;
 				}
@@ -658,10 +663,12 @@ public class SelectCar : BaseMenuControl {
 		// Fully visible for 3 s, then alpha drops by about 1 per second and the dialog hides below
 		// 0.02, so about 4 s in total.
 		if(isShowTempDialog){
-			tempDialogCount += Time.deltaTime;
+			// OnGUI runs for each event of a frame (layout, input, repaint); the time counts on the repaint alone.
+			float dialogDeltaTime = Event.current.type == EventType.Repaint ? Time.deltaTime : 0f;
+			tempDialogCount += dialogDeltaTime;
 			
 			if(tempDialogCount >= 3f){
-				tempDialogAlpha -= Time.deltaTime;
+				tempDialogAlpha -= dialogDeltaTime;
 			}
 			
 			if(tempDialogAlpha < 0.02f){

@@ -137,6 +137,6 @@ public class SelectPlace : BaseMenuControl {
 		Application.LoadLevel("GameSceneLoading");
 			
 		GameData.trackEvent("game", "play", "frommainmenu", 1L);
-		GameData.trackEvent("gamelocation", "select", "place1", 1L);
+		GameData.trackEvent("gamelocation", "select", "place" + (placeIndex + 1), 1L);
 	}
 }

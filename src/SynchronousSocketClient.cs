@@ -13,6 +13,7 @@ public class SynchronousSocketClient {
 	/// errors are caught here, and give null; other exceptions reach the caller.
 	/// </summary>
 	public static string Connect (ClientRequest clientRequest){
+		Socket sender = null;
 		try{
 			//Flash socket policy file connection
 			Security.PrefetchSocketPolicy("localhost", 843);
@@ -20,7 +21,7 @@ public class SynchronousSocketClient {
 			// Connect the socket to the remote endpoint. Catch any errors.
 			IPEndPoint remoteEP = new IPEndPoint(ipAddress,5017);
 			// Create a TCP/IP socket.
-			Socket sender = new Socket(AddressFamily.InterNetwork, 
+			sender = new Socket(AddressFamily.InterNetwork, 
 			                           SocketType.Stream, ProtocolType.Tcp );
 			sender.Connect(remoteEP);
 			Debug.Log("before sending...");
@@ -29,9 +30,9 @@ public class SynchronousSocketClient {
 			// send the clientrequest
 			byte[] msg = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(clientRequest));
 			byte[] bytes = BitConverter.GetBytes(count);
-			sender.Send(msg);
-			// The 4-byte length is sent after the body, in the machine byte order of BitConverter.
+			// The 4-byte length goes before the body, in the machine byte order of BitConverter, as the reply's does.
 			sender.Send(bytes);
+			sender.Send(msg);
 
 
 			Debug.Log("before reading...");
@@ -65,6 +66,11 @@ public class SynchronousSocketClient {
 		}
 		catch(SocketException se) {
 			Debug.Log (string.Format("SocketException: {0}", se));
+		}
+		finally {
+			if (sender != null) {
+				sender.Close();
+			}
 		}
 		return null;
 	}
@@ -112,6 +118,8 @@ public class SynchronousSocketClient {
 				Debug.Log("SocketException : "+se.ToString());
 			} catch (Exception e) {
 				Debug.Log("Unexpected exception : " + e.ToString());
+			} finally {
+				sender.Close();
 			}
 			
 		} catch (Exception ae) {

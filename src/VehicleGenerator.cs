@@ -89,7 +89,6 @@ public class VehicleGenerator : MonoBehaviour {
 			
 			lastZ = transform.position.z;
 			int ran = Random.Range (0, 5);
-			ran = 0;
 			
 			maxBigVehicleCount = 2;
 			
@@ -204,6 +203,7 @@ public class VehicleGenerator : MonoBehaviour {
 			lastZ = transform.position.z;
 			
 			maxBigVehicleCount = 2;
+			bigVehicleCnt = 0;
 
 			int maxCount = getMaxVehicle();
 			

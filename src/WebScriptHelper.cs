@@ -12,8 +12,10 @@ public class WebScriptHelper
 		String localTaskName = null;
 
 		if (adType.Equals("I")) {
-			String script1 = advertisePropertyHolder.getAdvertiseProperty("I").getAdvertiseScript();
-			localTaskName = script1;
+			if (advertisePropertyHolder.getAdvertiseProperty("I") != null) {
+				String script1 = advertisePropertyHolder.getAdvertiseProperty("I").getAdvertiseScript();
+				localTaskName = script1;
+			}
 		} else if (adType.Equals("B")) {
 			if (advertisePropertyHolder.getAdvertiseProperty("B") != null) {
 				String script1 = advertisePropertyHolder

@@ -2,7 +2,7 @@
 // ClientRequest in JSON) per connection and answers a ServerResponse whose data it takes from a JSON
 // file, keyed by the request's command; a command the file has no entry for gets a failure with no
 // data, which is how a reply without a config looks to the scripts. It answers both framings the
-// clients use: bare JSON read until the server closes, or JSON followed by its length in four bytes,
+// clients use: bare JSON read until the server closes, or JSON after its length in four bytes,
 // answered by a four-byte length and the reply.
 using System;
 using System.Collections.Generic;
@@ -49,33 +49,33 @@ public class AdServer : IDisposable
 
     void Answer(Socket client)
     {
-        byte[] request = ReadJsonObject(client);
+        // A length below 16 MB ends in a zero byte; JSON text has none.
+        byte[] head = new byte[4];
+        if (!ReadExactly(client, head)) throw new IOException("request ended early");
+        bool framed = head[3] == 0;
+        byte[] request = ReadJsonObject(client, framed ? new byte[0] : head);
         string command = (string)JObject.Parse(Encoding.UTF8.GetString(request))["c"];
         string data;
         JObject response = replies.TryGetValue(command ?? string.Empty, out data)
             ? new JObject { ["s"] = true, ["m"] = "OK", ["d"] = data }
             : new JObject { ["s"] = false };
         byte[] body = Encoding.UTF8.GetBytes(response.ToString(Formatting.None));
-        byte[] length = new byte[4];
-        client.ReceiveTimeout = 500;
-        bool framed = false;
-        try { framed = ReadExactly(client, length) && BitConverter.ToInt32(length, 0) == request.Length; }
-        catch (SocketException) { }
         if (framed) client.Send(BitConverter.GetBytes(body.Length));
         client.Send(body);
         client.Shutdown(SocketShutdown.Both);
     }
 
-    /// <summary>Reads up to the brace that closes the first JSON object, skipping braces inside strings.</summary>
-    static byte[] ReadJsonObject(Socket client)
+    /// <summary>Reads, after the bytes already read, up to the brace that closes the first JSON object, skipping braces inside strings.</summary>
+    static byte[] ReadJsonObject(Socket client, byte[] start)
     {
         MemoryStream text = new MemoryStream();
         byte[] one = new byte[1];
         int depth = 0;
         bool inString = false, escaped = false, started = false;
-        while (!started || depth > 0)
+        for (int next = 0; !started || depth > 0; next++)
         {
-            if (client.Receive(one) == 0) throw new IOException("request ended early");
+            if (next < start.Length) one[0] = start[next];
+            else if (client.Receive(one) == 0) throw new IOException("request ended early");
             text.WriteByte(one[0]);
             char c = (char)one[0];
             if (inString)

@@ -53,6 +53,20 @@ public class AdServerTests : EngineTest, IDisposable
 		finally { Console.SetOut(console); }
 		Assert.Contains("topSlot\n42\n90", log.ToString().Replace("\r", ""));
 
+		// Two requests at once: each applies its own reply.
+		before = GameData.currentAdConfig;
+		log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			AsynchronousClient.sendData(Request(RequestCommand.ADVERTISE_CODE));
+			AsynchronousClient.sendData(Request(RequestCommand.LOAD_AD_CONFIG));
+			for (int i = 0; i < 100 && (GameData.currentAdConfig == before || !log.ToString().Contains("topSlot")); i++) Thread.Sleep(50);
+		}
+		finally { Console.SetOut(console); }
+		Assert.Contains("topSlot\n42\n90", log.ToString().Replace("\r", ""));
+		Assert.Equal(new[] { "ADMob" }, GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().Select(a => a.getName()));
+
 		// A server that closes without a reply: the previous reply is not applied again.
 		server.Dispose();
 		AdvertiseConfig loaded = GameData.currentAdConfig;
@@ -63,6 +77,16 @@ public class AdServerTests : EngineTest, IDisposable
 		empty.Stop();
 		Thread.Sleep(500);
 		Assert.Same(loaded, GameData.currentAdConfig);
+
+		// No server: the failed request ends, and the next one is answered.
+		AsynchronousClient.sendData(Request(RequestCommand.LOAD_AD_CONFIG));
+		Thread.Sleep(500);
+		using (new AdServer(file))
+		{
+			AsynchronousClient.sendData(Request(RequestCommand.LOAD_AD_CONFIG));
+			for (int i = 0; i < 100 && GameData.currentAdConfig == loaded; i++) Thread.Sleep(50);
+		}
+		Assert.NotSame(loaded, GameData.currentAdConfig);
 	}
 
 	[Fact]

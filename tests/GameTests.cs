@@ -198,6 +198,15 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void ACarRolledOntoItsSideEndsTheRun()
+	{
+		StartRace(0, PlayerType.RACER);
+		Player().transform.localEulerAngles = new Vector3(0f, 0f, 200f);
+		Frames(1);
+		Assert.Equal(GameStates.GAME_STATE_GAMEOVER, GameStates.CURRENT_GAME_STATE);
+	}
+
+	[Fact]
 	public void CrashSlowMotionAndGameOverPayCreditsOnceAndSaveTheBestScore()
 	{
 		GameData.currentAdConfig.getAdvertiseItemByType("Interstail").getAdvertiserItems().RemoveAll(a => a.getName() != "ADMob");
@@ -232,5 +241,13 @@ public class GameTests : GameTest
 		Assert.Equal(GameStates.GAME_STATE_PLAY, GameStates.CURRENT_GAME_STATE);
 		Assert.Equal(60, GameData.EarnedCredit);
 		Assert.Equal(0, InGameStatics.score);
+
+		// Multiplayer games have counted past the interstitial slot: the next single game over shows the ad.
+		AndroidJavaObject.calls.Clear();
+		GameData.PatternCount = 5;
+		GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER_MENU;
+		Frames(5);
+		Assert.Contains("showAd()", AndroidJavaObject.calls);
+		Assert.Equal(0, GameData.PatternCount);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -111,6 +112,18 @@ public class MultiplayerTests : GameTest
 		MultiPlayerHelper.selectedVehicleIndex = 9;
 		Assert.True(DriveUntil(FlatRoad.PlayerCar(), 150f, () => GameObject.FindGameObjectsWithTag("vehicle").Length > 0, 1200));
 		Assert.DoesNotContain(PlayerLoop.errors, e => e is IndexOutOfRangeException);
+		// Two laps of the ten: the first big vehicle of a wave comes as picked in each lap.
+		HashSet<GameObject> active = new HashSet<GameObject>(GameObject.FindGameObjectsWithTag("vehicle"));
+		List<string> spawned = new List<string>();
+		Assert.True(DriveUntil(FlatRoad.PlayerCar(), 150f, () =>
+		{
+			GameObject[] now = GameObject.FindGameObjectsWithTag("vehicle");
+			spawned.AddRange(now.Where(v => !active.Contains(v)).Select(v => v.name));
+			active.IntersectWith(now);
+			active.UnionWith(now);
+			return spawned.Count >= 20;
+		}, 3000));
+		Assert.Equal(2, spawned.Count(n => n.StartsWith("Vehicle0")));
 
 		MultiPlayerHelper.MultiTimeCount = 1;
 		Frames(70);

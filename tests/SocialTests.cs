@@ -49,6 +49,12 @@ public class SocialTests : GameTest
 		Assert.Equal("555", GameData.meId);
 		Assert.Equal("Dee", PlayerPrefs.GetString("meName"));
 		Assert.Equal(1, PlayerPrefs.GetInt("isFacebookEnabled", 0));
+		// The token expires: the failed profile request keeps the stored player.
+		FB.Logout();
+		new FaceBookOperations().getMeData();
+		Assert.Equal("555", GameData.meId);
+		Assert.Equal("Dee", PlayerPrefs.GetString("meName"));
+		FB.Login("public_profile,publish_actions", r => { });
 
 		StartRace(0, PlayerType.RACER);
 		InGameStatics.score = 3100;

@@ -7,6 +7,14 @@ namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum EventType { Repaint }
+
+    /// <summary>The event of the OnGUI pass: the stand-in runs one pass a frame, which draws as the repaint does.</summary>
+    public class Event
+    {
+        public EventType type { get; private set; }
+        public static Event current { get; } = new Event { type = EventType.Repaint };
+    }
 
     public class GUIStyleState
     {

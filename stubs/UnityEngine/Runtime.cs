@@ -216,6 +216,7 @@ namespace UnityEngine
         }
         public byte[] bytes { get { return error == null ? File.ReadAllBytes(url.Substring(7)) : new byte[0]; } }
         public Texture2D texture { get { return new Texture2D { name = url }; } }
+        public void Dispose() { }
     }
 
     public static class Resources
