@@ -76,6 +76,8 @@ public class PoliceControl : MonoBehaviour {
 	private Vector3 rayRR=Vector3.zero;
 	
 	public static int policeCount=0;
+	// The last frame in which a police car was ahead of the camera.
+	private static int aheadFrame=-1;
 	
 	private bool FL_ground;
 	private bool FR_ground;
@@ -709,9 +711,13 @@ public class PoliceControl : MonoBehaviour {
 	}
 	
 	void AIControl(){
-		// Once behind the camera, police stop colliding with traffic; this is a global layer
-		// setting, so it affects every police car. The Get check avoids re-setting it every frame.
-		if(trans.position.z<=CameraControl.currentZPos){
+		// Once no police car is ahead of the camera (in this frame or the last, whatever the update
+		// order), police stop colliding with traffic; this is a global layer setting, so it
+		// affects every police car. The Get check avoids re-setting it every frame.
+		if(trans.position.z>CameraControl.currentZPos){
+			aheadFrame=Time.frameCount;
+		}
+		if(aheadFrame<Time.frameCount-1){
 			if(!Physics.GetIgnoreLayerCollision(layerMask_police,layerMask_vehicle)){
 				Physics.IgnoreLayerCollision(layerMask_police,layerMask_vehicle,true);
 				Physics.IgnoreLayerCollision(layerMask_police,layerMask_bigVehicle,true);

@@ -4,6 +4,8 @@ public class RivalControl : MonoBehaviour {
     private const int inGamePlayState = 7;
 
     public static int rivalCount = 0;
+    // The last frame in which a rival was ahead of the camera.
+    private static int aheadFrame = -1;
     public float motorTorque = 10;
     public float brakeTorque = 60;
     public float maxVerticalSpeed = 50;
@@ -558,11 +560,15 @@ public class RivalControl : MonoBehaviour {
 
     private void AIControl() {
 
-        // While this rival is at or behind the camera's z, collisions between the rival layer and
-        // the vehicle and bigVehicle layers are switched off. This is a setting on the layers, so
-        // it affects every rival at once. The current state is checked first so the setting
-        // changes only on a transition, not every frame.
-        if (base.transform.position.z <= CameraControl.currentZPos) {
+        // While no rival is ahead of the camera's z (in this frame or the last, whatever the
+        // rivals' update order), collisions between the rival layer and the vehicle and bigVehicle
+        // layers are switched off. This is a setting on the layers, so it affects every rival at
+        // once. The current state is checked first so the setting changes only on a transition,
+        // not every frame.
+        if (base.transform.position.z > CameraControl.currentZPos) {
+            RivalControl.aheadFrame = Time.frameCount;
+        }
+        if (RivalControl.aheadFrame < Time.frameCount - 1) {
             if (!Physics.GetIgnoreLayerCollision(this.layerMask_rival, this.layerMask_vehicle)) {
                 Physics.IgnoreLayerCollision(this.layerMask_rival, this.layerMask_vehicle, true);
                 Physics.IgnoreLayerCollision(this.layerMask_rival, this.layerMask_bigVehicle, true);
