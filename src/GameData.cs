@@ -328,10 +328,10 @@ public class GameData : MonoBehaviour
 
 	public void haveInvitationList(string listCount)
 	{
-		if (GameStates.CURRENT_GAME_STATE == 0 || GameStates.CURRENT_GAME_STATE == 1)
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_MAINMENU || GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_SELECTCAR)
 		{
 			SelectCar.isFromInvite = true;
-			GameStates.CURRENT_GAME_STATE = 1;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 		}
 	}
 

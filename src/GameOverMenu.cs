@@ -452,7 +452,7 @@ public class GameOverMenu : BaseMenuControl
             }
             else if (ObjectPooling.objList.Count <= 0)
             {
-                GameData.TARGET_GAMESTATE = 1;         //we need to set this head of time , because update menu maybe called before change to garage so 
+                GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_SELECTCAR;         //we need to set this head of time , because update menu maybe called before change to garage so 
                 Application.LoadLevel("GarageSceneLoading");
             }
         }
@@ -624,15 +624,15 @@ public class GameOverMenu : BaseMenuControl
             {
                 if (ObjectPooling.objList.Count <= 0)
                 {
-                    GameData.TARGET_GAMESTATE = 1;
+                    GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_SELECTCAR;
                     Application.LoadLevel("GarageSceneLoading");
 
                 }
             }
             if (GUI.Button(new Rect(Gh.getX(205), Gh.getY(420 + animYOffset), Gh.getX(175), Gh.getY(50)), "Settings", button))
             {
-                GameStates.CURRENT_GAME_STATE = 10;
-                GameStates.PREV_GAME_STATE = 12;
+                GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SETTINGS;
+                GameStates.PREV_GAME_STATE = GameStates.GAME_STATE_GAMEOVER_MENU;
             }
             // The Replay button is drawn only when a recording exists and recording is supported,
             // because GUI.Button draws as soon as it is evaluated.
@@ -648,7 +648,7 @@ public class GameOverMenu : BaseMenuControl
                 {
                     // Additive loading keeps the current scene's objects, so the old camera and
                     // player are destroyed before the game scene is loaded again.
-                    GameData.TARGET_GAMESTATE = 6;
+                    GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
                     UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("MainCamera"));
                     UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("Player"));
                     Application.LoadLevelAdditive("GameSceneLoading");

@@ -49,14 +49,14 @@ public class GameOverTempMenu : BaseMenuControl
 			break;
 		}
 
-		// The opponent's state goes back to 0 either way, but a message is sent only when it was
-		// 1.
-		if (MultiPlayerHelper.MP_OTHER_CURRENT_STATE == 1)
+		// The opponent's state goes back to game over either way, but a message is sent only when
+		// it was racing.
+		if (MultiPlayerHelper.MP_OTHER_CURRENT_STATE == MultiPlayerHelper.MP_STATE_RACE)
 		{
-			MultiPlayerHelper.sendRealTimeMessageSTATE(0);
+			MultiPlayerHelper.sendRealTimeMessageSTATE(MultiPlayerHelper.MP_STATE_GAMEOVER);
 		}
 
-		MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
+		MultiPlayerHelper.MP_OTHER_CURRENT_STATE = MultiPlayerHelper.MP_STATE_GAMEOVER;
 		
 		title.FontColorTop = Color.white;
 		title.FontColorBottom = InGameStatics.isYouWinMulti ? Color.yellow : Color.red;
@@ -81,9 +81,8 @@ public class GameOverTempMenu : BaseMenuControl
 		{
 			opponentScoreTitle.Text = MultiPlayerHelper.opponentParticipant.displayName;
 		}
-		// Player type 0 shows as racer; every other value shows as cop.
-		currentScore.Text = ((int) GameData.CurrentPlayerType) == 0 ? "(RACER)" : "(COP)";
-		opponentScore.Text = ((int) GameData.CurrentPlayerType) == 0 ? "(COP)" : "(RACER)";
+		currentScore.Text = GameData.CurrentPlayerType == PlayerType.RACER ? "(RACER)" : "(COP)";
+		opponentScore.Text = GameData.CurrentPlayerType == PlayerType.RACER ? "(COP)" : "(RACER)";
 		title.Text = InGameStatics.isYouWinMulti ? "YOU WIN" : "YOU LOST";
 		
 	}

@@ -42,7 +42,7 @@ public class HealthBarControl : MonoBehaviour {
 		// Shown only for maxVisibleVal seconds (3) after the last change, and only in game state
 		// 7. Otherwise it is hidden.
 		if (visibleCount < maxVisibleVal
-		    && GameStates.CURRENT_GAME_STATE == 7) {
+		    && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 			if(!healthBarContainer.activeSelf){
 				healthBarContainer.SetActive(true);
 			}

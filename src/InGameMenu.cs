@@ -311,11 +311,11 @@ public class InGameMenu : BaseMenuControl
 		}
 		else if (pauseEvent.getIsClicked())
 		{
-			GameStates.CURRENT_GAME_STATE = 13;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_PAUSE_MENU;
 		}
 		else if (leaveTheMatchEvent.getIsClicked())
 		{
-			GameStates.CURRENT_GAME_STATE = 14;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_LEFT_MULTIPLAYER;
 		}
 
 		// Recording toggles on its own, outside the chain above. The texture shows the action the
@@ -375,7 +375,7 @@ public class InGameMenu : BaseMenuControl
 			{
 				if (GameData.CurrentGameType == GameType.SINGLE)
 				{
-					GameStates.CURRENT_GAME_STATE = 13;
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_PAUSE_MENU;
 				}
 
 			}

@@ -30,7 +30,7 @@ public class LeftMatchMenu : BaseMenuControl
 
 	public void exitMatch()
 	{
-		GameData.TARGET_GAMESTATE = 1;
+		GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_SELECTCAR;
 		Application.LoadLevel("GarageSceneLoading");
 	}
 

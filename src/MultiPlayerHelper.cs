@@ -98,64 +98,64 @@ public class MultiPlayerHelper : MonoBehaviour
 
 	private static SerializerHelper sendSh = new SerializerHelper();
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnPositionMessageReceived;
+	public static event MultiPlayerAction OnPositionMessageReceived;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnStateMessageReceived;
+	public static event MultiPlayerAction OnStateMessageReceived;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnSelectionMessageReceived;
+	public static event MultiPlayerAction OnSelectionMessageReceived;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnMultiPlayerStarted;
+	public static event MultiPlayerAction OnMultiPlayerStarted;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnDisconnectedOrLeftRoom;
+	public static event MultiPlayerAction OnDisconnectedOrLeftRoom;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnInvitationInboxCompletedEvent;
+	public static event MultiPlayerAction OnInvitationInboxCompletedEvent;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnInvitationReceived;
+	public static event MultiPlayerAction OnInvitationReceived;
 
-	public static event MultiPlayerHelper.MultiPlayerAction OnTimeRequestReceived;
+	public static event MultiPlayerAction OnTimeRequestReceived;
 
 	private void Awake()
 	{
-		UnityEngine.Object.DontDestroyOnLoad(base.transform.gameObject);
+		DontDestroyOnLoad(transform.gameObject);
 	}
 
 	private void OnEnable()
 	{
-		GPGMultiplayerManager.onRoomConnectedEvent += new Action<GPGRoom, GPGRoomUpdateStatus>(this.onRoomConnectedEvent);
-		GPGMultiplayerManager.onRealTimeMessageReceivedEvent += new Action<string, byte[]>(this.onRealTimeMessageReceivedEvent);
-		GPGMultiplayerManager.onDisconnectedFromRoomEvent += new Action(this.onDisconnectedOrLeftRoom);
-		GPGMultiplayerManager.onLeftRoomEvent += new Action(this.onDisconnectedOrLeftRoom);
-		GPGMultiplayerManager.onInvitationReceivedEvent += new Action<string>(this.onInvitationReceived);
-		GPGMultiplayerManager.onInvitePlayersCompletedEvent += new Action<bool>(this.onInvitePlayersCompletedEvent);
-		GPGMultiplayerManager.onInvitationInboxCompletedEvent += new Action<bool>(this.onInvitationInboxCompletedEvent);
-		GPGMultiplayerManager.onRoomCreatedEvent += new Action<GPGRoom, GPGRoomUpdateStatus>(this.onRoomCreatedEvent);
+		GPGMultiplayerManager.onRoomConnectedEvent += onRoomConnectedEvent;
+		GPGMultiplayerManager.onRealTimeMessageReceivedEvent += onRealTimeMessageReceivedEvent;
+		GPGMultiplayerManager.onDisconnectedFromRoomEvent += onDisconnectedOrLeftRoom;
+		GPGMultiplayerManager.onLeftRoomEvent += onDisconnectedOrLeftRoom;
+		GPGMultiplayerManager.onInvitationReceivedEvent += onInvitationReceived;
+		GPGMultiplayerManager.onInvitePlayersCompletedEvent += onInvitePlayersCompletedEvent;
+		GPGMultiplayerManager.onInvitationInboxCompletedEvent += onInvitationInboxCompletedEvent;
+		GPGMultiplayerManager.onRoomCreatedEvent += onRoomCreatedEvent;
 	}
 
 	private void OnDisable()
 	{
-		GPGMultiplayerManager.onRoomConnectedEvent -= new Action<GPGRoom, GPGRoomUpdateStatus>(this.onRoomConnectedEvent);
-		GPGMultiplayerManager.onRealTimeMessageReceivedEvent -= new Action<string, byte[]>(this.onRealTimeMessageReceivedEvent);
-		GPGMultiplayerManager.onDisconnectedFromRoomEvent -= new Action(this.onDisconnectedOrLeftRoom);
-		GPGMultiplayerManager.onLeftRoomEvent -= new Action(this.onDisconnectedOrLeftRoom);
-		GPGMultiplayerManager.onInvitationReceivedEvent -= new Action<string>(this.onInvitationReceived);
-		GPGMultiplayerManager.onInvitePlayersCompletedEvent -= new Action<bool>(this.onInvitePlayersCompletedEvent);
-		GPGMultiplayerManager.onInvitationInboxCompletedEvent -= new Action<bool>(this.onInvitationInboxCompletedEvent);
-		GPGMultiplayerManager.onRoomCreatedEvent -= new Action<GPGRoom, GPGRoomUpdateStatus>(this.onRoomCreatedEvent);
+		GPGMultiplayerManager.onRoomConnectedEvent -= onRoomConnectedEvent;
+		GPGMultiplayerManager.onRealTimeMessageReceivedEvent -= onRealTimeMessageReceivedEvent;
+		GPGMultiplayerManager.onDisconnectedFromRoomEvent -= onDisconnectedOrLeftRoom;
+		GPGMultiplayerManager.onLeftRoomEvent -= onDisconnectedOrLeftRoom;
+		GPGMultiplayerManager.onInvitationReceivedEvent -= onInvitationReceived;
+		GPGMultiplayerManager.onInvitePlayersCompletedEvent -= onInvitePlayersCompletedEvent;
+		GPGMultiplayerManager.onInvitationInboxCompletedEvent -= onInvitationInboxCompletedEvent;
+		GPGMultiplayerManager.onRoomCreatedEvent -= onRoomCreatedEvent;
 	}
 
 	public static void showPlayerSelector()
 	{
-		MultiPlayerHelper.isQuickMatch = false;
+		isQuickMatch = false;
 		GPGMultiplayer.showPlayerSelector(1, 1);
-		MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
+		MP_OTHER_CURRENT_STATE = MP_STATE_MENU;
 	}
 
 	public static void startQuickMatch()
 	{
-		MultiPlayerHelper.isQuickMatch = true;
+		isQuickMatch = true;
 		GPGMultiplayer.createRoomProgrammatically(1, 1, 0L);
-		MultiPlayerHelper.MP_CONN_CURRENT_STATE = 1;
-		MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
+		MP_CONN_CURRENT_STATE = MP_CONN_STATE_WAITING;
+		MP_OTHER_CURRENT_STATE = MP_STATE_MENU;
 	}
 
 	public static void showInvitationInbox()
@@ -167,11 +167,11 @@ public class MultiPlayerHelper : MonoBehaviour
 	{
 		if (success)
 		{
-			MultiPlayerHelper.MP_CONN_CURRENT_STATE = 1;
-			MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
-			if (MultiPlayerHelper.OnInvitationInboxCompletedEvent != null)
+			MP_CONN_CURRENT_STATE = MP_CONN_STATE_WAITING;
+			MP_OTHER_CURRENT_STATE = MP_STATE_MENU;
+			if (OnInvitationInboxCompletedEvent != null)
 			{
-				MultiPlayerHelper.OnInvitationInboxCompletedEvent(string.Empty);
+				OnInvitationInboxCompletedEvent(string.Empty);
 			}
 		}
 	}
@@ -180,8 +180,8 @@ public class MultiPlayerHelper : MonoBehaviour
 	{
 		if (success)
 		{
-			MultiPlayerHelper.MP_CONN_CURRENT_STATE = 1;
-			MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
+			MP_CONN_CURRENT_STATE = MP_CONN_STATE_WAITING;
+			MP_OTHER_CURRENT_STATE = MP_STATE_MENU;
 		}
 	}
 
@@ -193,53 +193,53 @@ public class MultiPlayerHelper : MonoBehaviour
 	{
 		if (status == GPGRoomUpdateStatus.Success)
 		{
-			MultiPlayerHelper.isGameInMultiPlayer = true;
-			MultiPlayerHelper.MP_CONN_CURRENT_STATE = 2;
-			MultiPlayerHelper.isRoomCreator = false;
-			MultiPlayerHelper.otherDelay = 0.0;
-			MultiPlayerHelper.MultiTimeCount = GameData.MAX_MULTI_TIMECOUNT;
+			isGameInMultiPlayer = true;
+			MP_CONN_CURRENT_STATE = MP_CONN_STATE_OK;
+			isRoomCreator = false;
+			otherDelay = 0.0;
+			MultiTimeCount = GameData.MAX_MULTI_TIMECOUNT;
 			if (Application.loadedLevelName.Equals("GarageScene"))
 			{
-				MultiPlayerHelper.resetTime = Network.time;
-				MultiPlayerHelper.MP_YOUR_CURRENT_STATE = 0;
+				resetTime = Network.time;
+				MP_YOUR_CURRENT_STATE = MP_STATE_MENU;
 				List<GPGMultiplayerParticipant> participants = GPGMultiplayer.getParticipants();
-				int num = participants[0].participantId.CompareTo(participants[1].participantId);
-				int num2 = participants[1].participantId.CompareTo(participants[0].participantId);
+				int firstToSecond = participants[0].participantId.CompareTo(participants[1].participantId);
+				int secondToFirst = participants[1].participantId.CompareTo(participants[0].participantId);
 				if (participants[0].participantId.Equals(GPGMultiplayer.getCurrentPlayerParticipantId()))
 				{
-					MultiPlayerHelper.opponentParticipant = participants[1];
-					MultiPlayerHelper.currentParticipant = participants[0];
-					if (num > 0)
+					opponentParticipant = participants[1];
+					currentParticipant = participants[0];
+					if (firstToSecond > 0)
 					{
-						MultiPlayerHelper.isRoomCreator = true;
+						isRoomCreator = true;
 					}
 				}
 				else
 				{
-					MultiPlayerHelper.opponentParticipant = participants[0];
-					MultiPlayerHelper.currentParticipant = participants[1];
-					if (num2 > 0)
+					opponentParticipant = participants[0];
+					currentParticipant = participants[1];
+					if (secondToFirst > 0)
 					{
-						MultiPlayerHelper.isRoomCreator = true;
+						isRoomCreator = true;
 					}
 				}
-				if (!MultiPlayerHelper.isQuickMatch)
+				if (!isQuickMatch)
 				{
-					string text = PlayerPrefs.GetString("friendNameList", string.Empty);
+					string friendNameList = PlayerPrefs.GetString("friendNameList", string.Empty);
 					// Names are stored each followed by a comma.
-					if (Array.IndexOf(text.Split(','), MultiPlayerHelper.opponentParticipant.displayName) < 0)
+					if (Array.IndexOf(friendNameList.Split(','), opponentParticipant.displayName) < 0)
 					{
-						text += MultiPlayerHelper.opponentParticipant.displayName + ",";
-						PlayerPrefs.SetString("friendNameList", text);
+						friendNameList += opponentParticipant.displayName + ",";
+						PlayerPrefs.SetString("friendNameList", friendNameList);
 						GameData.EarnedCredit += 5000;
 						GameData.SaveGameData();
 						SelectCar.showTempDialog("Congratulations! You Earned 5000 Credit");
 					}
 				}
-				Debug.Log("HW_MP: onRoomConnectedEvent = isRoomCreator:" + MultiPlayerHelper.isRoomCreator);
-				if (MultiPlayerHelper.OnMultiPlayerStarted != null)
+				Debug.Log("HW_MP: onRoomConnectedEvent = isRoomCreator:" + isRoomCreator);
+				if (OnMultiPlayerStarted != null)
 				{
-					MultiPlayerHelper.OnMultiPlayerStarted(string.Empty);
+					OnMultiPlayerStarted(string.Empty);
 				}
 			}
 		}
@@ -247,132 +247,132 @@ public class MultiPlayerHelper : MonoBehaviour
 
 	private void onDisconnectedOrLeftRoom()
 	{
-		MultiPlayerHelper.isGameInMultiPlayer = false;
-		MultiPlayerHelper.MP_CONN_CURRENT_STATE = 0;
+		isGameInMultiPlayer = false;
+		MP_CONN_CURRENT_STATE = MP_CONN_STATE_DISCONNECTED;
 		GPGMultiplayer.leaveRoom();
-		if (MultiPlayerHelper.OnDisconnectedOrLeftRoom != null)
+		if (OnDisconnectedOrLeftRoom != null)
 		{
-			MultiPlayerHelper.OnDisconnectedOrLeftRoom(string.Empty);
+			OnDisconnectedOrLeftRoom(string.Empty);
 		}
 	}
 
 	private void onInvitationReceived(string participantId)
 	{
-		if (MultiPlayerHelper.OnInvitationReceived != null)
+		if (OnInvitationReceived != null)
 		{
-			MultiPlayerHelper.OnInvitationReceived(string.Empty);
+			OnInvitationReceived(string.Empty);
 		}
 		Debug.Log("HW_MP: onInvitationReceived = participantId:" + participantId);
 	}
 
 	public static void sendRealTimeMessageSTATE(int state)
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(0);
-		MultiPlayerHelper.sendSh.Serialize(state);
-		GPGMultiplayer.sendUnreliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_STATE);
+		sendSh.Serialize(state);
+		GPGMultiplayer.sendUnreliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 		Debug.Log("HW_MP: sendRealTimeMessageSTATE = state:" + state);
 	}
 
 	public static void sendRealTimeMessageSELECTIONS(int selectedCar, int selectedArea)
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(1);
-		MultiPlayerHelper.sendSh.Serialize(selectedCar);
-		MultiPlayerHelper.sendSh.Serialize(selectedArea);
-		MultiPlayerHelper.sendSh.Serialize(MultiPlayerHelper.selectedStartLine);
-		MultiPlayerHelper.sendSh.Serialize(MultiPlayerHelper.selectedVehicleIndex);
-		MultiPlayerHelper.sendSh.Serialize(MultiPlayerHelper.selectedPattern);
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_SELECTIONS);
+		sendSh.Serialize(selectedCar);
+		sendSh.Serialize(selectedArea);
+		sendSh.Serialize(selectedStartLine);
+		sendSh.Serialize(selectedVehicleIndex);
+		sendSh.Serialize(selectedPattern);
 		switch (GameData.CurrentPlayerType)
 		{
 		case PlayerType.RACER:
-			MultiPlayerHelper.sendSh.Serialize(1);
+			sendSh.Serialize(1);
 			break;
 		case PlayerType.POLICE:
-			MultiPlayerHelper.sendSh.Serialize(0);
+			sendSh.Serialize(0);
 			break;
 		}
-		GPGMultiplayer.sendReliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		GPGMultiplayer.sendReliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 		Debug.Log("HW_MP: sendRealTimeMessageSELECTIONS = selectedCar:" + selectedCar);
 	}
 
 	public static void sendRealTimeMessagePOSITION(Vector3 position, Quaternion rotation, Vector3 velocity, Vector3 angularVelocity, float speed, bool isBrake, bool isVerticalMove, float damageCount)
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(2);
-		MultiPlayerHelper.sendSh.Serialize(position);
-		MultiPlayerHelper.sendSh.Serialize(rotation);
-		MultiPlayerHelper.sendSh.Serialize(velocity);
-		MultiPlayerHelper.sendSh.Serialize(angularVelocity);
-		MultiPlayerHelper.sendSh.Serialize((int)speed);
-		MultiPlayerHelper.sendSh.Serialize(isBrake);
-		MultiPlayerHelper.sendSh.Serialize(InGameStatics.score);
-		MultiPlayerHelper.sendSh.Serialize(isVerticalMove);
-		MultiPlayerHelper.sendSh.Serialize(damageCount);
-		if (MultiPlayerHelper.isRoomCreator)
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_POSITION);
+		sendSh.Serialize(position);
+		sendSh.Serialize(rotation);
+		sendSh.Serialize(velocity);
+		sendSh.Serialize(angularVelocity);
+		sendSh.Serialize((int)speed);
+		sendSh.Serialize(isBrake);
+		sendSh.Serialize(InGameStatics.score);
+		sendSh.Serialize(isVerticalMove);
+		sendSh.Serialize(damageCount);
+		if (isRoomCreator)
 		{
-			MultiPlayerHelper.sendSh.Serialize(MultiPlayerHelper.MultiTimeCount);
+			sendSh.Serialize(MultiTimeCount);
 		}
 		else
 		{
-			MultiPlayerHelper.sendSh.Serialize(-1);
+			sendSh.Serialize(-1);
 		}
-		MultiPlayerHelper.sendSh.Serialize(Network.time - MultiPlayerHelper.resetTime);
-		GPGMultiplayer.sendUnreliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		sendSh.Serialize(Network.time - resetTime);
+		GPGMultiplayer.sendUnreliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 	}
 
 	private void sendRealTimeMessageCREATOR()
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(3);
-		GPGMultiplayer.sendReliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_CREATOR);
+		GPGMultiplayer.sendReliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 		Debug.Log("HW_MP: sendRealTimeMessageCREATOR = true");
 	}
 
 	public static void sendRealTimeMessageTIME_REQUEST()
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(4);
-		MultiPlayerHelper.recordedTime = Network.time;
-		GPGMultiplayer.sendUnreliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_TIME_REQUEST);
+		recordedTime = Network.time;
+		GPGMultiplayer.sendUnreliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 		Debug.Log("HW_MP: sendRealTimeMessageTIME");
 	}
 
 	public static void sendRealTimeMessageTIME_RESPONSE()
 	{
-		MultiPlayerHelper.sendSh.clear();
-		MultiPlayerHelper.sendSh.Serialize(5);
-		MultiPlayerHelper.sendSh.Serialize(Network.time - MultiPlayerHelper.resetTime);
-		GPGMultiplayer.sendUnreliableRealtimeMessage(MultiPlayerHelper.opponentParticipant.participantId, MultiPlayerHelper.sendSh.ByteArray);
+		sendSh.clear();
+		sendSh.Serialize(RT_MSG_ID_TIME_RESPONSE);
+		sendSh.Serialize(Network.time - resetTime);
+		GPGMultiplayer.sendUnreliableRealtimeMessage(opponentParticipant.participantId, sendSh.ByteArray);
 		Debug.Log("HW_MP: sendRealTimeMessageTIME");
 	}
 
 	private void onRealTimeMessageReceivedEvent(string senderParticipantId, byte[] message)
 	{
-		MultiPlayerHelper.sh.setByteArray(message);
-		int num = MultiPlayerHelper.sh.DeserializeInt();
-		switch (num)
+		sh.setByteArray(message);
+		int messageId = sh.DeserializeInt();
+		switch (messageId)
 		{
-		case 0:
-			MultiPlayerHelper.isGameInMultiPlayer = true;
-			MultiPlayerHelper.MP_OTHER_CURRENT_STATE = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.otherLastStateTime = Network.time;
-			if (MultiPlayerHelper.OnStateMessageReceived != null)
+		case RT_MSG_ID_STATE:
+			isGameInMultiPlayer = true;
+			MP_OTHER_CURRENT_STATE = sh.DeserializeInt();
+			otherLastStateTime = Network.time;
+			if (OnStateMessageReceived != null)
 			{
-				MultiPlayerHelper.OnStateMessageReceived(string.Empty);
+				OnStateMessageReceived(string.Empty);
 			}
-			Debug.Log("HW_MP: onRealTimeMessageReceivedEvent = RT_MSG_ID_STATE:" + MultiPlayerHelper.MP_OTHER_CURRENT_STATE);
+			Debug.Log("HW_MP: onRealTimeMessageReceivedEvent = RT_MSG_ID_STATE:" + MP_OTHER_CURRENT_STATE);
 			break;
-		case 1:
+		case RT_MSG_ID_SELECTIONS:
 		{
-			MultiPlayerHelper.isGameInMultiPlayer = true;
-			MultiPlayerHelper.selectedCar = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.selectedArea = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.selectedStartLine = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.selectedVehicleIndex = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.selectedPattern = MultiPlayerHelper.sh.DeserializeInt();
-			int num2 = MultiPlayerHelper.sh.DeserializeInt();
-			switch (num2)
+			isGameInMultiPlayer = true;
+			selectedCar = sh.DeserializeInt();
+			selectedArea = sh.DeserializeInt();
+			selectedStartLine = sh.DeserializeInt();
+			selectedVehicleIndex = sh.DeserializeInt();
+			selectedPattern = sh.DeserializeInt();
+			int playerType = sh.DeserializeInt();
+			switch (playerType)
 			{
 			case 0:
 				GameData.CurrentPlayerType = PlayerType.RACER;
@@ -381,59 +381,53 @@ public class MultiPlayerHelper : MonoBehaviour
 				GameData.CurrentPlayerType = PlayerType.POLICE;
 				break;
 			}
-			if (MultiPlayerHelper.OnSelectionMessageReceived != null)
+			if (OnSelectionMessageReceived != null)
 			{
-				MultiPlayerHelper.OnSelectionMessageReceived(string.Empty);
+				OnSelectionMessageReceived(string.Empty);
 			}
-			Debug.Log(string.Concat(new object[]
+			Debug.Log("HW_MP: OnSelectionMessageReceived = selectedCar:" + selectedCar + " Selected Area:" + selectedArea);
+			if (isGameInMultiPlayer && Application.loadedLevelName.Equals("GarageScene"))
 			{
-				"HW_MP: OnSelectionMessageReceived = selectedCar:",
-				MultiPlayerHelper.selectedCar,
-				" Selected Area:",
-				MultiPlayerHelper.selectedArea
-			}));
-			if (MultiPlayerHelper.isGameInMultiPlayer && Application.loadedLevelName.Equals("GarageScene"))
-			{
-				GameData.SELECTED_LOCATION = MultiPlayerHelper.selectedArea;
-				GameData.CURRENT_CAR_INDEX = MultiPlayerHelper.selectedCar;
-				GameData.TARGET_GAMESTATE = 6;
+				GameData.SELECTED_LOCATION = selectedArea;
+				GameData.CURRENT_CAR_INDEX = selectedCar;
+				GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
 				GameData.CurrentGameType = GameType.MULTI;
 				Application.LoadLevel("GameSceneLoading");
 			}
 			break;
 		}
-		case 2:
-			MultiPlayerHelper.otherPosition = MultiPlayerHelper.sh.DeserializeVector3();
-			MultiPlayerHelper.otherRotation = MultiPlayerHelper.sh.DeserializeQuaternion();
-			MultiPlayerHelper.otherVelocity = MultiPlayerHelper.sh.DeserializeVector3();
-			MultiPlayerHelper.otherAngularVelocity = MultiPlayerHelper.sh.DeserializeVector3();
-			MultiPlayerHelper.otherSpeed = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.otherIsBrake = MultiPlayerHelper.sh.DeserializeBool();
-			MultiPlayerHelper.otherScore = MultiPlayerHelper.sh.DeserializeInt();
-			MultiPlayerHelper.otherIsVerticalMove = MultiPlayerHelper.sh.DeserializeBool();
-			MultiPlayerHelper.otherDamageCount = MultiPlayerHelper.sh.DeserializeFloat();
-			num = MultiPlayerHelper.sh.DeserializeInt();
-			if (num >= 0)
+		case RT_MSG_ID_POSITION:
+			otherPosition = sh.DeserializeVector3();
+			otherRotation = sh.DeserializeQuaternion();
+			otherVelocity = sh.DeserializeVector3();
+			otherAngularVelocity = sh.DeserializeVector3();
+			otherSpeed = sh.DeserializeInt();
+			otherIsBrake = sh.DeserializeBool();
+			otherScore = sh.DeserializeInt();
+			otherIsVerticalMove = sh.DeserializeBool();
+			otherDamageCount = sh.DeserializeFloat();
+			int timeCount = sh.DeserializeInt();
+			if (timeCount >= 0)
 			{
-				MultiPlayerHelper.MultiTimeCount = num;
+				MultiTimeCount = timeCount;
 			}
-			MultiPlayerHelper.otherTime = MultiPlayerHelper.sh.DeserializeDouble();
-			if (MultiPlayerHelper.OnPositionMessageReceived != null)
+			otherTime = sh.DeserializeDouble();
+			if (OnPositionMessageReceived != null)
 			{
-				MultiPlayerHelper.OnPositionMessageReceived(string.Empty);
+				OnPositionMessageReceived(string.Empty);
 			}
 			break;
-		case 3:
-			MultiPlayerHelper.isRoomCreator = true;
+		case RT_MSG_ID_CREATOR:
+			isRoomCreator = true;
 			break;
-		case 4:
-			MultiPlayerHelper.sendRealTimeMessageTIME_RESPONSE();
+		case RT_MSG_ID_TIME_REQUEST:
+			sendRealTimeMessageTIME_RESPONSE();
 			break;
-		case 5:
-			MultiPlayerHelper.requestedTime = MultiPlayerHelper.sh.DeserializeDouble();
-			if (MultiPlayerHelper.OnTimeRequestReceived != null)
+		case RT_MSG_ID_TIME_RESPONSE:
+			requestedTime = sh.DeserializeDouble();
+			if (OnTimeRequestReceived != null)
 			{
-				MultiPlayerHelper.OnTimeRequestReceived(string.Empty);
+				OnTimeRequestReceived(string.Empty);
 			}
 			break;
 		}
@@ -441,8 +435,8 @@ public class MultiPlayerHelper : MonoBehaviour
 
 	public static void cancelMultiplayer()
 	{
-		MultiPlayerHelper.isGameInMultiPlayer = false;
-		MultiPlayerHelper.MP_CONN_CURRENT_STATE = 0;
+		isGameInMultiPlayer = false;
+		MP_CONN_CURRENT_STATE = MP_CONN_STATE_DISCONNECTED;
 		GPGMultiplayer.leaveRoom();
 	}
 }

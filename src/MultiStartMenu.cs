@@ -41,7 +41,7 @@ public class MultiStartMenu : BaseMenuControl
 		waitCount = 0;
 		isStarted = false;
 		
-		MultiPlayerHelper.MP_YOUR_CURRENT_STATE = 1;
+		MultiPlayerHelper.MP_YOUR_CURRENT_STATE = MultiPlayerHelper.MP_STATE_RACE;
 		
 		button.fontSize = (int)Gh.getX(25);
 	}
@@ -81,7 +81,7 @@ public class MultiStartMenu : BaseMenuControl
 			{
 				case 0:
 						descText.Text = "Waitting For Other Player";
-						if(MultiPlayerHelper.MP_OTHER_CURRENT_STATE == 1)
+						if(MultiPlayerHelper.MP_OTHER_CURRENT_STATE == MultiPlayerHelper.MP_STATE_RACE)
 						{
 							state = 1;
 							
@@ -102,7 +102,7 @@ public class MultiStartMenu : BaseMenuControl
 				case 1:
 						if(countDownVal > 0)
 						{
-							descText.Text = "" + countDownVal.ToString();
+							descText.Text = countDownVal.ToString();
 						}
 						else
 						{
@@ -127,7 +127,7 @@ public class MultiStartMenu : BaseMenuControl
 							if(countDownVal < 0)
 							{
 								MultiPlayerHelper.MultiTimeCount = GameData.MAX_MULTI_TIMECOUNT;
-								GameStates.CURRENT_GAME_STATE = 7;
+								GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_PLAY;
 							}
 						}
 					break;
@@ -143,7 +143,7 @@ public class MultiStartMenu : BaseMenuControl
 		
 		if(GUI.Button(new Rect(Gh.getX(300),Gh.getY(420 + animYOffset),Gh.getX(175),Gh.getY(50)),"Leave The Match",button))
 		{
-			GameStates.CURRENT_GAME_STATE = 14;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_LEFT_MULTIPLAYER;
 		}
 	}
 }

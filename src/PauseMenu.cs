@@ -21,9 +21,9 @@ public class PauseMenu : BaseMenuControl
 	
 	public override void DisableMenu ()
 	{
-		// Time stays frozen when resuming to state 8 or opening state 10 (Settings), so it is only
+		// Time stays frozen when resuming or opening Settings, so it is only
 		// restored when leaving for any other state.
-		if(GameStates.CURRENT_GAME_STATE != 8 && GameStates.CURRENT_GAME_STATE != 10)
+		if(GameStates.CURRENT_GAME_STATE != GameStates.GAME_STATE_RESUME && GameStates.CURRENT_GAME_STATE != GameStates.GAME_STATE_SETTINGS)
 		{
 			Time.timeScale=1;
 		}
@@ -38,7 +38,7 @@ public class PauseMenu : BaseMenuControl
 			delay += menuDeltaTime;
 			if(delay > 0.15f)
 			{
-				GameData.TARGET_GAMESTATE = 1;
+				GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_SELECTCAR;
 				Application.LoadLevel("GarageSceneLoading");
 			}
 		}
@@ -47,7 +47,7 @@ public class PauseMenu : BaseMenuControl
 		{
 			if(Input.GetKeyDown(KeyCode.Escape))
 			{
-				GameStates.CURRENT_GAME_STATE = 8;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_RESUME;
 			}
 		}
 	}
@@ -67,14 +67,14 @@ public class PauseMenu : BaseMenuControl
 		
 		if(GUI.Button(new Rect(Gh.getX(312),Gh.getY(270 + animYOffset),Gh.getX(175),Gh.getY(50)),"Settings",button))
 		{
-			GameStates.CURRENT_GAME_STATE = 10;
-			// Settings records 13 as the previous state.
-			GameStates.PREV_GAME_STATE = 13;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SETTINGS;
+			// Settings records the pause menu as the previous state.
+			GameStates.PREV_GAME_STATE = GameStates.GAME_STATE_PAUSE_MENU;
 		}
 		
 		if(GUI.Button(new Rect(Gh.getX(312),Gh.getY(340 + animYOffset),Gh.getX(175),Gh.getY(50)),"Resume",button))
 		{
-			GameStates.CURRENT_GAME_STATE = 8;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_RESUME;
 		}
 	}
 }

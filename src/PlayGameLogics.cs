@@ -46,15 +46,15 @@ public class PlayGameLogics : MonoBehaviour
 		this.oldMenuDeltaTime = Time.realtimeSinceStartup;
 		if (GameData.CurrentGameType == GameType.MULTI && !MultiPlayerHelper.isGameInMultiPlayer)
 		{
-			GameStates.CURRENT_GAME_STATE = 14;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_LEFT_MULTIPLAYER;
 		}
 		switch (GameStates.CURRENT_GAME_STATE)
 		{
-		case 6:
+		case GameStates.GAME_STATE_READTOPLAY:
 			this.countDownDelay = 0f;
 			if (GameData.CurrentGameType == GameType.SINGLE)
 			{
-				GameStates.CURRENT_GAME_STATE = 7;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_PLAY;
 			}
 			else
 			{
@@ -67,7 +67,7 @@ public class PlayGameLogics : MonoBehaviour
 				}
 			}
 			break;
-		case 7:
+		case GameStates.GAME_STATE_PLAY:
 			if (!this.inGameMenu.activeSelf)
 			{
 				this.inGameMenu.SetActive(true);
@@ -78,38 +78,38 @@ public class PlayGameLogics : MonoBehaviour
 				this.doTimeLimitedJobs();
 			}
 			break;
-		case 9:
+		case GameStates.GAME_STATE_GAMEOVER:
 			if (GameData.CurrentGameType == GameType.MULTI && !this.gameOverTempMenu.activeSelf)
 			{
 				this.gameOverTempMenu.SetActive(true);
 			}
 			this.gameoverSlowMotion();
 			break;
-		case 12:
+		case GameStates.GAME_STATE_GAMEOVER_MENU:
 			if (!this.gameOverMenu.activeSelf)
 			{
 				this.gameOverMenu.SetActive(true);
 			}
 			break;
-		case 13:
+		case GameStates.GAME_STATE_PAUSE_MENU:
 			if (!this.pauseMenu.activeSelf)
 			{
 				this.pauseMenu.SetActive(true);
 			}
 			break;
-		case 8:
+		case GameStates.GAME_STATE_RESUME:
 			if (!this.resumeMenu.activeSelf)
 			{
 				this.resumeMenu.SetActive(true);
 			}
 			break;
-		case 10:
+		case GameStates.GAME_STATE_SETTINGS:
 			if (!this.settingsMenu.activeSelf)
 			{
 				this.settingsMenu.SetActive(true);
 			}
 			break;
-		case 14:
+		case GameStates.GAME_STATE_LEFT_MULTIPLAYER:
 			if (!this.leftMultiMenu.activeSelf)
 			{
 				this.leftMultiMenu.SetActive(true);
@@ -152,7 +152,7 @@ public class PlayGameLogics : MonoBehaviour
 			if (this.goInterval >= 2f)
 			{
 				this.goInterval = 0f;
-				GameStates.CURRENT_GAME_STATE = 12;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER_MENU;
 				if (GameData.IsSound)
 				{
 					base.audio.volume = GameData.SoundLevel;
@@ -205,7 +205,7 @@ public class PlayGameLogics : MonoBehaviour
 			if (gameend)
 			{
 				CameraControl.crashPoint = PlayerCarControl.currentPos;
-				GameStates.CURRENT_GAME_STATE = 9;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;
 			}
 		}
 	}
@@ -216,7 +216,7 @@ public class PlayGameLogics : MonoBehaviour
 		{
 			if (GameData.CurrentGameType == GameType.MULTI)
 			{
-				GameStates.CURRENT_GAME_STATE = 14;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_LEFT_MULTIPLAYER;
 			}
 		}
 	}

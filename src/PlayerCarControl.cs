@@ -2029,8 +2029,8 @@ public class PlayerCarControl : MonoBehaviour
 						currentSpeed, isBreak, isVerticalMove, damageCount);
 			}
 
-			// The match ends when the other side's state is 0.
-			if (MultiPlayerHelper.MP_OTHER_CURRENT_STATE == 0)
+			// The match ends when the other side's state is game over.
+			if (MultiPlayerHelper.MP_OTHER_CURRENT_STATE == MultiPlayerHelper.MP_STATE_GAMEOVER)
 			{
 				CameraControl.crashPoint = trans.position;
 				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER;

@@ -169,8 +169,8 @@ public class PlayerCarMpControl : MonoBehaviour
 	
 	void FixedUpdate() 
 	{
-		// Gravity is off only in game state 7 and is set again every physics step.
-		if (GameStates.CURRENT_GAME_STATE == 7)
+		// Gravity is off only in the play state and is set again every physics step.
+		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
 			rigidbody.useGravity = false;
 		}

@@ -219,7 +219,7 @@ public class PoliceControl : MonoBehaviour {
 	}
 	
 	void FixedUpdate () {
-		if(GameStates.CURRENT_GAME_STATE==7){
+		if(GameStates.CURRENT_GAME_STATE==GameStates.GAME_STATE_PLAY){
 			// An airborne wheel gets a downward velocity change at its corner of ten times its
 			// last measured gap to the road; e.g. a 0.5 gap gives 5 per physics step, whatever the
 			// mass.
@@ -284,7 +284,7 @@ public class PoliceControl : MonoBehaviour {
 			dieTimeout=0;
 		}
       
-        if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == 7 && !isDeath){
+        if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY && !isDeath){
             if (!audio.isPlaying)
             {
                 audio.Play();
@@ -357,7 +357,7 @@ public class PoliceControl : MonoBehaviour {
 		// 105.6, rounded to 106.
 		currentSpeed=Mathf.Round((2*Mathf.PI*rlWheelCollider.radius*rlWheelCollider.rpm*60)/1000);
 		
-		if(GameStates.CURRENT_GAME_STATE==7){
+		if(GameStates.CURRENT_GAME_STATE==GameStates.GAME_STATE_PLAY){
 			
 			currentVelocityMagnitude=rigidbody.velocity.magnitude;
 			if(InGameStatics.maxSpeed<currentSpeed){
@@ -374,7 +374,7 @@ public class PoliceControl : MonoBehaviour {
 	}
 	
 	void smokeControl(){
-		if(GameStates.CURRENT_GAME_STATE==7){
+		if(GameStates.CURRENT_GAME_STATE==GameStates.GAME_STATE_PLAY){
 			// Smoke lives 0.5 s at rest down to 0.1, and emission rises from 30 to 80 with speed.
 			LF_smoke.startLifetime=Mathf.Max(0.1f,0.5f*(1-speedFactor));
 			RF_smoke.startLifetime=Mathf.Max(0.1f,0.5f*(1-speedFactor));
@@ -452,7 +452,7 @@ public class PoliceControl : MonoBehaviour {
 	}
 	
 	void waterControl(){
-		if(GameStates.CURRENT_GAME_STATE==7 && currentSpeed>5){
+		if(GameStates.CURRENT_GAME_STATE==GameStates.GAME_STATE_PLAY && currentSpeed>5){
 			FL_water.enableEmission=true;
 			FR_water.enableEmission=true;
 			RL_water.enableEmission=true;
@@ -733,7 +733,7 @@ public class PoliceControl : MonoBehaviour {
 			maxVerticalSpeed=PlayerCarControl.maxVerticalSpeed*1.25f;
 		}
 		
-		if(!isDeath && GameStates.CURRENT_GAME_STATE==7){
+		if(!isDeath && GameStates.CURRENT_GAME_STATE==GameStates.GAME_STATE_PLAY){
 		
 		if(lifeTimeCount>=lifeTime){
 			if(trans.position.z<CameraControl.currentZPos-10){

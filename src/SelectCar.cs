@@ -354,7 +354,7 @@ public class SelectCar : BaseMenuControl {
 				}else if(showFreeCreditWindow){
 					showFreeCreditWindow = false;
 				}else{
-					GameStates.CURRENT_GAME_STATE = 0;
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_MAINMENU;
 				}
 			}
 		}
@@ -466,7 +466,7 @@ public class SelectCar : BaseMenuControl {
 			if(GUI.Button(new Rect(Gh.getX(200),Gh.getY(130),Gh.getX(200),Gh.getY(200)),string.Empty,singlePlayerBtn)){
 				isShowGameModeDialogWindow = false;
 				GameData.CurrentGameType = GameType.SINGLE;
-				GameStates.CURRENT_GAME_STATE = 11;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECT_PLACE;
 			}
 			
 			if(GUI.Button(new Rect(Gh.getX(410),Gh.getY(130),Gh.getX(200),Gh.getY(200)),string.Empty,multiPlayerBtn)){
@@ -587,15 +587,15 @@ public class SelectCar : BaseMenuControl {
 				// Body Color is offered only to human players.
 				if(GameData.CurrentPlayerType == PlayerType.RACER){
 					if(GUI.Button(new Rect(Gh.getX(307),Gh.getY(80 + animYOffset), Gh.getX(150),Gh.getY(40)),"Body Color",button)){
-						GameStates.CURRENT_GAME_STATE = 3;	
+						GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECT_CARCOLOR;	
 					}
 				}
 				
 				if(GUI.Button(new Rect(Gh.getX(465),Gh.getY(80 + animYOffset), Gh.getX(150),Gh.getY(40)),"Wheels",button)){
-					GameStates.CURRENT_GAME_STATE = 2;	
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECT_CARWHEEL;	
 				}
 				if(GUI.Button(new Rect(Gh.getX(625),Gh.getY(80 + animYOffset), Gh.getX(150),Gh.getY(40)),"Upgrades",button)){
-					GameStates.CURRENT_GAME_STATE = 4;	
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_UPGRADES;	
 				}
 				
 				button.fontSize = (int)Gh.getX(30);
@@ -622,7 +622,7 @@ public class SelectCar : BaseMenuControl {
 			
 			button.fontSize = (int)Gh.getX(30);
 			if(GUI.Button(new Rect(Gh.getX(20), Gh.getY(420 + animYOffset), Gh.getX(175), Gh.getY(50)),"Back",button)){
-				GameStates.CURRENT_GAME_STATE = 0;	
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_MAINMENU;	
 			}
 
 			// Each bar is 155 wide per stat unit. Example: speed 0.5 plus upgrade 0.2 gives 0.7, a
@@ -790,10 +790,10 @@ public class SelectCar : BaseMenuControl {
 		label.fontSize = (int) Gh.getX(30);
 		label.fontStyle = FontStyle.Normal;
 		
-		// Only state 2 leaves this window by itself: the room creator goes straight to race state
-		// 11 as MULTI. A non-creator waits until onSelectionMessageReceived closes the window.
+		// Only the connected state leaves this window by itself: the room creator goes straight to
+		// the place selection as MULTI. A non-creator waits until onSelectionMessageReceived closes the window.
 		switch(MultiPlayerHelper.MP_CONN_CURRENT_STATE){
-			case 0:
+			case MultiPlayerHelper.MP_CONN_STATE_DISCONNECTED:
 				if(GUI.Button(new Rect(Gh.getX(10),Gh.getY(90), Gh.getX(390), Gh.getY(60)),"Start Quick Match",buy2Button	)){
 					MultiPlayerHelper.startQuickMatch();
 				}
@@ -807,11 +807,11 @@ public class SelectCar : BaseMenuControl {
 				}
 			break;
 			
-			case 1:
+			case MultiPlayerHelper.MP_CONN_STATE_WAITING:
 				GUI.Label(new Rect(Gh.getX(160),Gh.getY(150),Gh.getX(100),Gh.getY(50)),"Waitting For Other Player...",label);
 			break;
 			
-			case 2:
+			case MultiPlayerHelper.MP_CONN_STATE_OK:
 				if(MultiPlayerHelper.isRoomCreator){
 					GUI.Label(new Rect(Gh.getX(160),Gh.getY(150),Gh.getX(100),Gh.getY(50)),"Initialising...",label);
 					
@@ -819,7 +819,7 @@ public class SelectCar : BaseMenuControl {
 					// the race starts in multiplayer mode.
 					isShowMultiPlayerDialogWindow = false;
 					GameData.CurrentGameType = GameType.MULTI;
-					GameStates.CURRENT_GAME_STATE = 11;
+					GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECT_PLACE;
 				}else{
 					if(MultiPlayerHelper.opponentParticipant != null){
 						GUI.Label(new Rect(Gh.getX(160),Gh.getY(140),Gh.getX(100),Gh.getY(50)), "HOST: " + MultiPlayerHelper.opponentParticipant.displayName,label);

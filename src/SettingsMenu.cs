@@ -110,14 +110,14 @@ public class SettingsMenu : BaseMenuControl {
 			GUI.Label(new Rect(Gh.getX(100), Gh.getY(200 + animYOffset), Gh.getX(0), Gh.getY(0)), "GFX QUALITY", label);
 			
 			//disable gfx button
-			if(GameStates.PREV_GAME_STATE == 13){
+			if(GameStates.PREV_GAME_STATE == GameStates.GAME_STATE_PAUSE_MENU){
 				settingsButton.normal.textColor = new Color (0.5f, 0.5f, 0.5f);
 				settingsButton.active.textColor = new Color (0.5f, 0.5f, 0.5f);
 				settingsButton.hover.textColor = new Color (0.5f, 0.5f, 0.5f);
 			}
 			
 			if(GUI.Button(new Rect(Gh.getX(25), Gh.getY(220 + animYOffset), Gh.getX(150), Gh.getY(40)), GameData.CurrentGfxQuality==GfxQuality.LOW?"NORMAL":"HIGH", settingsButton)
-				&& GameStates.PREV_GAME_STATE != 13){
+				&& GameStates.PREV_GAME_STATE != GameStates.GAME_STATE_PAUSE_MENU){
 				
 				// Raising quality asks for confirmation first. Lowering applies at once, using
 				// quality level 0.

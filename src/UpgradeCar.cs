@@ -52,7 +52,7 @@ public class UpgradeCar : BaseMenuControl
 		this.carStand.localEulerAngles = new Vector3(this.carStand.localEulerAngles.x, Mathf.LerpAngle(this.carStand.localEulerAngles.y, 247f, 8f * Time.deltaTime), this.carStand.localEulerAngles.z);
 		if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 		{
-			GameStates.CURRENT_GAME_STATE = 1;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 		}
 	}
 
@@ -112,7 +112,7 @@ public class UpgradeCar : BaseMenuControl
 		this.label.alignment = TextAnchor.MiddleLeft;
 		if (GUI.Button(new Rect(Gh.getX(300f), Gh.getY(410f + this.animYOffset), Gh.getX(175f), Gh.getY(50f)), "Finish", this.button))
 		{
-			GameStates.CURRENT_GAME_STATE = 1;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 		}
 	}
 }

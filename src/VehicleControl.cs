@@ -135,7 +135,7 @@ public class VehicleControl : MonoBehaviour {
 	void Update () {
 		
 		if(carSound!=null){			
-			if(GameData.IsSound && GameStates.CURRENT_GAME_STATE == 7 ){
+			if(GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY ){
 				if(!carSound.isPlaying){
 					carSound.Play ();
 				}
