@@ -42,8 +42,7 @@ public class AsynchronousClient {
 		// Connect to a remote device.
 		try {
 			IPAddress ipAddress = IPAddress.Parse (GameData.AD_SERVER_ADDRESS);
-			int serverPort = port;
-			IPEndPoint remoteEP = new IPEndPoint(ipAddress,serverPort);
+			IPEndPoint remoteEP = new IPEndPoint(ipAddress,port);
 			// Create a TCP/IP socket.
 			client = new Socket(AddressFamily.InterNetwork, 
 			                           SocketType.Stream, ProtocolType.Tcp );
@@ -54,7 +53,7 @@ public class AsynchronousClient {
 			connectDone.WaitOne();
 			
 			// Send the request to the remote device.
-			String requestData = JsonConvert.SerializeObject(((ClientRequest)data));
+			String requestData = JsonConvert.SerializeObject((ClientRequest)data);
 			
 			Send(client,requestData);
 			sendDone.WaitOne();
@@ -79,8 +78,7 @@ public class AsynchronousClient {
 						RemoveAll(x => x.getDisplayStatus().Equals(false));
 				}
 			}else if(((ClientRequest)data).getCommand() == RequestCommand.ADVERTISE_CODE){
-				AdvertiseProperty property = new AdvertiseProperty();
-				property = JsonConvert.DeserializeObject<AdvertiseProperty>(serverResponse.getData());
+				AdvertiseProperty property = JsonConvert.DeserializeObject<AdvertiseProperty>(serverResponse.getData());
 				Debug.Log(property.getAdvertiseName());
 				Debug.Log(property.getAdvertiseId());
 				Debug.Log(property.getAdvertiseHeight());
@@ -118,7 +116,7 @@ public class AsynchronousClient {
 	}
 	
 	/// <summary>
-	/// Reads into state.buffer 256 bytes at a time. ReceiveCallback starts the next read until the
+	/// Reads into state.buffer StateObject.BufferSize bytes at a time. ReceiveCallback starts the next read until the
 	/// server sends zero bytes.
 	/// </summary>
 	static void Receive(Socket client) {
@@ -128,7 +126,7 @@ public class AsynchronousClient {
 			state.workSocket = client;
 			
 			// Begin receiving the data from the remote device.
-			client.BeginReceive( state.buffer, 0, 256, 0,
+			client.BeginReceive( state.buffer, 0, StateObject.BufferSize, 0,
 			                    new AsyncCallback(ReceiveCallback), state);
 		}
 		catch (Exception e) {
@@ -150,7 +148,7 @@ public class AsynchronousClient {
 			if (bytesRead > 0) {
 				state.sb.Append(Encoding.UTF8.GetString(state.buffer,0,bytesRead));
 				// Get the rest of the data.
-				client.BeginReceive(state.buffer,0,256,0,
+				client.BeginReceive(state.buffer,0,StateObject.BufferSize,0,
 				                    new AsyncCallback(ReceiveCallback), state);
 			}
 			else {

@@ -12,7 +12,6 @@ public class FaceBookOperations {
 	public void recommendFacebook(){
 		
 		string url = "https://play.google.com/store/apps/details?id=com.lanlevo.ktm2";
-		string full = url;
 
 		FacebookDelegate callback = delegate(FBResult response) {
 
@@ -27,7 +26,7 @@ public class FaceBookOperations {
 
 		FB.Feed (
 			"",
-			full,
+			url,
 			"Kids The Menace",
 			"LanleVo",
 			"Brand new runner game",
@@ -44,7 +43,6 @@ public class FaceBookOperations {
 	public void shareScore(int score){
 
 		string url = "https://play.google.com/store/apps/details?id=com.lanlevo.highwayracersvscops";
-		string full = url;
 		
 		FacebookDelegate callback = delegate(FBResult response) {
 
@@ -56,7 +54,7 @@ public class FaceBookOperations {
 		
 		FB.Feed (
 			"",
-			full,
+			url,
 			"Highway Racer",
 			GameData.meName+" got new high score",
 			"score :"+score,

@@ -60,11 +60,11 @@ public class FacebookHelper {
 				}else{
 					//Need to re login
 					FB.Logout();
-					FB.Login("public_profile", WritePersmissionCallback);
+					FB.Login("public_profile", WritePermissionCallback);
 				}
 			}, null);
 		}else{
-			FB.Login("public_profile", WritePersmissionCallback);
+			FB.Login("public_profile", WritePermissionCallback);
 		}
 	}
 	
@@ -78,17 +78,17 @@ public class FacebookHelper {
 				}else{
 					//Need to re login
 					FB.Logout();
-					FB.Login("public_profile,publish_actions", WritePersmissionCallback);
+					FB.Login("public_profile,publish_actions", WritePermissionCallback);
 				}
 			}, null);
 		}else{
-			FB.Login("public_profile,publish_actions", WritePersmissionCallback);
+			FB.Login("public_profile,publish_actions", WritePermissionCallback);
 		}
 	}
 	
-	private  void WritePersmissionCallback(FBResult res)
+	private  void WritePermissionCallback(FBResult res)
     {
-        Debug.Log("WritePersmissionCallback res:" + res.Text + " err:" + res.Error);
+        Debug.Log("WritePermissionCallback res:" + res.Text + " err:" + res.Error);
         if (res.Error == null)
         {
             if (FB.IsLoggedIn)

@@ -113,9 +113,9 @@ public class GameData : MonoBehaviour
 
 	public static void SaveGameData()
 	{
-		PlayerPrefs.SetInt("isSocialEnabled", (!GameData.isSocialEnabled) ? 0 : 1);
-		PlayerPrefs.SetInt("isFacebookEnabled", (!GameData.isFacebookEnabled) ? 0 : 1);
-		PlayerPrefs.SetInt("isFacebookRecommend", (!GameData.isFacebookRecommend) ? 0 : 1);
+		PlayerPrefs.SetInt("isSocialEnabled", GameData.isSocialEnabled ? 1 : 0);
+		PlayerPrefs.SetInt("isFacebookEnabled", GameData.isFacebookEnabled ? 1 : 0);
+		PlayerPrefs.SetInt("isFacebookRecommend", GameData.isFacebookRecommend ? 1 : 0);
 		PlayerPrefs.SetString("meId", GameData.meId);
 		PlayerPrefs.SetString("meName", GameData.meName);
 		PlayerPrefs.SetInt("CURRENT_CAR_INDEX", GameData.CURRENT_CAR_INDEX);
@@ -139,8 +139,8 @@ public class GameData : MonoBehaviour
 		}
 		PlayerPrefs.SetInt("CurrentAcceMode", (GameData.CurrentAcceMode != AcceMode.MANUEL) ? 1 : 0);
 		PlayerPrefs.SetInt("CurrentGfxQuality", (GameData.CurrentGfxQuality != GfxQuality.LOW) ? 1 : 0);
-		PlayerPrefs.SetInt("IsSound", (!GameData.IsSound) ? 0 : 1);
-		PlayerPrefs.SetInt("IsMusic", (!GameData.IsMusic) ? 0 : 1);
+		PlayerPrefs.SetInt("IsSound", GameData.IsSound ? 1 : 0);
+		PlayerPrefs.SetInt("IsMusic", GameData.IsMusic ? 1 : 0);
 		PlayerPrefs.SetFloat("SoundLevel", GameData.SoundLevel);
 		PlayerPrefs.SetFloat("MusicLevel", GameData.MusicLevel);
 		PlayerPrefs.SetInt("metricType", GameData.metricType);
@@ -149,9 +149,9 @@ public class GameData : MonoBehaviour
 
 	public static void LoadGameData()
 	{
-		GameData.isSocialEnabled = ((PlayerPrefs.GetInt("isSocialEnabled", 0) != 1) ? false : true);
-		GameData.isFacebookEnabled = ((PlayerPrefs.GetInt("isFacebookEnabled", 0) != 1) ? false : true);
-		GameData.isFacebookRecommend = ((PlayerPrefs.GetInt("isFacebookRecommend", 0) != 1) ? false : true);
+		GameData.isSocialEnabled = PlayerPrefs.GetInt("isSocialEnabled", 0) == 1;
+		GameData.isFacebookEnabled = PlayerPrefs.GetInt("isFacebookEnabled", 0) == 1;
+		GameData.isFacebookRecommend = PlayerPrefs.GetInt("isFacebookRecommend", 0) == 1;
 		GameData.meId = PlayerPrefs.GetString("meId", string.Empty);
 		GameData.meName = PlayerPrefs.GetString("meName", string.Empty);
 		GameData.CURRENT_CAR_INDEX = PlayerPrefs.GetInt("CURRENT_CAR_INDEX", 0);
@@ -174,16 +174,16 @@ public class GameData : MonoBehaviour
 			GameData.CurrentSteerMode = SteerMode.SWIPE;
 			break;
 		}
-		bool isAuto;
+		bool isManuel;
 		if (PlayerPrefs.GetInt("CurrentAcceMode", 0) == 0)
 		{
-			isAuto = true;
+			isManuel = true;
 		}
 		else
 		{
-			isAuto = false;
+			isManuel = false;
 		}
-		GameData.CurrentAcceMode = ((!isAuto) ? AcceMode.AUTO : AcceMode.MANUEL);
+		GameData.CurrentAcceMode = isManuel ? AcceMode.MANUEL : AcceMode.AUTO;
 		GameData.CurrentGfxQuality = ((PlayerPrefs.GetInt("CurrentGfxQuality", 0) != 0) ? GfxQuality.HIGH : GfxQuality.LOW);
 		if (GameData.isFirstSetGfx)
 		{
@@ -226,10 +226,7 @@ public class GameData : MonoBehaviour
 			{
 				using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					return activity.Call<int>(methodName, new object[]
-					{
-						param
-					});
+					return activity.Call<int>(methodName, param);
 				}
 			}
 		}
@@ -244,10 +241,7 @@ public class GameData : MonoBehaviour
 			{
 				using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					return activity.Call<string>(methodName, new object[]
-					{
-						param
-					});
+					return activity.Call<string>(methodName, param);
 				}
 			}
 		}
@@ -262,10 +256,7 @@ public class GameData : MonoBehaviour
 			{
 				using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					return activity.Call<string>(methodName, new object[]
-					{
-						param
-					});
+					return activity.Call<string>(methodName, param);
 				}
 			}
 		}
@@ -274,16 +265,7 @@ public class GameData : MonoBehaviour
 
 	public static void trackEvent(string category, string action, string label, long value)
 	{
-		GameData.CallAndroidMethodCurrentActivity("trackEvent", string.Concat(new object[]
-		{
-			category,
-			">",
-			action,
-			">",
-			label,
-			">",
-			value
-		}));
+		GameData.CallAndroidMethodCurrentActivity("trackEvent", category + ">" + action + ">" + label + ">" + value);
 	}
 
 	public void setBuyedCredit(string creditType)

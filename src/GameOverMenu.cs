@@ -42,7 +42,7 @@ public class GameOverMenu : BaseMenuControl
     public static bool isShowDialogWindow;
     public static string dialogTitle = string.Empty;
     public static string dialogText = string.Empty;
-    private bool isVungleVideAvailable;
+    private bool isVungleVideoAvailable;
     private float giftBtnAnimVal = 0F;
     public Texture windowBg;
     /// <summary>
@@ -111,14 +111,14 @@ public class GameOverMenu : BaseMenuControl
         // Order matters here. calculateEarnedCredit adds to EarnedCredit before saveScore calls
         // SaveGameData. saveScore also sets isBestScore, which the Kiip checks below read.
         calculateEarnedCredit();
-        proccessAhcievements();
+        processAchievements();
         saveScore();
         // The display pattern is a comma-separated list of integers, and PatternIndex picks the
         // one in force. With "3,5", the first ad comes on the 3rd counted game and every later one
         // on the 5th. int.Parse throws on an entry that is not a number, and PatternIndex must
         // stay below the entry count.
-        String[] patdisplayPattern = interItem.getDisplayPattern().Split(new char[] { ',' });
-        int currentAdMod = int.Parse(patdisplayPattern[GameData.PatternIndex]);
+        String[] displayPattern = interItem.getDisplayPattern().Split(',');
+        int currentAdMod = int.Parse(displayPattern[GameData.PatternIndex]);
         GameData.PatternCount++;
         Debug.Log("Ad mod:" + currentAdMod);
         Debug.Log("pattern count:" + GameData.PatternCount);
@@ -137,7 +137,7 @@ public class GameOverMenu : BaseMenuControl
                 // bought.
                 GameData.PatternCount = 0;
                 //move to next pattern if exist
-                if (GameData.PatternIndex < patdisplayPattern.Length - 1)
+                if (GameData.PatternIndex < displayPattern.Length - 1)
                 {
                     // The index stops at the last entry, so the last interval repeats for all
                     // later games.
@@ -149,11 +149,10 @@ public class GameOverMenu : BaseMenuControl
                     AdvertiserItem item = AdHelper.getWeightedRandomAd(interItem.getAdvertiserItems());
                     if (item != null && item.getName().Equals("ADMob"))
                     {
-                        int appLovinInter = 0;
                         // A return of 0 from the native showAd call switches to the in-house
                         // banner drawn in GuiMenu.
-                        appLovinInter = GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);
-                        if (appLovinInter == 0 && GameData.BuyedCredit <= 0)
+                        int adShown = GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);
+                        if (adShown == 0 && GameData.BuyedCredit <= 0)
                         {
                             // The integer Random.Range excludes its upper bound, so bannerID is 0
                             // or 1. Each value picks one of the two in-house buttons.
@@ -167,8 +166,7 @@ public class GameOverMenu : BaseMenuControl
                     }
                     else if (item != null && item.getName().Equals("Facebook"))
                     {
-                        int facebookInter = 0;
-                        facebookInter = GameData.CallAndroidMethodCurrentActivity("loadInterstitialAd", "0");
+                        GameData.CallAndroidMethodCurrentActivity("loadInterstitialAd", "0");
                     }
                 }
             }
@@ -259,8 +257,8 @@ public class GameOverMenu : BaseMenuControl
     {
         // Both stored bests are submitted, because saveScore skips submission while social
         // features are off.
-        PlayGameServices.submitScore("YOUR_RACER_LEADERBOARD_ID", (long)GameData.Score1);
-        PlayGameServices.submitScore("YOUR_POLICE_LEADERBOARD_ID", (long)GameData.Score2);
+        PlayGameServices.submitScore("YOUR_RACER_LEADERBOARD_ID", GameData.Score1);
+        PlayGameServices.submitScore("YOUR_POLICE_LEADERBOARD_ID", GameData.Score2);
         if (socialRedirect == 0)
         {
             showLeaderboards();
@@ -306,9 +304,9 @@ public class GameOverMenu : BaseMenuControl
                 this.highSpeedText.Text = string.Format("{0:0.00} km", InGameStatics.distanceInHighSpeed);
                 break;
             case 1:
-                // Kilometres are converted to miles with the factor 0.62137, so 10.00 km is shown
+                // Kilometres are converted to miles with GameData.MPH_COEF, so 10.00 km is shown
                 // as 6.21 mi. Any other metricType leaves the text as it was.
-                this.highSpeedText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInHighSpeed * 0.62137f);
+                this.highSpeedText.Text = string.Format("{0:0.00} mi", InGameStatics.distanceInHighSpeed * GameData.MPH_COEF);
                 break;
         }
         this.oppositeText.Text = InGameStatics.defeatedCount.ToString();
@@ -463,7 +461,7 @@ public class GameOverMenu : BaseMenuControl
         if (this.checkVungleCount > 0.5f)
         {
             this.checkVungleCount = 0f;
-            this.isVungleVideAvailable = GameData.CallAndroidMethodCurrentActivity("isVungleAdVideoAvailable", string.Empty) == 1 ? true : false;
+            this.isVungleVideoAvailable = GameData.CallAndroidMethodCurrentActivity("isVungleAdVideoAvailable", string.Empty) == 1;
         }
 
 
@@ -605,7 +603,7 @@ public class GameOverMenu : BaseMenuControl
         }
         else if (isShowDialogWindow)
         {
-            this.dialogWindowRect = GUI.Window(0, this.dialogWindowRect, doDialogkWindow, string.Empty, new GUIStyle());
+            this.dialogWindowRect = GUI.Window(0, this.dialogWindowRect, doDialogWindow, string.Empty, new GUIStyle());
         }
         else
         {
@@ -649,8 +647,8 @@ public class GameOverMenu : BaseMenuControl
                     // Additive loading keeps the current scene's objects, so the old camera and
                     // player are destroyed before the game scene is loaded again.
                     GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
-                    UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("MainCamera"));
-                    UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("Player"));
+                    DestroyObject(GameObject.FindGameObjectWithTag("MainCamera"));
+                    DestroyObject(GameObject.FindGameObjectWithTag("Player"));
                     Application.LoadLevelAdditive("GameSceneLoading");
                     GameData.trackEvent("game", "play", "restart", 1);
                 }
@@ -665,7 +663,7 @@ public class GameOverMenu : BaseMenuControl
 
             AdvertiseItem vungleVideoItem = GameData.currentAdConfig.getAdvertiseItemByType("Video");
 
-            if (vungleVideoItem.getAdvertiserByName("Vungle").getDisplayStatus() && this.isVungleVideAvailable && GameData.CurrentGameType == GameType.SINGLE)
+            if (vungleVideoItem.getAdvertiserByName("Vungle").getDisplayStatus() && this.isVungleVideoAvailable && GameData.CurrentGameType == GameType.SINGLE)
             {
                 if (GUI.Button(new Rect(Gh.getX(70), Gh.getY(80 + animYOffset), Gh.getX(175), Gh.getY(80)), string.Empty, vungleBtn))
                 {
@@ -825,7 +823,7 @@ public class GameOverMenu : BaseMenuControl
                     bestScore = GameData.Score1;
                     if (GameData.isSocialEnabled)
                     {
-                        PlayGameServices.submitScore("YOUR_RACER_LEADERBOARD_ID", (long)GameData.Score1);
+                        PlayGameServices.submitScore("YOUR_RACER_LEADERBOARD_ID", GameData.Score1);
                     }
                 }
                 break;
@@ -837,7 +835,7 @@ public class GameOverMenu : BaseMenuControl
                     bestScore = GameData.Score2;
                     if (GameData.isSocialEnabled)
                     {
-                        PlayGameServices.submitScore("YOUR_POLICE_LEADERBOARD_ID", (long)GameData.Score2);
+                        PlayGameServices.submitScore("YOUR_POLICE_LEADERBOARD_ID", GameData.Score2);
                     }
                 }
                 break;
@@ -862,7 +860,7 @@ public class GameOverMenu : BaseMenuControl
         GameData.SaveGameData();
     }
 
-    private void proccessAhcievements()
+    private void processAchievements()
     {
 
         // Play-count and run achievements are sent only while signed in, so plays made while
@@ -894,7 +892,7 @@ public class GameOverMenu : BaseMenuControl
         }
     }
 
-    private void doDialogkWindow(int windowID)
+    private void doDialogWindow(int windowID)
     {
         GUI.DrawTexture(new Rect(Gh.getX(0), Gh.getY(0), Gh.getX(410), Gh.getY(300)), this.windowBg);
         // The label style is shared with the main screen. The main screen sets its alignment again
@@ -915,7 +913,7 @@ public class GameOverMenu : BaseMenuControl
     private AudioSource addAudio(AudioClip clip, bool loop, bool playAwake, float vol)
     {
         // Each call adds a new AudioSource component to this object.
-        AudioSource newAudio = base.gameObject.AddComponent<AudioSource>();
+        AudioSource newAudio = gameObject.AddComponent<AudioSource>();
         newAudio.clip = clip;
         newAudio.loop = loop;
         newAudio.playOnAwake = playAwake;

@@ -20,9 +20,9 @@ public class Gh : MonoBehaviour {
     /// </summary>
     public static void init()
     {
-        guiRadio = (float)Screen.width / (float)Screen.height;
-        xCoef = (float)Screen.width / 800f;
-        yCoef = (float)Screen.height / 480f;
+        guiRadio = (float)Screen.width / Screen.height;
+        xCoef = Screen.width / 800f;
+        yCoef = Screen.height / 480f;
 		scnCoefW  =guiRadio / Screen.width; 
 	    scnCoefY = 1f / Screen.height;
 	    // This is 1 when the screen aspect ratio equals 1.599374.

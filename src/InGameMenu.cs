@@ -109,12 +109,12 @@ public class InGameMenu : BaseMenuControl
 		leaveTheMatchEvent = leaveTheMatchBtn.GetComponent<ButtonClickEvent>();
 		recEvent = recBtn.GetComponent<ButtonClickEvent>();
 		// A missing key reads as 0, so on a first run every hint counts as not yet seen.
-		isTipHelpShowed = PlayerPrefs.GetInt("isTipHelpShowed",0) == 0 ? false : true;
+		isTipHelpShowed = PlayerPrefs.GetInt("isTipHelpShowed",0) != 0;
 
-		isAcceHelpShowed = PlayerPrefs.GetInt("isAcceHelpShowed", 0) == 0 ? false : true;
-		isBrakeHelpShowed = PlayerPrefs.GetInt("isBrakeHelpShowed", 0) == 0 ? false : true;
-		isSteerHelpShowed = PlayerPrefs.GetInt("isSteerHelpShowed", 0) == 0 ? false : true;
-		isCamHelpShowed = PlayerPrefs.GetInt("isCamHelpShowed", 0) == 0 ? false : true;
+		isAcceHelpShowed = PlayerPrefs.GetInt("isAcceHelpShowed", 0) != 0;
+		isBrakeHelpShowed = PlayerPrefs.GetInt("isBrakeHelpShowed", 0) != 0;
+		isSteerHelpShowed = PlayerPrefs.GetInt("isSteerHelpShowed", 0) != 0;
+		isCamHelpShowed = PlayerPrefs.GetInt("isCamHelpShowed", 0) != 0;
 
 	}
 
@@ -171,10 +171,10 @@ public class InGameMenu : BaseMenuControl
 			multiPlayerContainer.SetActive(false);
 		}
 		
-		switch ((GameData.CurrentSteerMode))
+		switch (GameData.CurrentSteerMode)
 		{
 		case SteerMode.TILT:
-			switch ((GameData.CurrentAcceMode))
+			switch (GameData.CurrentAcceMode)
 			{
 			case AcceMode.MANUEL:
 				steeringModeTiltManuel.SetActive(true);
@@ -185,7 +185,7 @@ public class InGameMenu : BaseMenuControl
 			}
 			break;
 		case SteerMode.TOUCH:
-			switch ((GameData.CurrentAcceMode))
+			switch (GameData.CurrentAcceMode)
 			{
 			case AcceMode.MANUEL:
 				steeringModeTouchManuel.SetActive(true);
@@ -196,7 +196,7 @@ public class InGameMenu : BaseMenuControl
 			}
 			break;
 		case SteerMode.SWIPE:
-			switch ((GameData.CurrentAcceMode))
+			switch (GameData.CurrentAcceMode)
 			{
 			case AcceMode.MANUEL:
 				swipeModeTouchManuel.SetActive(true);
@@ -256,9 +256,9 @@ public class InGameMenu : BaseMenuControl
 
 		// Smoothing takes 90% of the previous value and 10% of the raw speed each frame. For
 		// example, 100 and 120 give 102, so the readout lags and its rate depends on frame rate.
-		float currentSpeed = oldSpeed * 0.9f + (float)(PlayerCarControl.currentSpeed * 0.1f);
+		float currentSpeed = oldSpeed * 0.9f + PlayerCarControl.currentSpeed * 0.1f;
 
-		oldSpeed = (float) currentSpeed;
+		oldSpeed = currentSpeed;
 		comboTitleText.Text = "Combo";
 		// Type 0 is metric and type 1 imperial; any other value leaves the text unchanged. For
 		// example, 2.5 km shows as "1.55 mi" and 100 km/h as "62 mph".
@@ -269,8 +269,8 @@ public class InGameMenu : BaseMenuControl
 			speedText.Text = Mathf.Round(currentSpeed).ToString() + " km/h";
 			break;
 		case 1:
-			distanceText.Text = string.Format("{0:0.00} mi", InGameStatics.distance * 0.62137f);
-			speedText.Text = Mathf.Round((currentSpeed)*0.62137f).ToString() + " mph";
+			distanceText.Text = string.Format("{0:0.00} mi", InGameStatics.distance * GameData.MPH_COEF);
+			speedText.Text = Mathf.Round(currentSpeed*GameData.MPH_COEF).ToString() + " mph";
 			break;
 		}
 
@@ -284,7 +284,7 @@ public class InGameMenu : BaseMenuControl
 				combo.SetActive(true);
 			}
 
-			comboText.Text = (InGameStatics.closeOverTakeComboCount.ToString());
+			comboText.Text = InGameStatics.closeOverTakeComboCount.ToString();
 		}
 		else
 		{
@@ -332,9 +332,9 @@ public class InGameMenu : BaseMenuControl
 			}
 		}
 
-		// The icon tests the raw speed, not the smoothed readout. The same 150 appears in the tip
-		// text.
-		if (PlayerCarControl.currentSpeed >= 150f)
+		// The icon tests the raw speed, not the smoothed readout. The same high speed appears in
+		// the tip text.
+		if (PlayerCarControl.currentSpeed >= GameData.HIGH_SPEED)
 		{
 			highSpeedIcon.enabled = true;
 		}
@@ -449,7 +449,7 @@ public class InGameMenu : BaseMenuControl
 		{
 			isTipHelpShowing = true;
 
-			GUI.Label( new Rect(Gh.getX(200f), Gh.getY(150f), Gh.getX(400f), Gh.getY(150f)), "Near miss cars above high speed (" + 150f +" km/s) to earn bonus credits", tipLabelBg);
+			GUI.Label( new Rect(Gh.getX(200f), Gh.getY(150f), Gh.getX(400f), Gh.getY(150f)), "Near miss cars above high speed (" + GameData.HIGH_SPEED +" km/s) to earn bonus credits", tipLabelBg);
 			
 
 			if (

@@ -181,16 +181,15 @@ public class MainMenu : BaseMenuControl
         }
         button.fontSize = (int)Gh.getX(30);
 
-        // These are paired with the removals in DisableMenu. Removing with a new delegate works
-        // because C# delegates compare by target and method, so handlers don't pile up across
+        // These are paired with the removals in DisableMenu, so handlers don't pile up across
         // enables.
-        GooglePlusHelper.OnFirstLogin += new GooglePlusHelper.GoogleLoginAction(onFirstLoginCallback);
+        GooglePlusHelper.OnFirstLogin += onFirstLoginCallback;
         MultiPlayerHelper.OnInvitationReceived += onInvitationReceived;
     }
 
     public override void DisableMenu()
     {
-        GooglePlusHelper.OnFirstLogin -= new GooglePlusHelper.GoogleLoginAction(onFirstLoginCallback);
+        GooglePlusHelper.OnFirstLogin -= onFirstLoginCallback;
         MultiPlayerHelper.OnInvitationReceived -= onInvitationReceived;
     }
 

@@ -33,7 +33,7 @@ public class ResumeMenu : BaseMenuControl {
 		// menuDeltaTime instead.
 		Time.timeScale = 0f;
 		countText.Text = "" + countDownVal;
-		countDownDelay += base.menuDeltaTime;
+		countDownDelay += menuDeltaTime;
 		// The count shows 3, 2, 1, 0 at half a second each, and play resumes once it drops below
 		// zero.
 		if(countDownDelay >= 0.5f){

@@ -207,8 +207,8 @@ public class SettingsMenu : BaseMenuControl {
 	private void onFirstLoginCallback(bool isShow){
 		// Reports the stored best scores to two leaderboards on first login. The null callback
 		// means the result is not checked.
-		Social.ReportScore((long)GameData.Score1, "YOUR_FIRST_LOCATION_LEADERBOARD_ID", null);
-		Social.ReportScore((long)GameData.Score2, "YOUR_SECOND_LOCATION_LEADERBOARD_ID", null);
+		Social.ReportScore(GameData.Score1, "YOUR_FIRST_LOCATION_LEADERBOARD_ID", null);
+		Social.ReportScore(GameData.Score2, "YOUR_SECOND_LOCATION_LEADERBOARD_ID", null);
 	}
 	
 	/// <summary>

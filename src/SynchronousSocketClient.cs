@@ -57,7 +57,7 @@ public class SynchronousSocketClient {
 			
 			// read the bytes into a string and then pass the string off to be decoded
 			string response = Encoding.UTF8.GetString(clientData.ToArray());
-			Debug.Log(("Client received: " + response));
+			Debug.Log("Client received: " + response);
 			sender.Close();
 			return response;
 		}catch(ArgumentNullException ane)
@@ -96,9 +96,9 @@ public class SynchronousSocketClient {
 				Debug.Log("Socket connected to " +sender.RemoteEndPoint.ToString());
 				
 				// Encode the data string into a byte array.
-				Debug.Log(JsonConvert.SerializeObject(((ClientRequest)clientRequest)));
+				Debug.Log(JsonConvert.SerializeObject((ClientRequest)clientRequest));
 				byte[] msg = Encoding.Unicode.GetBytes(
-					JsonConvert.SerializeObject(((ClientRequest)clientRequest)));
+					JsonConvert.SerializeObject((ClientRequest)clientRequest));
 				
 				// Send the data through the socket.
 				int bytesSent = sender.Send(msg);
