@@ -76,12 +76,12 @@ public class AvatarInfoControl : MonoBehaviour {
 			if(rivalControl){
 				newVal = rivalControl.crashCount / rivalControl.maxCrashCount;
 			}else{
-				// In multiplayer, 2 hits count as full damage. One hit gives 0.5, so the bar is
-				// 0.5 wide and shifted 0.5.
-				newVal = MultiPlayerHelper.otherDamageCount / 2.0f;
+				// In multiplayer, MAX_MULTI_DAMAGE_COUNT (2) hits count as full damage. One hit
+				// gives 0.5, so the bar is 0.5 wide and shifted 0.5.
+				newVal = MultiPlayerHelper.otherDamageCount / GameData.MAX_MULTI_DAMAGE_COUNT;
 			}
-			float constant = 1 - newVal;
-			healthBar.localScale = new Vector3 (constant,
+			float remaining = 1 - newVal;
+			healthBar.localScale = new Vector3 (remaining,
 			                                           healthBar.localScale.y, healthBar.localScale.z);
 			healthBar.localPosition = new Vector3 (
 				newVal,

@@ -18,7 +18,7 @@ public class CameraControl : MonoBehaviour
 	[HideInInspector]
 	public static float currentZPos;
 	
-	public static bool iswibrate=false;
+	public static bool isVibrate=false;
 	public static bool isMotionBlur=false;
 	
 	public static int musicCount=0;
@@ -146,7 +146,7 @@ public class CameraControl : MonoBehaviour
 	void LateUpdate () 
 	{		
 		if(GameStates.CURRENT_GAME_STATE != GameStates.GAME_STATE_MAINMENU) {
-			// Cars spawn lazily here on the first frame outside START_MENU, and again whenever
+			// Cars spawn lazily here on the first frame outside the main menu, and again whenever
 			// playerCar has been destroyed.
 			if(!playerCar) {
 				if(GameData.CurrentGameType == GameType.SINGLE) {
@@ -159,8 +159,8 @@ public class CameraControl : MonoBehaviour
 					Vector3 opponentPos = Vector3.zero;
 					
 					// The room creator sits at x = -2 and the joiner at x = +2, with the opponent
-					// mirrored. PLAYER_1's car starts 15 units further forward. Creator as
-					// PLAYER_1: self (-2,0,15), opponent (2,0,0).
+					// mirrored. The racer's car starts 15 units further forward. Creator as
+					// racer: self (-2,0,15), opponent (2,0,0).
 					if(MultiPlayerHelper.isRoomCreator) {
 						playerPos = Vector3.left*2;
 					} else {
@@ -236,14 +236,14 @@ public class CameraControl : MonoBehaviour
 		}
 
 		float vibratePosX=0;
-		if(iswibrate==true) {
+		if(isVibrate==true) {
 			// Shake advances 20 rad/s with ±0.15 sideways amplitude and ends at 4.5 rad, about
 			// 0.225 s or roughly 0.7 of a swing.
 			vibrateVal+=20*Time.deltaTime;
 			vibratePosX = Mathf.Sin(vibrateVal)*0.15f;
 			if(vibrateVal > 4.5f) {
 				vibrateVal=0;
-				iswibrate=false;
+				isVibrate=false;
 			}
 		}
 				
@@ -407,7 +407,7 @@ public class CameraControl : MonoBehaviour
 	void UpdateVehicleAI()
 	{
 		bool isBreak = false;
-		int temp = 0;
+		int updatedCount = 0;
 		
 		// Round-robin AI: at most two active vehicles are updated per FixedUpdate, resuming from
 		// vehicleUpdateInx. On reaching the end of the list it wraps to 0 and stops for this step,
@@ -419,8 +419,8 @@ public class CameraControl : MonoBehaviour
 						VehicleControl vcScript = ObjectPooling.vcScriptList[vehicleUpdateInx];
 						if(vcScript) {
 							vcScript.VehicleUpdateAI();
-							temp++;
-							if(temp>=2) {
+							updatedCount++;
+							if(updatedCount>=2) {
 								isBreak=true;
 							}
 						}

@@ -21,8 +21,8 @@ public class GameSceneLoading : MonoBehaviour
 
 	private void Start()
 	{
-		AdvertiseItem advertiseItemByType = GameData.currentAdConfig.getAdvertiseItemByType("Banner");
-		if (advertiseItemByType.getDisplayStatus())
+		AdvertiseItem bannerAdItem = GameData.currentAdConfig.getAdvertiseItemByType("Banner");
+		if (bannerAdItem.getDisplayStatus())
 		{
 			GameData.CallAndroidMethodCurrentActivity("showBannerAd", "1");
 		}

@@ -30,24 +30,24 @@ public class HealthBarControl : MonoBehaviour {
 		if(GameData.CurrentGameType == GameType.SINGLE){
 			newVal = playerCarControl.damageCount / playerCarControl.maxDamageCount;
 		}else{
-			// In multiplayer, 2 hits count as full damage, so a damageCount of 1 gives a
-			// half-width bar.
-			newVal = playerCarControl.damageCount / 2.0f;
+			// In multiplayer, MAX_MULTI_DAMAGE_COUNT (2) hits count as full damage, so a damageCount
+			// of 1 gives a half-width bar.
+			newVal = playerCarControl.damageCount / GameData.MAX_MULTI_DAMAGE_COUNT;
 		}
 		if(newVal!=oldVal){
 			oldVal = newVal;
 			visibleCount = 0;
 		}
 		visibleCount += Time.deltaTime;
-		// Shown only for maxVisibleVal seconds (3) after the last change, and only in game state
-		// 7. Otherwise it is hidden.
+		// Shown only for maxVisibleVal seconds (3) after the last change, and only in the play
+		// state. Otherwise it is hidden.
 		if (visibleCount < maxVisibleVal
 		    && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
 			if(!healthBarContainer.activeSelf){
 				healthBarContainer.SetActive(true);
 			}
-			float constant = 1 - newVal;
-			healthBar.localScale = new Vector3 (constant,
+			float remaining = 1 - newVal;
+			healthBar.localScale = new Vector3 (remaining,
 			                                    healthBar.localScale.y, healthBar.localScale.z);
 			healthBar.localPosition = new Vector3 (
 				newVal,

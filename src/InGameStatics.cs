@@ -81,11 +81,11 @@ public class InGameStatics : MonoBehaviour
 				closeOverTakeComboCount=0;
 			}
 			
-			// Every scoreTimeOut seconds: +25 at speed 150 or more, +10 at 70 or more, nothing
+			// Every scoreTimeOut seconds: +25 at high speed or more, +10 at 70 or more, nothing
 			// below.
 			if(scoreTimeCount>=scoreTimeOut) {
 				scoreTimeCount=0;
-				if(PlayerCarControl.currentSpeed >= 150) {
+				if(PlayerCarControl.currentSpeed >= GameData.HIGH_SPEED) {
 					score += 25;
 				} else if(PlayerCarControl.currentSpeed >= 70) {
 					score += 10;

@@ -21,14 +21,14 @@ public class ObjectPooling : MonoBehaviour
     public static GameObject Spawn ( GameObject original, Vector3 position, Quaternion rotation )
 	{
         //find inactive object named in hash
-        int size = original.name.GetHashCode();
+        int hash = original.name.GetHashCode();
         GameObject obj = null;
 
         for ( int i = 0; i < hashList.Count; i++ )
 		{
             // Lookup is by hash of the original's name, so different prefabs sharing a name share
             // pooled copies.
-            if ( hashList[i] == size )
+            if ( hashList[i] == hash )
                 if ( !objList[i].activeSelf )
 				{
                     obj = objList[i];

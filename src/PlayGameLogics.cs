@@ -24,7 +24,7 @@ public class PlayGameLogics : MonoBehaviour
 
 	private float menuDeltaTime;
 
-	private float oldMenuDeltaTime;
+	private float oldMenuTime;
 
 	private float startMultiMenuDelay;
 
@@ -32,18 +32,18 @@ public class PlayGameLogics : MonoBehaviour
 
 	private void Start()
 	{
-		this.oldMenuDeltaTime = Time.realtimeSinceStartup;
+		this.oldMenuTime = Time.realtimeSinceStartup;
 	}
 
 	public void OnEnable()
 	{
-		this.oldMenuDeltaTime = Time.realtimeSinceStartup;
+		this.oldMenuTime = Time.realtimeSinceStartup;
 	}
 
 	private void Update()
 	{
-		this.menuDeltaTime = Time.realtimeSinceStartup - this.oldMenuDeltaTime;
-		this.oldMenuDeltaTime = Time.realtimeSinceStartup;
+		this.menuDeltaTime = Time.realtimeSinceStartup - this.oldMenuTime;
+		this.oldMenuTime = Time.realtimeSinceStartup;
 		if (GameData.CurrentGameType == GameType.MULTI && !MultiPlayerHelper.isGameInMultiPlayer)
 		{
 			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_LEFT_MULTIPLAYER;
@@ -155,8 +155,8 @@ public class PlayGameLogics : MonoBehaviour
 				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_GAMEOVER_MENU;
 				if (GameData.IsSound)
 				{
-					base.audio.volume = GameData.SoundLevel;
-					base.audio.Play();
+					audio.volume = GameData.SoundLevel;
+					audio.Play();
 				}
 				if (Everyplay.IsRecording())
 				{
@@ -190,13 +190,13 @@ public class PlayGameLogics : MonoBehaviour
 			switch (GameData.CurrentPlayerType)
 			{
 			case PlayerType.RACER:
-				if (MultiPlayerHelper.myDamageCount >= 2f)
+				if (MultiPlayerHelper.myDamageCount >= GameData.MAX_MULTI_DAMAGE_COUNT)
 				{
 					gameend = true;
 				}
 				break;
 			case PlayerType.POLICE:
-				if (MultiPlayerHelper.otherDamageCount >= 2f)
+				if (MultiPlayerHelper.otherDamageCount >= GameData.MAX_MULTI_DAMAGE_COUNT)
 				{
 					gameend = true;
 				}

@@ -369,15 +369,15 @@ public class PlayerCarControl : MonoBehaviour
 		isBreak = false;
 		// Top speed and torque come from car stats plus upgrades. For example, speed 0.5 and
 		// upgrade 0.1 give 240, and torque 48.
-		maxVerticalSpeed = 400f * (playerCarDef.speed + playerCarDef.acceUpgrade);
+		maxVerticalSpeed = GameData.ACCE_SPEED * (playerCarDef.speed + playerCarDef.acceUpgrade);
 
 		motorTorque = maxVerticalSpeed * 0.2f;
-		breakTorque = 256f * (playerCarDef.brake + playerCarDef.wheelbrakeUpgrade);
+		breakTorque = GameData.BRAKE_SPEED * (playerCarDef.brake + playerCarDef.wheelbrakeUpgrade);
 
 		// Multiplayer ignores upgrades and trades top speed against torque by role.
 		if (GameData.CurrentGameType == GameType.MULTI)
 		{
-			maxVerticalSpeed = 400 * playerCarDef.speed;
+			maxVerticalSpeed = GameData.ACCE_SPEED * playerCarDef.speed;
 			motorTorque = maxVerticalSpeed * 0.2f;
 
 			switch (GameData.CurrentPlayerType)
@@ -393,12 +393,12 @@ public class PlayerCarControl : MonoBehaviour
 				break;
 			}
 
-			breakTorque = 256f * playerCarDef.brake;
+			breakTorque = GameData.BRAKE_SPEED * playerCarDef.brake;
 		}
 
-		steeringSwipeSpeed = 10f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
-		steeringTouchSpeed = 5f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
-		steeringAcceSpeed = 17.5f * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringSwipeSpeed = GameData.STEERING_SWIPE_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringTouchSpeed = GameData.STEERING_TOUCH_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
+		steeringAcceSpeed = GameData.STEERING_ACCE_SPEED * (playerCarDef.maneuver + playerCarDef.maneuverUpgrade);
 
 		trans = transform;
 
@@ -582,7 +582,7 @@ public class PlayerCarControl : MonoBehaviour
 
 			InGameStatics.distance += currentSpeed * Time.deltaTime / 1000;
 
-			if (currentSpeed >= 150) 
+			if (currentSpeed >= GameData.HIGH_SPEED) 
 			{
 				InGameStatics.distanceInHighSpeed += currentSpeed * Time.deltaTime / 1000;
 			}
@@ -1164,7 +1164,7 @@ public class PlayerCarControl : MonoBehaviour
 				// A low-pass filter that keeps 90% of the old value. For example, from 0 with
 				// input 0.5 it gives 0.05. Steering itself uses the raw value.
 				newAcce = currentXAcceUnfiltered * kFilteringFactor + newAcce * (1.0f - kFilteringFactor);
-				currentXAcce = (float)newAcce;
+				currentXAcce = newAcce;
 
 				steeringAngle = currentXAcceUnfiltered * steeringAcceSpeed;
 				cBodyTargetZRot = steeringAngle;
@@ -1693,7 +1693,7 @@ public class PlayerCarControl : MonoBehaviour
 				}
 				else if (collision.transform.tag.Equals ("vehicle"))
 				{
-					CameraControl.iswibrate = true;
+					CameraControl.isVibrate = true;
 					
 					// In multiplayer, traffic hits add no damage.
 					if (GameData.CurrentGameType == GameType.MULTI)
@@ -1842,18 +1842,18 @@ public class PlayerCarControl : MonoBehaviour
 	{
 		if (!isDisabled)
 		{	
-			// A close overtake counts only at 150 km/h or more, when leaving a vehicle's trigger.
-			if (currentSpeed >= 150f)
+			// A close overtake counts only at high speed or more, when leaving a vehicle's trigger.
+			if (currentSpeed >= GameData.HIGH_SPEED)
 			{
 				if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 				{
 					if (other.transform.tag.Equals ("vehicle"))
 					{
-						int temp = InGameStatics.IncCloseOverTakeCount ();
+						int addedScore = InGameStatics.IncCloseOverTakeCount ();
 						float sign = Mathf.Sign (other.transform.position.x - trans.position.x);
 						
 						GameObject flyingScore = (GameObject)Instantiate (flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
-						flyingScore.GetComponent<FlyingScoreText> ().scoreText = "+" + temp;
+						flyingScore.GetComponent<FlyingScoreText> ().scoreText = "+" + addedScore;
 						// The score appears on the same side as the overtaken vehicle.
 						flyingScore.transform.position = Vector3.right * sign * 1.5f + Vector3.down * 1.5f + Vector3.forward;
 						
@@ -1874,7 +1874,7 @@ public class PlayerCarControl : MonoBehaviour
 	{
 		if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY)
 		{
-			int temp = InGameStatics.IncDefeatedCount ();
+			int addedScore = InGameStatics.IncDefeatedCount ();
 
 			GameObject flyingScore = (GameObject)Instantiate (
 					flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
@@ -1884,7 +1884,7 @@ public class PlayerCarControl : MonoBehaviour
 
 			GameObject flyingScore2 = (GameObject)Instantiate (
 					flyingScoreTextPrefab, Vector3.zero, Quaternion.identity);
-			flyingScore2.GetComponent<FlyingScoreText> ().scoreText = "+" + temp;
+			flyingScore2.GetComponent<FlyingScoreText> ().scoreText = "+" + addedScore;
 			flyingScore2.GetComponent<FlyingScoreText> ().delay = 0.75f;
 			flyingScore2.transform.position = Vector3.down * -0.9f + Vector3.forward;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Garage preview of the player's car. It applies the saved paint and wheels, with the police look
-/// whenever the role is not thief.
+/// whenever the role is not racer.
 /// </summary>
 public class PlayerCarGuiControl : MonoBehaviour 
 {	
@@ -39,7 +39,7 @@ public class PlayerCarGuiControl : MonoBehaviour
 	{
         bodyColorIndex = ColorInx;
 		
-		// Only thief paint is stored. Police use a fixed texture, so picking a colour as police
+		// Only racer paint is stored. Police use a fixed texture, so picking a colour as police
 		// leaves the saved paint unchanged.
 		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{

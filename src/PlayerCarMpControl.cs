@@ -70,7 +70,7 @@ public class PlayerCarMpControl : MonoBehaviour
         pcc.bodyColorMat.shader = Shader.Find("Custom/FoggyReflectDiffuse");
         pcc.bodyColorMat.SetColor("_ReflectColor", new Color(0.2f, 0.2f, 0.2f, 1f));
 		
-		// Roles are swapped: when the local player is the thief, this opponent is police.
+		// Roles are swapped: when the local player is the racer, this opponent is police.
 		if (GameData.CurrentPlayerType == PlayerType.RACER)
 		{
 		    PlayerCarDef.LoadCarBodyPoliceTexture(pcc.carIndex, pcc.playerCarDef.bodyColorIndex, pcc.bodyColorMat);
@@ -148,10 +148,10 @@ public class PlayerCarMpControl : MonoBehaviour
         state.timestamp = Network.time - MultiPlayerHelper.resetTime;
 		state.clientTimestamp = MultiPlayerHelper.otherTime;
 		
-        state.pos = new Vector3(MultiPlayerHelper.otherPosition.x, MultiPlayerHelper.otherPosition.y, MultiPlayerHelper.otherPosition.z);
-        state.velocity = new Vector3(MultiPlayerHelper.otherVelocity.x, MultiPlayerHelper.otherVelocity.y, MultiPlayerHelper.otherVelocity.z);
-        state.rot = new Quaternion(MultiPlayerHelper.otherRotation.x, MultiPlayerHelper.otherRotation.y, MultiPlayerHelper.otherRotation.z, MultiPlayerHelper.otherRotation.w);
-		state.angularVelocity = new Vector3(MultiPlayerHelper.otherAngularVelocity.x, MultiPlayerHelper.otherAngularVelocity.y, MultiPlayerHelper.otherAngularVelocity.z);
+        state.pos = MultiPlayerHelper.otherPosition;
+        state.velocity = MultiPlayerHelper.otherVelocity;
+        state.rot = MultiPlayerHelper.otherRotation;
+		state.angularVelocity = MultiPlayerHelper.otherAngularVelocity;
 
         m_BufferedState[0] = state;
 
