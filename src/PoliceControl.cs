@@ -154,7 +154,7 @@ public class PoliceControl : MonoBehaviour {
 		crashCount=0;
 		
 		// Random.Range with ints excludes the upper bound, so this is a 50/50 choice.
-		canHitFromBack=(Random.Range(0,2)==0)?true:false;
+		canHitFromBack=Random.Range(0,2)==0;
 		canHitFromSide=true;
 		
 		//chase player
@@ -259,8 +259,8 @@ public class PoliceControl : MonoBehaviour {
 			agressiveTimeCount+=Time.deltaTime;
 			if(agressiveTimeCount>2.0f){
 				isAggresive=true;
-				canHitFromBack=(Random.Range(0,2)==0)?true:false;
-                canHitFromSide=(Random.Range(0,2)==0)?true:false;
+				canHitFromBack=Random.Range(0,2)==0;
+                canHitFromSide=Random.Range(0,2)==0;
             }
         }
 		//life time

@@ -67,7 +67,7 @@ public class PoliceSirenControl : MonoBehaviour
 			// The pattern is red, off, red, long off, then blue, off, blue, long off.
 			switch (this.count)
 			{
-			case (0):
+			case 0:
 				this.redLight.SetActive(true);
 				this.redLightMat.SetColor("_Color", this.onColor);
 				this.redLightMat.SetColor("_ReflectColor", this.onRColor);
@@ -75,7 +75,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.offColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.offRColor);
 				break;
-			case (1):
+			case 1:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);
@@ -83,7 +83,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.offColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.offRColor);
 				break;
-			case (2):
+			case 2:
 				this.redLight.SetActive(true);
 				this.redLightMat.SetColor("_Color", this.onColor);
 				this.redLightMat.SetColor("_ReflectColor", this.onRColor);
@@ -91,7 +91,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.offColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.offRColor);
 				break;
-			case (3):
+			case 3:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);
@@ -100,7 +100,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_ReflectColor", this.offRColor);
 				this.onMaxCount = 0.15f;
 				break;
-			case (4):
+			case 4:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);
@@ -108,7 +108,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.onColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.onRColor);
 				break;
-			case (5):
+			case 5:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);
@@ -116,7 +116,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.offColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.offRColor);
 				break;
-			case (6):
+			case 6:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);
@@ -124,7 +124,7 @@ public class PoliceSirenControl : MonoBehaviour
 				this.blueLightMat.SetColor("_Color", this.onColor);
 				this.blueLightMat.SetColor("_ReflectColor", this.onRColor);
 				break;
-			case (7):
+			case 7:
 				this.redLight.SetActive(false);
 				this.redLightMat.SetColor("_Color", this.offColor);
 				this.redLightMat.SetColor("_ReflectColor", this.offColor);

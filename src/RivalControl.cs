@@ -1,7 +1,6 @@
 using UnityEngine;
 
 public class RivalControl : MonoBehaviour {
-    private const int inGamePlayState = 7;
 
     public static int rivalCount = 0;
     // The last frame in which a rival was ahead of the camera.
@@ -157,7 +156,7 @@ public class RivalControl : MonoBehaviour {
     }
 
     void FixedUpdate() {
-        if (GameStates.CURRENT_GAME_STATE == inGamePlayState && !this.isDeath) {
+        if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY && !this.isDeath) {
             float _force = 10;
             // An airborne wheel is pulled down with a velocity change of 10 × its last measured
             // gap to the road. A 0.5 gap gives 5 per physics step. If the road ray missed, the
@@ -202,7 +201,7 @@ public class RivalControl : MonoBehaviour {
             dieTimeout = 0;
         }
 
-        if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == inGamePlayState && !this.isDeath) {
+        if (GameData.IsSound && GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY && !this.isDeath) {
             if (!audio.isPlaying) {
                 audio.Play();
             }
@@ -262,13 +261,13 @@ public class RivalControl : MonoBehaviour {
         this.frWheel.localEulerAngles = new Vector3(this.frWheel.localEulerAngles.x, steeringAngle * 5 - this.frWheel.localEulerAngles.z, this.frWheel.localEulerAngles.z);
         this.flWeel.localEulerAngles = new Vector3(this.flWeel.localEulerAngles.x, steeringAngle * 5 - this.flWeel.localEulerAngles.z, this.flWeel.localEulerAngles.z);
 
-        this.currentZPos = base.transform.position.z;
+        this.currentZPos = this.transform.position.z;
 
         // km/h from the rear-left wheel: 2πr × rpm × 60 / 1000, rounded. For example, r 0.35 and
         // 1000 rpm gives about 132.
         this.currentSpeed = Mathf.Round(2f * Mathf.PI * this.rlWheelCollider.radius * this.rlWheelCollider.rpm * 60 / 1000);
 
-        if (GameStates.CURRENT_GAME_STATE == inGamePlayState) {
+        if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
             this.currentVelocityMagnitude = this.rigidbody.velocity.magnitude;
             // Every live rival feeds the shared race statistics while in play.
             if (InGameStatics.maxSpeed < this.currentSpeed) {
@@ -284,7 +283,7 @@ public class RivalControl : MonoBehaviour {
     }
 
     private void smokeControl() {
-        if (GameStates.CURRENT_GAME_STATE == inGamePlayState) {
+        if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY) {
             // Smoke lifetime shortens with speed, from 0.5 at rest down to a floor of 0.1 at
             // speedFactor 0.8 and above. The emission rate goes from 30 to 80.
             LF_smoke.startLifetime = Mathf.Max(0.1f, 0.5f * (1 - speedFactor));
@@ -350,7 +349,7 @@ public class RivalControl : MonoBehaviour {
     }
 
     private void waterControl() {
-        if (GameStates.CURRENT_GAME_STATE == inGamePlayState && this.currentSpeed > 5) {
+        if (GameStates.CURRENT_GAME_STATE == GameStates.GAME_STATE_PLAY && this.currentSpeed > 5) {
             FL_water.enableEmission = true;
             FR_water.enableEmission = true;
             RL_water.enableEmission = true;
@@ -565,7 +564,7 @@ public class RivalControl : MonoBehaviour {
         // layers are switched off. This is a setting on the layers, so it affects every rival at
         // once. The current state is checked first so the setting changes only on a transition,
         // not every frame.
-        if (base.transform.position.z > CameraControl.currentZPos) {
+        if (this.transform.position.z > CameraControl.currentZPos) {
             RivalControl.aheadFrame = Time.frameCount;
         }
         if (RivalControl.aheadFrame < Time.frameCount - 1) {
@@ -595,7 +594,7 @@ public class RivalControl : MonoBehaviour {
         }
 
         // When dead or not in play, the rear wheels are unpowered and hold 250 brake torque.
-        if (this.isDeath || GameStates.CURRENT_GAME_STATE != inGamePlayState) {
+        if (this.isDeath || GameStates.CURRENT_GAME_STATE != GameStates.GAME_STATE_PLAY) {
             this.rlWheelCollider.motorTorque = 0;
             this.rrWheelCollider.motorTorque = 0;
             this.rlWheelCollider.brakeTorque = 250;

@@ -56,7 +56,7 @@ public class SelectCar : BaseMenuControl {
 
 	private bool showFreeCreditWindow = false;
 	
-	private bool isVungleVideAvailable = false;
+	private bool isVungleVideoAvailable = false;
 	private bool isFbLiked = false;
 	
 	/// <summary>
@@ -75,8 +75,8 @@ public class SelectCar : BaseMenuControl {
 	private PlayerCarDef playerCarDef;
 	
 	private Vector2 currentMousePosition = Vector2.zero;
-	private Vector2 deltaPositon = Vector2.zero;
-	private Vector2 lastMousePositon = Vector2.zero;
+	private Vector2 deltaPosition = Vector2.zero;
+	private Vector2 lastMousePosition = Vector2.zero;
 	
 	private bool isShowDialogOnResume = false;
 	/// <summary>
@@ -118,8 +118,7 @@ public class SelectCar : BaseMenuControl {
 			// consumed.
 			if(GameData.BuyedCredit <= 0){
 				Debug.Log("hereeeeeeeee");
-				int value = 0;
-				value = GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);          
+				GameData.CallAndroidMethodCurrentActivity("showAd", string.Empty);          
 			}else{
 				Debug.Log("buycredit ");
 			}
@@ -127,8 +126,7 @@ public class SelectCar : BaseMenuControl {
 			GameData.newSession = false;
 			if(GameData.BuyedCredit <= 0){
 				Debug.Log("hereeeeeeeee");
-				int value = 0;
-				value = GameData.CallAndroidMethodCurrentActivity("loadInterstitialAd", "0");           
+				GameData.CallAndroidMethodCurrentActivity("loadInterstitialAd", "0");           
 			}else{
 				Debug.Log("buycredit ");
 			}
@@ -393,7 +391,7 @@ public class SelectCar : BaseMenuControl {
 		// Asks the native side at most every half second instead of every frame.
 		if(checkVungleCount > 0.5f){
 			checkVungleCount = 0;
-			isVungleVideAvailable = (GameData.CallAndroidMethodCurrentActivity("isVungleAdVideoAvailable", string.Empty) ==1)?true:false;
+			isVungleVideoAvailable = GameData.CallAndroidMethodCurrentActivity("isVungleAdVideoAvailable", string.Empty) ==1;
 		}
 		
 	
@@ -417,8 +415,8 @@ public class SelectCar : BaseMenuControl {
 		if(Input.touchCount > 0){
 			Touch touch = Input.touches[0];
 			if(touch.phase == TouchPhase.Moved){
-				deltaPositon = touch.deltaPosition;
-				velocityX = deltaPositon.x;
+				deltaPosition = touch.deltaPosition;
+				velocityX = deltaPosition.x;
 				
 				
 			}
@@ -427,8 +425,8 @@ public class SelectCar : BaseMenuControl {
 		if(Input.GetMouseButtonDown(0)){
 			isMouseDown = true;
 			currentMousePosition = Input.mousePosition;
-			// Seeding lastMousePositon on press makes the first drag frame's delta zero.
-			lastMousePositon = currentMousePosition;
+			// Seeding lastMousePosition on press makes the first drag frame's delta zero.
+			lastMousePosition = currentMousePosition;
 		}
 		
 		
@@ -441,10 +439,10 @@ public class SelectCar : BaseMenuControl {
 			// The mouse path runs after the touch path, so it overrides velocityX when both report
 			// in the same frame.
 			currentMousePosition = Input.mousePosition;
-			deltaPositon = currentMousePosition - lastMousePositon;
-			lastMousePositon = currentMousePosition;
+			deltaPosition = currentMousePosition - lastMousePosition;
+			lastMousePosition = currentMousePosition;
 			
-			velocityX = deltaPositon.x;
+			velocityX = deltaPosition.x;
 		}
 	}
 	
@@ -521,7 +519,7 @@ public class SelectCar : BaseMenuControl {
 			// The video tile appears only when the config enables Vungle. It stays inactive until
 			// the last poll reported a video.
 			if(videoAdItem.getAdvertiserByName("Vungle").getDisplayStatus()){	
-				if(!isVungleVideAvailable){
+				if(!isVungleVideoAvailable){
 					GUI.DrawTexture(new Rect(Gh.getX(300),Gh.getY(130),Gh.getX(200),Gh.getY(200)),vunglePassiveButton);
 					label.fontSize = (int)Gh.getX(25);
 					GUI.Label(new Rect(Gh.getX(310),Gh.getY(345 + animYOffset),Gh.getX(0),Gh.getY(0)),"YOU CAN WATCH AGAIN LATER", label);

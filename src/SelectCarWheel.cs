@@ -34,7 +34,7 @@ public class SelectCarWheel : BaseMenuControl {
 		
 		if(Application.platform == RuntimePlatform.Android){	// On Android, go back steps
 			if(Input.GetKeyDown(KeyCode.Escape)){
-				GameStates.CURRENT_GAME_STATE = (int)GameStates.GAME_STATE_SELECTCAR;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 			}
 		}
 	}
@@ -73,7 +73,7 @@ public class SelectCarWheel : BaseMenuControl {
 		
 			
 		if(GUI.Button(new Rect(Gh.getX(300), Gh.getY(410 + animYOffset), Gh.getX(175), Gh.getY(50)), "Finish", button)){
-			GameStates.CURRENT_GAME_STATE = (int)GameStates.GAME_STATE_SELECTCAR;
+			GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 		}
 	}
 }

@@ -40,7 +40,7 @@ public class SelectPlace : BaseMenuControl {
 				if(GameData.CurrentGameType == GameType.MULTI){
 					MultiPlayerHelper.cancelMultiplayer ();
 				}
-				GameStates.CURRENT_GAME_STATE = (int)GameStates.GAME_STATE_SELECTCAR;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 			}
 		}
 	}
@@ -106,12 +106,12 @@ public class SelectPlace : BaseMenuControl {
 		
 		if(GameData.CurrentGameType == GameType.SINGLE){
 			if(GUI.Button(new Rect(Gh.getX(20f), Gh.getY(410 + animYOffset), Gh.getX(175f), Gh.getY(50f)), "Back", button)){
-				GameStates.CURRENT_GAME_STATE = (int)GameStates.GAME_STATE_SELECTCAR;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 			}
 		}else{
 			if(GUI.Button(new Rect(Gh.getX(20f), Gh.getY(410 + animYOffset), Gh.getX(175f), Gh.getY(50f)), "Leave The Match", button)){
 				MultiPlayerHelper.cancelMultiplayer ();
-				GameStates.CURRENT_GAME_STATE = (int)GameStates.GAME_STATE_SELECTCAR;
+				GameStates.CURRENT_GAME_STATE = GameStates.GAME_STATE_SELECTCAR;
 			}
 		}
 		
@@ -130,7 +130,7 @@ public class SelectPlace : BaseMenuControl {
 		// Set before doMultiplayerJobs, because that sends SELECTED_LOCATION to the other player.
 		GameData.SELECTED_LOCATION = placeIndex;
 		
-		GameData.TARGET_GAMESTATE = (int)GameStates.GAME_STATE_READTOPLAY;
+		GameData.TARGET_GAMESTATE = GameStates.GAME_STATE_READTOPLAY;
 			
 		doMultiplayerJobs();
 		

@@ -68,17 +68,17 @@ public class UpgradeCar : BaseMenuControl
 		this.label.alignment = TextAnchor.MiddleRight;
 		GUI.Label(new Rect(Gh.getX(745f), Gh.getY(20f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), GameData.GetCredit().ToString(), this.label);
 		GUI.DrawTexture(new Rect(Gh.getX(755f), Gh.getY(10f + this.animYOffset), Gh.getX(26f), Gh.getY(26f)), this.creditTexture);
-		float tt_SPEED = this.playerCarDef.speed + this.playerCarDef.acceUpgrade;
-		float bt_SPEED = this.playerCarDef.brake + this.playerCarDef.wheelbrakeUpgrade;
-		float mt_SPEED = this.playerCarDef.maneuver + this.playerCarDef.maneuverUpgrade;
-		float tt_PMX = this.playerCarDef.speed + 0.075f;
-		float bt_PMX = this.playerCarDef.brake + 0.075f;
-		float mt_PMX = this.playerCarDef.maneuver + 0.075f;
+		float speedTotal = this.playerCarDef.speed + this.playerCarDef.acceUpgrade;
+		float brakeTotal = this.playerCarDef.brake + this.playerCarDef.wheelbrakeUpgrade;
+		float maneuverTotal = this.playerCarDef.maneuver + this.playerCarDef.maneuverUpgrade;
+		float speedMax = this.playerCarDef.speed + 0.075f;
+		float brakeMax = this.playerCarDef.brake + 0.075f;
+		float maneuverMax = this.playerCarDef.maneuver + 0.075f;
 		this.label.fontSize = (int)Gh.getX(25f);
 		this.label.alignment = TextAnchor.MiddleRight;
 		GUI.Label(new Rect(Gh.getX(90f), Gh.getY(160f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Speed", this.label);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * tt_PMX), Gh.getY(30f)), this.procBarPassive);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * tt_SPEED), Gh.getY(30f)), this.procBarActive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * speedMax), Gh.getY(30f)), this.procBarPassive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f * speedTotal), Gh.getY(30f)), this.procBarActive);
 		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(150f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
 		if (this.playerCarDef.acceUpgrade < 0.075f && GUI.Button(new Rect(Gh.getX(355f), Gh.getY(150f + this.animYOffset), Gh.getX(100f), Gh.getY(30f)), this.priceAcce.ToString(), this.upgradeBtn) && this.priceAcce <= GameData.GetCredit())
 		{
@@ -88,8 +88,8 @@ public class UpgradeCar : BaseMenuControl
 			this.playerCarDef.save();
 		}
 		GUI.Label(new Rect(Gh.getX(90f), Gh.getY(210f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Break", this.label);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * bt_PMX), Gh.getY(30f)), this.procBarPassive);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * bt_SPEED), Gh.getY(30f)), this.procBarActive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * brakeMax), Gh.getY(30f)), this.procBarPassive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f * brakeTotal), Gh.getY(30f)), this.procBarActive);
 		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(200f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
 		if (this.playerCarDef.wheelbrakeUpgrade < 0.075f && GUI.Button(new Rect(Gh.getX(355f), Gh.getY(200f + this.animYOffset), Gh.getX(100f), Gh.getY(30f)), this.priceBrake.ToString(), this.upgradeBtn) && this.priceBrake <= GameData.GetCredit())
 		{
@@ -99,8 +99,8 @@ public class UpgradeCar : BaseMenuControl
 			this.playerCarDef.save();
 		}
 		GUI.Label(new Rect(Gh.getX(90f), Gh.getY(260f + this.animYOffset), Gh.getX(0f), Gh.getY(0f)), "Maneuver", this.label);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * mt_PMX), Gh.getY(30f)), this.procBarPassive);
-		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * mt_SPEED), Gh.getY(30f)), this.procBarActive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * maneuverMax), Gh.getY(30f)), this.procBarPassive);
+		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f * maneuverTotal), Gh.getY(30f)), this.procBarActive);
 		GUI.DrawTexture(new Rect(Gh.getX(100f), Gh.getY(250f + this.animYOffset), Gh.getX(255f), Gh.getY(30f)), this.procBarBg);
 		if (this.playerCarDef.maneuverUpgrade < 0.075f && GUI.Button(new Rect(Gh.getX(355f), Gh.getY(250f + this.animYOffset), Gh.getX(100f), Gh.getY(30f)), this.priceManeuver.ToString(), this.upgradeBtn) && this.priceManeuver <= GameData.GetCredit())
 		{
