@@ -113,19 +113,19 @@ public class GameData : MonoBehaviour
 
 	public static void SaveGameData()
 	{
-		PlayerPrefs.SetInt("isSocialEnabled", GameData.isSocialEnabled ? 1 : 0);
-		PlayerPrefs.SetInt("isFacebookEnabled", GameData.isFacebookEnabled ? 1 : 0);
-		PlayerPrefs.SetInt("isFacebookRecommend", GameData.isFacebookRecommend ? 1 : 0);
-		PlayerPrefs.SetString("meId", GameData.meId);
-		PlayerPrefs.SetString("meName", GameData.meName);
-		PlayerPrefs.SetInt("CURRENT_CAR_INDEX", GameData.CURRENT_CAR_INDEX);
-		PlayerPrefs.SetInt("CAMERA_TYPE", GameData.CAMERA_TYPE);
-		PlayerPrefs.SetInt("UsedCredit", GameData.UsedCredit);
-		PlayerPrefs.SetInt("EarnedCredit", GameData.EarnedCredit);
+		PlayerPrefs.SetInt("isSocialEnabled", isSocialEnabled ? 1 : 0);
+		PlayerPrefs.SetInt("isFacebookEnabled", isFacebookEnabled ? 1 : 0);
+		PlayerPrefs.SetInt("isFacebookRecommend", isFacebookRecommend ? 1 : 0);
+		PlayerPrefs.SetString("meId", meId);
+		PlayerPrefs.SetString("meName", meName);
+		PlayerPrefs.SetInt("CURRENT_CAR_INDEX", CURRENT_CAR_INDEX);
+		PlayerPrefs.SetInt("CAMERA_TYPE", CAMERA_TYPE);
+		PlayerPrefs.SetInt("UsedCredit", UsedCredit);
+		PlayerPrefs.SetInt("EarnedCredit", EarnedCredit);
 		PlayerPrefs.SetInt("BuyedCredit", GameData.BuyedCredit);
-		PlayerPrefs.SetInt("Score1", GameData.Score1);
-		PlayerPrefs.SetInt("Score2", GameData.Score2);
-		switch (GameData.CurrentSteerMode)
+		PlayerPrefs.SetInt("Score1", Score1);
+		PlayerPrefs.SetInt("Score2", Score2);
+		switch (CurrentSteerMode)
 		{
 		case SteerMode.TILT:
 			PlayerPrefs.SetInt("CurrentSteerMode", 0);
@@ -137,41 +137,41 @@ public class GameData : MonoBehaviour
 			PlayerPrefs.SetInt("CurrentSteerMode", 2);
 			break;
 		}
-		PlayerPrefs.SetInt("CurrentAcceMode", (GameData.CurrentAcceMode != AcceMode.MANUEL) ? 1 : 0);
-		PlayerPrefs.SetInt("CurrentGfxQuality", (GameData.CurrentGfxQuality != GfxQuality.LOW) ? 1 : 0);
-		PlayerPrefs.SetInt("IsSound", GameData.IsSound ? 1 : 0);
-		PlayerPrefs.SetInt("IsMusic", GameData.IsMusic ? 1 : 0);
-		PlayerPrefs.SetFloat("SoundLevel", GameData.SoundLevel);
-		PlayerPrefs.SetFloat("MusicLevel", GameData.MusicLevel);
-		PlayerPrefs.SetInt("metricType", GameData.metricType);
+		PlayerPrefs.SetInt("CurrentAcceMode", (CurrentAcceMode != AcceMode.MANUEL) ? 1 : 0);
+		PlayerPrefs.SetInt("CurrentGfxQuality", (CurrentGfxQuality != GfxQuality.LOW) ? 1 : 0);
+		PlayerPrefs.SetInt("IsSound", IsSound ? 1 : 0);
+		PlayerPrefs.SetInt("IsMusic", IsMusic ? 1 : 0);
+		PlayerPrefs.SetFloat("SoundLevel", SoundLevel);
+		PlayerPrefs.SetFloat("MusicLevel", MusicLevel);
+		PlayerPrefs.SetInt("metricType", metricType);
 		PlayerPrefs.Save();
 	}
 
 	public static void LoadGameData()
 	{
-		GameData.isSocialEnabled = PlayerPrefs.GetInt("isSocialEnabled", 0) == 1;
-		GameData.isFacebookEnabled = PlayerPrefs.GetInt("isFacebookEnabled", 0) == 1;
-		GameData.isFacebookRecommend = PlayerPrefs.GetInt("isFacebookRecommend", 0) == 1;
-		GameData.meId = PlayerPrefs.GetString("meId", string.Empty);
-		GameData.meName = PlayerPrefs.GetString("meName", string.Empty);
-		GameData.CURRENT_CAR_INDEX = PlayerPrefs.GetInt("CURRENT_CAR_INDEX", 0);
-		GameData.CAMERA_TYPE = PlayerPrefs.GetInt("CAMERA_TYPE", 1);
-		GameData.UsedCredit = PlayerPrefs.GetInt("UsedCredit", 0);
-		GameData.EarnedCredit = PlayerPrefs.GetInt("EarnedCredit", 0);
+		isSocialEnabled = PlayerPrefs.GetInt("isSocialEnabled", 0) == 1;
+		isFacebookEnabled = PlayerPrefs.GetInt("isFacebookEnabled", 0) == 1;
+		isFacebookRecommend = PlayerPrefs.GetInt("isFacebookRecommend", 0) == 1;
+		meId = PlayerPrefs.GetString("meId", string.Empty);
+		meName = PlayerPrefs.GetString("meName", string.Empty);
+		CURRENT_CAR_INDEX = PlayerPrefs.GetInt("CURRENT_CAR_INDEX", 0);
+		CAMERA_TYPE = PlayerPrefs.GetInt("CAMERA_TYPE", 1);
+		UsedCredit = PlayerPrefs.GetInt("UsedCredit", 0);
+		EarnedCredit = PlayerPrefs.GetInt("EarnedCredit", 0);
 		GameData.BuyedCredit = PlayerPrefs.GetInt("BuyedCredit", 0);
-		GameData.Score1 = PlayerPrefs.GetInt("Score1", 0);
-		GameData.Score2 = PlayerPrefs.GetInt("Score2", 0);
+		Score1 = PlayerPrefs.GetInt("Score1", 0);
+		Score2 = PlayerPrefs.GetInt("Score2", 0);
 		int currentSteerMode = PlayerPrefs.GetInt("CurrentSteerMode", 0);
 		switch (currentSteerMode)
 		{
 		case 0:
-			GameData.CurrentSteerMode = SteerMode.TILT;
+			CurrentSteerMode = SteerMode.TILT;
 			break;
 		case 1:
-			GameData.CurrentSteerMode = SteerMode.TOUCH;
+			CurrentSteerMode = SteerMode.TOUCH;
 			break;
 		case 2:
-			GameData.CurrentSteerMode = SteerMode.SWIPE;
+			CurrentSteerMode = SteerMode.SWIPE;
 			break;
 		}
 		bool isManuel;
@@ -183,12 +183,12 @@ public class GameData : MonoBehaviour
 		{
 			isManuel = false;
 		}
-		GameData.CurrentAcceMode = isManuel ? AcceMode.MANUEL : AcceMode.AUTO;
-		GameData.CurrentGfxQuality = ((PlayerPrefs.GetInt("CurrentGfxQuality", 0) != 0) ? GfxQuality.HIGH : GfxQuality.LOW);
-		if (GameData.isFirstSetGfx)
+		CurrentAcceMode = isManuel ? AcceMode.MANUEL : AcceMode.AUTO;
+		CurrentGfxQuality = ((PlayerPrefs.GetInt("CurrentGfxQuality", 0) != 0) ? GfxQuality.HIGH : GfxQuality.LOW);
+		if (isFirstSetGfx)
 		{
-			GameData.isFirstSetGfx = false;
-			if (GameData.CurrentGfxQuality == GfxQuality.HIGH)
+			isFirstSetGfx = false;
+			if (CurrentGfxQuality == GfxQuality.HIGH)
 			{
 				QualitySettings.SetQualityLevel(1);
 			}
@@ -197,11 +197,11 @@ public class GameData : MonoBehaviour
 				QualitySettings.SetQualityLevel(0);
 			}
 		}
-		GameData.IsSound = (PlayerPrefs.GetInt("IsSound", 1) == 1);
-		GameData.IsMusic = (PlayerPrefs.GetInt("IsMusic", 1) == 1);
-		GameData.metricType = PlayerPrefs.GetInt("metricType", 0);
-		GameData.SoundLevel = PlayerPrefs.GetFloat("SoundLevel", 1f);
-		GameData.MusicLevel = PlayerPrefs.GetFloat("MusicLevel", 1f);
+		IsSound = (PlayerPrefs.GetInt("IsSound", 1) == 1);
+		IsMusic = (PlayerPrefs.GetInt("IsMusic", 1) == 1);
+		metricType = PlayerPrefs.GetInt("metricType", 0);
+		SoundLevel = PlayerPrefs.GetFloat("SoundLevel", 1f);
+		MusicLevel = PlayerPrefs.GetFloat("MusicLevel", 1f);
 	}
 
 	public static int GetCredit()
@@ -265,7 +265,7 @@ public class GameData : MonoBehaviour
 
 	public static void trackEvent(string category, string action, string label, long value)
 	{
-		GameData.CallAndroidMethodCurrentActivity("trackEvent", category + ">" + action + ">" + label + ">" + value);
+		CallAndroidMethodCurrentActivity("trackEvent", category + ">" + action + ">" + label + ">" + value);
 	}
 
 	public void setBuyedCredit(string creditType)
@@ -321,15 +321,15 @@ public class GameData : MonoBehaviour
 	{
 		if (res.Equals("1"))
 		{
-			GameData.IsVungleVideoEnded = true;
-			GameData.IsVungleVideoWatched = true;
-			GameData.EarnedCredit += 1000;
-			GameData.SaveGameData();
+			IsVungleVideoEnded = true;
+			IsVungleVideoWatched = true;
+			EarnedCredit += 1000;
+			SaveGameData();
 		}
 		else
 		{
-			GameData.IsVungleVideoEnded = true;
-			GameData.IsVungleVideoWatched = false;
+			IsVungleVideoEnded = true;
+			IsVungleVideoWatched = false;
 		}
 	}
 }
