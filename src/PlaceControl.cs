@@ -15,9 +15,9 @@ public class PlaceControl : MonoBehaviour
 
     void Start ()
     {
-        GameObject grounds = GameObject.Find("Main Camera");
-        groundGenerator = grounds.GetComponent<GroundGenerator>();
-        camTrans = grounds.transform; 
+        GameObject mainCamera = GameObject.Find("Main Camera");
+        groundGenerator = mainCamera.GetComponent<GroundGenerator>();
+        camTrans = mainCamera.transform; 
 	}
 
 	void Update()
