@@ -116,8 +116,8 @@ public class AsynchronousClient {
 	}
 	
 	/// <summary>
-	/// Reads into state.buffer StateObject.BufferSize bytes at a time. ReceiveCallback starts the next read until the
-	/// server sends zero bytes.
+	/// Reads into state.buffer StateObject.BufferSize bytes at a time. ReceiveCallback starts the
+	/// next read until the server sends zero bytes.
 	/// </summary>
 	static void Receive(Socket client) {
 		try {
